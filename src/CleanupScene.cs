@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Animator state behaviour with no overrides, so attaching it adds no behaviour.
+/// </summary>
+public class CleanupScene : StateMachineBehaviour
+{
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Framework.Audio
+{
+	public class AudioTagRef : MonoBehaviour
+	{
+		public AudioTag audioTag;
+	}
+}

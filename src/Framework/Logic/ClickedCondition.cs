@@ -1,0 +1,48 @@
+using UnityEngine;
+
+namespace Framework.Logic
+{
+	[DescriptorAttribute(Name="Clicked Condition")]
+	[UnityEngine.AddComponentMenu("")]
+	public class ClickedCondition : LogicCondition
+	{
+		[SerializeField]
+		[Inspect]
+		private EventRouter target;
+		
+		private bool clicked;
+		
+		public override void Enable ()
+		{
+			base.Enable();
+			
+			clicked = false;
+			// Resets and subscribes on each enable. The null check in Play comes too late to
+			// protect this, so a null target throws here.
+			target.MouseUpAsButton += Click;
+		}
+		
+		public override void Disable ()
+		{
+			base.Disable();
+			
+			target.MouseUpAsButton -= Click;
+		}
+		
+		/// <summary>
+		/// Stays false until a mouse-up-as-button arrives after the latest Enable.
+		/// </summary>
+		public override bool Play ()
+		{
+			if (target == null)
+				return false;
+			
+			return clicked;
+		}
+		
+		private void Click (object sender)
+		{
+			clicked = true;
+		}
+	}
+}

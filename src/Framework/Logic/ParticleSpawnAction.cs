@@ -1,0 +1,60 @@
+using UnityEngine;
+
+namespace Framework.Logic
+{
+    [AdvancedInspector]
+    [Descriptor(Name = "Particle Spawn")]
+    [AddComponentMenu("")]
+    public class ParticleSpawnAction : LogicAction
+    {
+        [Inspect]
+        [SerializeField]
+        private GameObject template;
+
+        [Inspect]
+        [SerializeField]
+        private LogicReference target;
+
+        [Inspect]
+        [SerializeField]
+        private Vector3 offset;
+
+        [Inspect]
+        [SerializeField]
+        private bool selfDestroy = true;
+
+        [Inspect]
+        [SerializeField]
+        private bool parentToTarget = true;
+
+        public ParticleSpawnAction()
+        {
+        }
+
+        public override bool Play()
+        {
+            if (template == null)
+                return true;
+
+            GameObject gameObject = (GameObject)target;
+            if (gameObject == null)
+                return true;
+
+            // TransformPoint already returns a world-space point, so adding the target position
+            // counts that position twice.
+            GameObject instance = (GameObject)Instantiate(template, gameObject.transform.position + gameObject.transform.TransformPoint(offset), gameObject.transform.rotation);
+            // The parent is set after instantiation, so the spawned object keeps its world
+            // placement.
+            if (parentToTarget)
+                instance.transform.parent = gameObject.transform;
+
+            SelfDestructFX fx = instance.GetComponent<SelfDestructFX>();
+            // A SelfDestructFX already on the template is kept, even when selfDestroy is false.
+            if (fx == null && selfDestroy)
+                instance.AddComponent<SelfDestructFX>();
+
+
+            return true;
+        }
+    }
+}

@@ -1,0 +1,37 @@
+using UnityEngine;
+using Framework.Stage;
+
+namespace Framework.Logic
+{
+    [AdvancedInspector]
+    [Descriptor(Name = "Play Scene")]
+    [AddComponentMenu("")]
+    public class PlaySceneAction : LogicAction
+    {
+        [Inspect]
+        [SerializeField]
+        private Stage.Stage scene;
+
+        /// <summary>
+        /// Never reset here, so after one run the scene is not started again.
+        /// </summary>
+        private bool playing = false;
+
+        public override bool Play()
+        {
+            if (scene == null)
+                return true;
+
+            if (!playing)
+            {
+                // A scene that is already playing is not restarted; this action just waits on it.
+                if (scene.State != SceneState.Play)
+                    scene.Play();
+
+                playing = true;
+            }
+
+            return (scene.State == SceneState.Resolved || scene.State == SceneState.Stop);
+        }
+    }
+}

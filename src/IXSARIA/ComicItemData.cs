@@ -1,0 +1,12 @@
+using IXSARIA;
+
+namespace IXSARIA
+{
+    /// <summary>
+    /// Comic item that adds the comic's URL.
+    /// </summary>
+    public class ComicItemData : ContentItemData
+    {
+        public string comicURL;
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace IXSARIA
+{
+    /// <summary>
+    /// Uses the base Spawner behaviour unchanged.
+    /// </summary>
+    public class GroundDangerSpawner : Spawner
+    {
+
+    }
+}

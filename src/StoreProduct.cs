@@ -1,0 +1,12 @@
+#if UNITY_PURCHASING
+using UnityEngine.Purchasing;
+#endif
+
+public class StoreProduct
+{
+	VisualStoreItem storeItem;
+
+	public StoreProduct ()
+	{
+	}
+}
