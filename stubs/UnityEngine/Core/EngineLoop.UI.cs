@@ -1,0 +1,96 @@
+// Stand-in host API (not a Unity name), the UI part of EngineLoop: a tap on a named UI object, delivered as Unity's
+// event system would after a raycast hit that object. The press goes to the nearest object up the parent chain with
+// an IPointerDownHandler (or, failing one, with an IPointerClickHandler); the click goes to the nearest
+// IPointerClickHandler owner if that is the pressed object, as Unity requires. Each event reaches every enabled
+// handler component of that object; an exception in a handler is logged and the tap goes on, as in Unity.
+using System;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine
+{
+	public static partial class EngineLoop
+	{
+		/// <summary>Taps the active object found by GameObject.Find (a name or a path "A/B").</summary>
+		public static bool Click(string objectName)
+		{
+			GameObject target = GameObject.Find(objectName);
+			return target != null && Click(target);
+		}
+
+		/// <summary>
+		/// Taps the object with the left button at its position. False when it is inactive, a CanvasGroup above it
+		/// blocks raycasts, or no handler received the press or the click.
+		/// </summary>
+		public static bool Click(GameObject target)
+		{
+			if (target == null || !target.activeInHierarchy || !ReceivesRaycasts(target))
+				return false;
+			Vector3 at = target.transform.position;
+			PointerEventData data = new PointerEventData
+			{
+				button = PointerEventData.InputButton.Left,
+				position = new Vector2(at.x, at.y),
+				pressPosition = new Vector2(at.x, at.y)
+			};
+
+			bool handled = false;
+			GameObject pressed = HandlerOwner<IPointerDownHandler>(target);
+			if (pressed != null)
+				handled = Send<IPointerDownHandler>(pressed, h => h.OnPointerDown(data));
+			else
+				pressed = HandlerOwner<IPointerClickHandler>(target);
+
+			// The release is looked up again: the press may have changed what sits under the pointer.
+			if (pressed != null && target.activeInHierarchy && HandlerOwner<IPointerClickHandler>(target) == pressed)
+				handled |= Send<IPointerClickHandler>(pressed, h => h.OnPointerClick(data));
+			return handled;
+		}
+
+		private static bool ReceivesRaycasts(GameObject target)
+		{
+			for (Transform t = target.transform; t != null; t = t.parent)
+			{
+				CanvasGroup group = t.GetComponent<CanvasGroup>();
+				if (group != null && group.enabled && !group.blocksRaycasts)
+					return false;
+			}
+			return true;
+		}
+
+		private static GameObject HandlerOwner<T>(GameObject target) where T : class
+		{
+			for (Transform t = target.transform; t != null; t = t.parent)
+				foreach (Component component in t.GetComponents<Component>())
+					if (component is T && Receives(component))
+						return t.gameObject;
+			return null;
+		}
+
+		private static bool Receives(Component component)
+		{
+			Behaviour behaviour = component as Behaviour;
+			return component != null && (behaviour == null || behaviour.isActiveAndEnabled);
+		}
+
+		private static bool Send<T>(GameObject owner, Action<T> call) where T : class
+		{
+			bool sent = false;
+			foreach (Component component in owner.GetComponents<Component>())
+			{
+				T handler = component as T;
+				if (handler == null || !Receives(component))
+					continue;
+				sent = true;
+				try
+				{
+					call(handler);
+				}
+				catch (Exception e)
+				{
+					Debug.LogException(e);
+				}
+			}
+			return sent;
+		}
+	}
+}
