@@ -2,10 +2,8 @@ using System;
 using Framework;
 using Framework.Audio;
 using Framework.Core;
-using Framework.FSM;
 using Framework.Localization;
 using Framework.Logic;
-using Framework.SceneManagement;
 using UnityEngine;
 
 

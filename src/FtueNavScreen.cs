@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
 using Framework.Core;
-using Framework.Manager;
+using Framework;
 
 /// <summary>
 /// Navigation tutorial. Each step shows a text, an icon and an animation, then tap to continue.

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 public class PosAndScaleAnim : MonoBehaviour
 {
 	[HideInInspector]
-	public DampedFloat scale;
+	public DampedFloat scale = new DampedFloat();
 
 	private float frame;
 

@@ -13,6 +13,7 @@ using UnityEngine.SceneManagement;
 public class Search : MonoBehaviour
 {
 	private string YourAPIKey = "use your own API Key";
+	public string apiUrl = "https://www.googleapis.com/youtube/v3/";
 
 	private YoutubeVideo youtube;
 	
@@ -124,18 +125,18 @@ public class Search : MonoBehaviour
 		if(filterByDate)
 		{
 			if(useCategoryFilter)
-				StartCoroutine(VideoSearchV3("https://www.googleapis.com/youtube/v3/search?q=" + search + "&key=" + YourAPIKey + "&part=snippet,id&order=date&type=video&category=" + category + "&maxResults=" + maxresults + ""));
+				StartCoroutine(VideoSearchV3(apiUrl + "search?q=" + search + "&key=" + YourAPIKey + "&part=snippet,id&order=date&type=video&category=" + category + "&maxResults=" + maxresults + ""));
 			else
-				StartCoroutine(VideoSearchV3("https://www.googleapis.com/youtube/v3/search?q=" + search + "&key=" + YourAPIKey + "&part=snippet,id&order=date&type=video&maxResults=" + maxresults + ""));
+				StartCoroutine(VideoSearchV3(apiUrl + "search?q=" + search + "&key=" + YourAPIKey + "&part=snippet,id&order=date&type=video&maxResults=" + maxresults + ""));
 	
 		}
 		else if(useCategoryFilter)
 		{
-			StartCoroutine(VideoSearchV3("https://www.googleapis.com/youtube/v3/search?q=" + search + "&key=" + YourAPIKey + "&part=snippet,id&type=video&category=" + category + "&maxResults=" + maxresults + ""));
+			StartCoroutine(VideoSearchV3(apiUrl + "search?q=" + search + "&key=" + YourAPIKey + "&part=snippet,id&type=video&category=" + category + "&maxResults=" + maxresults + ""));
 		}
 		else
 		{
-			StartCoroutine(VideoSearchV3("https://www.googleapis.com/youtube/v3/search?q=" + search + "&key=" + YourAPIKey + "&part=snippet,id&type=video&maxResults=" + maxresults + ""));
+			StartCoroutine(VideoSearchV3(apiUrl + "search?q=" + search + "&key=" + YourAPIKey + "&part=snippet,id&type=video&maxResults=" + maxresults + ""));
 		}
 	}
 
@@ -171,7 +172,7 @@ public class Search : MonoBehaviour
 
 	IEnumerator GetVideoInfo(string videoId, string videoThumb, string videoTitle, string videoDescription)
 	{
-			var ncall = new WWW("https://www.googleapis.com/youtube/v3/videos?key=" + YourAPIKey + "&part=contentDetails,statistics&id=" + videoId);
+			var ncall = new WWW(apiUrl + "videos?key=" + YourAPIKey + "&part=contentDetails,statistics&id=" + videoId);
 			yield return ncall;
 			var youtubeNewReturn = JSON.Parse(ncall.text);
 			// The request asks for one id, so only the first item is read.

@@ -6,6 +6,7 @@ using SimpleJSON; //Add simple json dll
 public class VideoGroupSearch : MonoBehaviour
 {
     private string YourAPIKey = "YOUR_API_KEY";
+    public string apiUrl = "https://www.googleapis.com/youtube/v3/";
     public Framework.GenericEventHandler OnVideoGroupParsed;
     public event Framework.IntEventHandler OnThumbnailLoaded;
 
@@ -46,7 +47,7 @@ public class VideoGroupSearch : MonoBehaviour
 
     IEnumerator GetVideoInfo(string videoId)
     {  
-        WWW ncal = new WWW("https://www.googleapis.com/youtube/v3/videos?key=" + YourAPIKey +"&part=contentDetails,statistics,snippet&id=" + videoId);
+        WWW ncal = new WWW(apiUrl + "videos?key=" + YourAPIKey +"&part=contentDetails,statistics,snippet&id=" + videoId);
         yield return ncal;
         
         var youtubeNewReturn = JSON.Parse(ncal.text);
@@ -68,6 +69,7 @@ public class VideoGroupSearch : MonoBehaviour
             string comments = data["statistics"]["commentCount"];
             // Entries are added in completion order, not in the order of the requested ids.
             videoList.Add(new vData(title, duration, thumb, id, desc, views, likes, dislikes, favorites, comments));
+            StartCoroutine(DownloadThumbs(thumb, videoList.Count - 1));
         }
 
         // Coroutines run on the main thread, so this shared counter needs no lock.

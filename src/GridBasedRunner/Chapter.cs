@@ -4,7 +4,6 @@ using Framework;
 using Framework.Localization;
 using Rewired;
 using IXSARIA;
-using Framework.Rewired;
 using System.Collections.Generic;
 using Framework.Core;
 using System.Text.RegularExpressions;

@@ -1,7 +1,6 @@
 using Framework.Pathing;
 using Framework.ProceduralGeneration;
 using Framework.ProceduralGeneration.Modifiers;
-using Framework.Utils;
 using UnityEngine;
 
 namespace GridBasedRunner

@@ -1,4 +1,3 @@
-using Framework.Utils;
 using UnityEngine;
 
 namespace GridBasedRunner
@@ -80,6 +79,7 @@ namespace GridBasedRunner
 					continue;
 				if (Module == null)
 					continue;
+				splineCoordinate.pattern = this;
 
 				// Cell distance is converted to world units by GridSizeDepth; without a spline the
 				// cell sits straight ahead of the pattern.

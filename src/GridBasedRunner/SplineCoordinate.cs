@@ -13,8 +13,8 @@ namespace GridBasedRunner
         {
             get
             {
-                // The order is reordered: Binormal goes first, Distance second and Height third.
-                return new IntVector3(Binormal, Distance, Height);
+                // Grid order: lane (Binormal), height, distance.
+                return new IntVector3(Binormal, Height, Distance);
             }
         }
     }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Framework;
 using Framework.Core;
-using Framework.LevelEditor;
 using Framework.FX;
 using Framework.Audio;
 

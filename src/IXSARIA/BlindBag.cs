@@ -8,7 +8,6 @@ using Framework.UI;
 using Framework.Audio;
 using Framework.Localization;
 using Framework.Core;
-using IXSARIA.Utils;
 using GridBasedRunner;
 
 namespace IXSARIA

@@ -359,14 +359,7 @@ namespace IXSARIA
 
         public override IEnumerator Load()
         {
-            int x = 1000;
-
-            while (x > 0)
-            {
-                x--;
-                Debug.Log(x);
-                yield return null;
-            }
+            yield break;
         }
 
         public override void OnDestroy() {

@@ -11,7 +11,7 @@ using Framework.Serialization.JSon;
 using UnityEngine.Events;
 using TMPro;
 using Framework.Serialization;
-using Framework.Manager;
+using Framework.Core;
 using GridBasedRunner;
 
 namespace IXSARIA {

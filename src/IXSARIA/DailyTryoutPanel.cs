@@ -1,14 +1,9 @@
 using System;
 using System.Linq;
 using TMPro;
-using Torrotor.Encryption;
 using System.Runtime.Serialization.Formatters.Binary;
 using Framework;
-using Framework.Account;
-using Framework.Commands;
-using Framework.DialogManager;
 using Framework.Localization;
-using Framework.Manager;
 using Framework.UI;
 using GridBasedRunner;
 using UnityEngine;

@@ -1,12 +1,7 @@
 using TMPro;
-using Torrotor.Encryption;
 using System.Runtime.Serialization.Formatters.Binary;
 using Framework;
-using Framework.Account;
-using Framework.Commands;
-using Framework.DialogManager;
 using Framework.Localization;
-using Framework.Manager;
 using Framework.UI;
 using GridBasedRunner;
 using UnityEngine;

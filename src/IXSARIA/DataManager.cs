@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Framework;
 using Framework.Core;
 using Framework.Cheat;
-using Framework.Popup;
 using GridBasedRunner;
 using IXSARIA.Procedural;
 

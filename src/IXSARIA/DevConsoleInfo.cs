@@ -1,4 +1,3 @@
-using Framework.Commands;
 using Framework.UI;
 
 namespace IXSARIA

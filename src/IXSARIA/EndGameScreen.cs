@@ -2,9 +2,7 @@ using UnityEngine;
 using Framework.UI;
 using Framework.Localization;
 using TMPro;
-using Framework.Manager;
 using GridBasedRunner;
-using Framework.DI;
 using UnityEngine.UI;
 using Framework;
 

@@ -36,6 +36,7 @@ namespace IXSARIA
             base.Use();
             // LaunchMissile calls missileRate.Use after each shot, so shots repeat while OnReady
             // keeps firing.
+            missileRate.Use();
             missileRate.OnReady += LaunchMissile;
             Runner.Instance.FlyModeOn();
             if(MustCallState)
@@ -66,9 +67,10 @@ namespace IXSARIA
         public override void Deactivate()
         {
             base.Deactivate();
+            missileRate.OnReady -= LaunchMissile;
             // The follow camera is restored before the null checks, so it applies even with no
             // runner or hero.
-            IXSARIA.GameManager.Instance.Cam.TotalOverrideCamera = IXSARIA.GameManager.Instance.CameraFollow;
+            IXSARIA.GameManager.Instance.Cam.TotalOverrideCamera = IXSARIA.GameManager.Instance.CameraFollow.transform;
 
             if (Runner.Instance == null)
                 return;

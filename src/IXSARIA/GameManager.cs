@@ -3,15 +3,12 @@ using Framework;
 using Framework.Core;
 using Framework.Audio;
 using Framework.UI;
-using Framework.Notification;
-using Framework.Analytics;
 using Framework.Localization;
 using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
 using Framework.Camera;
-using Framework.Store;
 
 
 namespace IXSARIA

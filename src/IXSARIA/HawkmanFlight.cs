@@ -26,9 +26,10 @@ namespace IXSARIA
         public override void Deactivate()
         {
             base.Deactivate();
+            missileRate.OnReady -= LaunchMissile;
             // The follow camera is restored before the null checks, so it comes back even when the
             // runner or hero is already gone.
-            IXSARIA.GameManager.Instance.Cam.TotalOverrideCamera = IXSARIA.GameManager.Instance.CameraFollow;
+            IXSARIA.GameManager.Instance.Cam.TotalOverrideCamera = IXSARIA.GameManager.Instance.CameraFollow.transform;
             if (Runner.Instance == null)
                 return;
             if (Runner.Instance.CurrentHero == null)
@@ -51,6 +52,7 @@ namespace IXSARIA
             base.Use();
             // LaunchMissile runs on each OnReady and calls missileRate.Use itself after every
             // shot.
+            missileRate.Use();
             missileRate.OnReady += LaunchMissile;
             Runner.Instance.FlyModeOn();
             if (MustCallState)

@@ -62,12 +62,14 @@ namespace IXSARIA
 
             CameraOverrider.SetCameraOverride();
 
+            missileRate.Use();
             missileRate.OnReady += LaunchMissile;
         }
 
         public override void Deactivate()
         {
             base.Deactivate();
+            missileRate.OnReady -= LaunchMissile;
 
             Framework.Audio.AudioManager.Stop(AudioTag.SFX_FURY_LOOP);
 

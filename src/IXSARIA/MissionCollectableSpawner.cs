@@ -2,7 +2,6 @@ using UnityEngine;
 using Framework.Audio;
 using Framework;
 using Framework.Core;
-using Framework.Helpers;
 using Framework.Pooling;
 using GridBasedRunner;
 

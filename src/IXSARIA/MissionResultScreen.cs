@@ -702,7 +702,7 @@ namespace IXSARIA
             int level = UserManager.Instance.CurrentLevel;
             bool levelUp = false;
 
-            UserManager.Instance.GetXp(mission.Tokens + missionBonusToken + firstTryBonus);
+            UserManager.Instance.GetXp(winningXp - xpGiven);
 
             // At most one level-up is applied here. The bound check keeps the index inside
             // XpLevels.
@@ -739,7 +739,7 @@ namespace IXSARIA
 
             // If the remaining XP reaches a level, this pass stops at the threshold. Otherwise it
             // stops at the final total.
-            if (UserManager.Instance.WillLevelUp(xpLeftToGive))
+            if (UserManager.Instance.WillLevelUp(UserManager.Instance.Xp + xpLeftToGive))
             {
                 xpToReach = nextLvlXp;
                 willLevelUp = true;

@@ -44,6 +44,7 @@ namespace IXSARIA
             else
             {
                 GameManager.Instance.ShowMissionResultScreen();
+                UIManager.CloseView(this);
             }
         }
 
@@ -67,7 +68,7 @@ namespace IXSARIA
                 closeButton.onClick.AddListener(
                    () =>
                    {
-                       GameManager.Instance.ShowMissionResultScreen();
+                       Close();
                    });
             }
         }

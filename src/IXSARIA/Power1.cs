@@ -25,6 +25,7 @@ namespace IXSARIA
         public override void Deactivate()
         {
             base.Deactivate();
+            missileRate.OnReady -= LaunchMissile;
 
             Runner.Instance.IsFlyModeOn = false;
             Runner.Instance.IsInvincible = false;

@@ -57,18 +57,20 @@ namespace IXSARIA
         {
             if (onSelection != null)
             {
-                onSelection(this, false);
+                onSelection.Invoke(this, false);
                 onSelection.Clear();
             }
+            UIManager.CloseView(this);
         }
 
         public void HandleConfirm()
         {
             if (onSelection != null)
             {
-                onSelection(this, true);
+                onSelection.Invoke(this, true);
                 onSelection.Clear();
             }
+            UIManager.CloseView(this);
         }
     }
 }

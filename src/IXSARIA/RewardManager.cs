@@ -184,7 +184,7 @@ namespace IXSARIA
 		public void GiveLevelUpReward(LevelReward reward)
 		{
 			//If we're not giving any blindbags, fire an event after the message.
-			if(reward.BlindBags == null || reward.BlindBags.Count < 1)
+			if((reward.BlindBags == null || reward.BlindBags.Count < 1) && reward.group == EconomyManager.BlindBagGroup.Common)
 			{
 				UIManager.OnClosedView += OnClosedLevelUpView;
 			}

@@ -43,6 +43,7 @@ namespace IXSARIA
         public override void Deactivate()
         {
             base.Deactivate();
+            missileRate.OnReady -= LaunchMissile;
         }
 
         private void LaunchMissile()

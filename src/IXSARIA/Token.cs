@@ -2,7 +2,6 @@ using UnityEngine;
 using GridBasedRunner;
 using Framework.Core;
 using Framework.FX;
-using Framework.Common.Utils;
 
 namespace IXSARIA
 {

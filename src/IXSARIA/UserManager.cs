@@ -476,11 +476,12 @@ namespace IXSARIA
 			}
 
 
-			for ( int i = 0 ; i < pendingRewardsId.Count ; i++ )
+			List<string> rewardsId = new List<string>( pendingRewardsId );
+			for ( int i = 0 ; i < rewardsId.Count ; i++ )
 			{
 				isRewardGiven = false;
 				RewardManager.Instance.OnRewardGiven += OnRewardGiven;
-				RewardManager.Instance.GiveReward( pendingRewardsId[i] );
+				RewardManager.Instance.GiveReward( rewardsId[i] );
 				while ( !isRewardGiven )
 				{
 					yield return null;

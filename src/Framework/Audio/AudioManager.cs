@@ -349,12 +349,7 @@ namespace Framework.Audio
                     // returns null in that case.
                     if (CurrentMusic == null || CurrentMusic.AudioItem.name != audioItemRef.Object.name)
                     {
-                        if (CurrentMusic != null)
-                        {
-                            // The old music object is destroyed with no fade before the new one
-                            // starts.
-                            Destroy(CurrentMusic.gameObject);
-                        }
+                        // PlayMusic stops the old music with no fade before the new one starts.
                         return PlayMusic(audioItemRef.Object);
                     }
                 }
@@ -387,7 +382,7 @@ namespace Framework.Audio
         public static AudioObject PlayMusic(AudioItem music, float volume, float delay, float startTime)
         {
             // Direct music calls mark the playlist as not playing. PlayMusicTrackWithID sets the
-            // flag back before calling in.
+            // flag back after calling in.
             isPlaylistPlaying = false;
             
             AudioListener listener = GetCurrentAudioListener();
@@ -409,9 +404,8 @@ namespace Framework.Audio
             
             isPlaylistPlaying = false;
             
-            // This returns null for any item that is registered in a category, so only items
-            // outside the categories get past this check.
-            if (Manager<AudioManager>.Instance.DoesAudioItemExist (music))
+            // Only items registered in a category are played.
+            if (!Manager<AudioManager>.Instance.DoesAudioItemExist (music))
             {
                 return null;
             }
@@ -1015,9 +1009,9 @@ namespace Framework.Audio
             {
                 Manager<AudioManager>.Instance.audioListener = null;
             }
-            if (Manager<AudioManager>.Instance.audioListener == null && Camera.main != null)
+            if (Manager<AudioManager>.Instance.audioListener == null && UnityEngine.Camera.main != null)
             {
-                Manager<AudioManager>.Instance.audioListener = Camera.main.gameObject.GetComponent<AudioListener>();
+                Manager<AudioManager>.Instance.audioListener = UnityEngine.Camera.main.gameObject.GetComponent<AudioListener>();
             }
             return Manager<AudioManager>.Instance.audioListener;
         }
@@ -1197,11 +1191,10 @@ namespace Framework.Audio
             // back. The history drives both shuffle exclusion and the in-order position.
             playlistPlayed.Add(nextTrack);
 
-            isPlaylistPlaying = true;
-
-            // PlayMusic clears isPlaylistPlaying, so the flag set just above is cleared again
-            // during this call.
+            // PlayMusic clears isPlaylistPlaying, so the flag is set after the call.
             AudioObject track = PlayMusic(musicPlaylist[nextTrack], 1, delay, 0);
+
+            isPlaylistPlaying = true;
 
             if (track != null)
             {

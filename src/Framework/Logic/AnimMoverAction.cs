@@ -39,10 +39,9 @@ namespace Framework.Logic
 			float maxY = yPosition.keys[yPosition.keys.Length - 1].time;
 			float maxZ = zPosition.keys[zPosition.keys.Length - 1].time;
 			
-			// On ties the chain falls to Z, e.g. X=2, Y=2, Z=1 gives maxTime 1 and ends early.
-			if (maxX > maxY && maxX > maxZ)
+			if (maxX >= maxY && maxX >= maxZ)
 				maxTime = maxX;
-			else if (maxY > maxX && maxY > maxZ)
+			else if (maxY >= maxX && maxY >= maxZ)
 				maxTime = maxY;
 			else
 				maxTime = maxZ;

@@ -24,7 +24,7 @@ namespace Framework.Logic
 			{
 				// Follows whichever camera is main at the time of reading, and is null when there
 				// is none.
-				return Camera.main == null ? null : Camera.main.gameObject;
+				return UnityEngine.Camera.main == null ? null : UnityEngine.Camera.main.gameObject;
 			}
 			set
 			{ 

@@ -26,7 +26,10 @@ namespace Framework.Logic
 		private void Start()
 		{
 			if (condition)
+			{
+				condition.Init();
 				condition.Enable();
+			}
 
 			foreach (LogicAction action in onTrue)
 			{

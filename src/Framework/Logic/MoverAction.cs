@@ -45,15 +45,15 @@ namespace Framework.Logic
 
             timer += Time.deltaTime;
 
-            // On the final frame the overshoot (timer - motionTime) is applied once more, scaled
-            // by the per-second rate.
+            // On the final frame only the part of the step left before motionTime is applied, so
+            // the whole motion adds up to translation and rotation.
             if (timer >= motionTime)
             {
                 if (translation != Vector3.zero)
-                    gameObject.transform.position += (translation / motionTime) * (timer - motionTime);
+                    gameObject.transform.position += (translation / motionTime) * (motionTime - timer + Time.deltaTime);
 
                 if (rotation != Vector3.zero)
-                    gameObject.transform.eulerAngles += (rotation / motionTime) * (timer - motionTime);
+                    gameObject.transform.eulerAngles += (rotation / motionTime) * (motionTime - timer + Time.deltaTime);
                 return true;
             }
 

@@ -40,9 +40,7 @@ namespace Framework.Logic
             if (gameObject == null)
                 return true;
 
-            // TransformPoint already returns a world-space point, so adding the target position
-            // counts that position twice.
-            GameObject instance = (GameObject)Instantiate(template, gameObject.transform.position + gameObject.transform.TransformPoint(offset), gameObject.transform.rotation);
+            GameObject instance = (GameObject)Instantiate(template, gameObject.transform.TransformPoint(offset), gameObject.transform.rotation);
             // The parent is set after instantiation, so the spawned object keeps its world
             // placement.
             if (parentToTarget)

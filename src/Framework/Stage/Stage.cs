@@ -544,9 +544,7 @@ namespace Framework.Stage
             if (position < 0.0f)
                 position = 0.0f;
 
-            // The default width is passed as the end value, so the check covers the span from
-            // position to 75, not from position to position plus 75.
-            if (!ignorePosition && !ValidClipPosition(track, null, position, StageClip.DEFAULT_SIZE))
+            if (!ignorePosition && !ValidClipPosition(track, null, position, position + StageClip.DEFAULT_SIZE))
                 return null;
 
             StageClip result = null;

@@ -11,14 +11,14 @@ namespace Framework.UI
     {
         public Canvas canvas;
         public RectTransform ThisRectT;
-        public Camera Cam;
+        public UnityEngine.Camera Cam;
         public float orthographicSize = 1;
 
         // Use this for initialization
         void Start()
         {
             // Expects the camera as the first child and fails if there is none.
-            Cam = transform.GetChild(0).GetComponent<Camera>();
+            Cam = transform.GetChild(0).GetComponent<UnityEngine.Camera>();
 
             Cam.gameObject.AddComponent<RectTransform>();
 

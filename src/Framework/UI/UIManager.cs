@@ -279,6 +279,11 @@ namespace Framework.UI
                 return;
 
             ViewLoader loader = GetLoader(view);
+            if (loader == null)
+            {
+                loader = new FileViewLoader(view);
+                definitions.Add(loader);
+            }
             ShowView(view, null, loader, layer, viewInfo);
         }
 
@@ -452,7 +457,7 @@ namespace Framework.UI
                 blocking = null;
             }            
 
-            viewsInTransition.Remove(view.GetType());
+            viewsInTransition.Remove(type);
 
             if (OnShowedView != null)
                 OnShowedView(view, viewInfo);

@@ -361,7 +361,7 @@ namespace Framework.UI
 		/// </summary>
 		private void DetectRatio()
 		{
-			float ratio = Camera.main.aspect;
+			float ratio = UnityEngine.Camera.main.aspect;
 			float smallest = 1000f;
 			String bestFit = String.Empty;
 

@@ -150,7 +150,7 @@ namespace Framework.Variable
 				// int field is not listed for a Float variable.
 				switch (container.type)
 				{
-					case VariableType.Boolean:
+					case VariableType.Bool:
 						if (propertyInfo.PropertyType == typeof(bool))
 							properties.Add(propertyInfo.Name);
 						break;
@@ -212,7 +212,7 @@ namespace Framework.Variable
 
 				switch (container.type)
 				{
-					case VariableType.Boolean:
+					case VariableType.Bool:
 						if (fieldInfo.FieldType == typeof(bool))
 							properties.Add(fieldInfo.Name);
 						break;

@@ -267,6 +267,7 @@ namespace UnityEngine
 			if (v.ValueKind == JsonValueKind.Object && Serializer.IsSerializable(t))
 			{
 				object instance = Serializer.Construct(t);
+				Serializer.FillDefaults(instance);
 				SetFields(instance, v, ctx);
 				return instance;
 			}

@@ -88,6 +88,7 @@ namespace UnityEngine
 				return null;
 			}
 			c.m_GameObject = this;
+			Serializer.FillDefaults(c);
 			m_Components.Add(c);
 			if (m_Registered)
 				EngineLoop.Register(c);

@@ -32,7 +32,9 @@ namespace UnityEngine
 			}
 			try
 			{
-				return (ScriptableObject)Activator.CreateInstance(type, true);
+				var so = (ScriptableObject)Activator.CreateInstance(type, true);
+				Serializer.FillDefaults(so);
+				return so;
 			}
 			catch (System.Reflection.TargetInvocationException e)
 			{

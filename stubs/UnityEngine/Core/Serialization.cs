@@ -180,6 +180,35 @@ namespace UnityEngine
 		{
 			foreach (SerializedField f in Fields(type))
 				f.Field.SetValue(target, Copy(f.Field.GetValue(source), f.Type, remap, depth));
+			FillDefaults(target, depth);
+		}
+
+		/// <summary>
+		/// Unity's serializer never leaves a serialized field of a game type null: strings become "", arrays and lists
+		/// empty, [Serializable] classes new instances (to a limited depth, as Unity does).
+		/// </summary>
+		internal static void FillDefaults(object target, int depth = 0)
+		{
+			if (target == null || depth > 7 || target.GetType().Assembly == s_EngineAssembly)
+				return;
+			foreach (SerializedField f in Fields(target.GetType()))
+			{
+				if (f.Field.GetValue(target) != null)
+					continue;
+				Type t = f.Type;
+				if (t == typeof(string))
+					f.Field.SetValue(target, "");
+				else if (t.IsArray)
+					f.Field.SetValue(target, Array.CreateInstance(t.GetElementType(), 0));
+				else if (IsList(t))
+					f.Field.SetValue(target, Activator.CreateInstance(t));
+				else if (!t.IsValueType && !typeof(Object).IsAssignableFrom(t) && t.Assembly != s_EngineAssembly)
+				{
+					object value = Construct(t);
+					FillDefaults(value, depth + 1);
+					f.Field.SetValue(target, value);
+				}
+			}
 		}
 	}
 }

@@ -1,4 +1,5 @@
 using System;
+using LitJson;
 
 
 namespace Framework.Serialization.JSon {
@@ -9,7 +10,7 @@ public class JSonManager {
     }
 
     public static object ToObject (Type type, string json) {
-		return JsonMapper.ToObject(type, new JsonReader(json){ AllowComments = true, AllowSingleQuotedStrings = true, SkipNonMembers = true });
+		return JsonMapper.ToObject(json, type);
     }
 
 	public static JsonData ToData(string json) {

@@ -1,0 +1,13 @@
+using System;
+using UnityEngine;
+
+namespace Framework.Core
+{
+	/// <summary>
+	/// A font loaded on first use.
+	/// </summary>
+	[Serializable]
+	public class FontAssetReference : UWeakReference<Font>
+	{
+	}
+}

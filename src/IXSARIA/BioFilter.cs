@@ -1,0 +1,11 @@
+namespace IXSARIA
+{
+	/// <summary>
+	/// The kind of character a bio describes.
+	/// </summary>
+	public enum BioFilter
+	{
+		HERO,
+		VILLAIN
+	}
+}

@@ -1,0 +1,10 @@
+namespace IXSARIA
+{
+	public enum BoostersType
+	{
+		SHIELD,
+		DOUBLE_JUMP,
+		REVIVES,
+		LEAGUE_FURY
+	}
+}

@@ -1,0 +1,41 @@
+using UnityEngine;
+
+namespace IXSARIA
+{
+	/// <summary>
+	/// Root of the boss fight prefab (its quick-time event canvas). The fight lasts while it
+	/// lives; EndFight wins or loses the mission.
+	/// </summary>
+	public class BossFight : MonoBehaviour
+	{
+		public static BossFight Instance;
+		public static bool isFighting;
+
+		void Awake()
+		{
+			Instance = this;
+			isFighting = true;
+		}
+
+		public void EndFight(bool won)
+		{
+			isFighting = false;
+
+			if (won)
+				GameManager.Instance.CurrentMission.MissionCleared();
+			else
+				GameManager.Instance.MissionFailed();
+
+			Destroy(gameObject);
+		}
+
+		void OnDestroy()
+		{
+			if (Instance == this)
+			{
+				Instance = null;
+				isFighting = false;
+			}
+		}
+	}
+}

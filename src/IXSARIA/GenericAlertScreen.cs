@@ -1,0 +1,92 @@
+using Framework;
+using Framework.Localization;
+using Framework.UI;
+using TMPro;
+using UnityEngine;
+
+namespace IXSARIA
+{
+	/// <summary>
+	/// Carries the texts of an alert and whether it asks for a choice.
+	/// </summary>
+	public class GenericAlertInfo : IViewInfo
+	{
+		public string title;
+		public string message;
+		public GenericAlertScreen.AlertType type;
+		public bool hasCancel;
+
+		public GenericAlertInfo(string title, string message, GenericAlertScreen.AlertType type, bool hasCancel)
+		{
+			this.title = title;
+			this.message = message;
+			this.type = type;
+			this.hasCancel = hasCancel;
+		}
+	}
+
+	/// <summary>
+	/// Alert on the Modal layer. Confirm or cancel reports the choice once through onSelection,
+	/// whose handlers are then dropped, and closes the alert.
+	/// </summary>
+	public class GenericAlertScreen : View
+	{
+		private const string BUNDLE = "_Common";
+
+		public enum CannedMessage
+		{
+			EXTERNAL_LINK,
+			NETWORK_UNAVAILABLE
+		}
+
+		public enum AlertType
+		{
+			GENERAL
+		}
+
+		public static UEventHandler<object, bool> onSelection = new UEventHandler<object, bool>();
+
+		[SerializeField]
+		private TextMeshProUGUI title = null;
+		[SerializeField]
+		private TextMeshProUGUI message = null;
+		[SerializeField]
+		private UButton confirmButton = null;
+		[SerializeField]
+		private UButton cancelButton = null;
+
+		/// <summary>
+		/// Leaving the game asks for a choice; the network alert only informs.
+		/// </summary>
+		public static void Pop(CannedMessage cannedMessage)
+		{
+			string id = cannedMessage == CannedMessage.EXTERNAL_LINK ? "LeavingApp" : "NetworkUnavailable";
+			Pop(LocalizationManager.GetText(BUNDLE, id + "Title"), LocalizationManager.GetText(BUNDLE, id + "Desc"), AlertType.GENERAL, cannedMessage == CannedMessage.EXTERNAL_LINK);
+		}
+
+		public static void Pop(string title, string message, AlertType type, bool hasCancel)
+		{
+			UIManager.ShowView<GenericAlertScreen>(ViewLayers.Modal, new GenericAlertInfo(title, message, type, hasCancel));
+		}
+
+		public override void Init(IViewInfo viewInfo)
+		{
+			base.Init(viewInfo);
+
+			GenericAlertInfo info = viewInfo as GenericAlertInfo;
+			title.text = info.title;
+			message.text = info.message;
+			cancelButton.gameObject.SetActive(info.hasCancel);
+
+			confirmButton.onClick.AddListener(() => { Select(true); });
+			cancelButton.onClick.AddListener(() => { Select(false); });
+		}
+
+		private void Select(bool hasConfirmed)
+		{
+			onSelection.Invoke(this, hasConfirmed);
+			onSelection.Clear();
+			UIManager.CloseView(this);
+		}
+	}
+}

@@ -1,0 +1,101 @@
+using System.Collections.Generic;
+using Framework.Camera;
+using Framework.ProceduralGeneration;
+using Framework.ProceduralGeneration.Modifiers;
+using Framework.ViewPort2D;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Core
+{
+	public class GeometryTests : EngineTest
+	{
+		private static Mesh Triangle()
+		{
+			Mesh mesh = new Mesh();
+			mesh.vertices = new[] { new Vector3(0, 0, 1), new Vector3(2, 2, 0), new Vector3(0, 1, 0) };
+			mesh.triangles = new[] { 0, 1, 2 };
+			mesh.uv = new Vector2[3];
+			return mesh;
+		}
+
+		private static void Near(Vector3 expected, Vector3 actual)
+		{
+			Assert.True((expected - actual).magnitude < 1e-4f, "expected " + expected + " got " + actual);
+		}
+
+		/// <summary>J15: the stack runs its enabled modifiers in order on the base mesh: Bend turns each vertex by Angle x its height, then Twist by Angle x Distance x |coordinate|.</summary>
+		[Fact]
+		public void ModifierStackBendsThenTwistsTheMesh()
+		{
+			GameObject go = new GameObject("stack");
+			go.AddComponent<MeshFilter>();
+			go.AddComponent<MeshRenderer>();
+			ModifierStack stack = go.AddComponent<ModifierStack>();
+			Bend bend = go.AddComponent<Bend>();
+			bend.Angle = 45;
+			bend.Axis = Axis.Z;
+			Twist twist = go.AddComponent<Twist>();
+			twist.Angle = 30;
+			twist.Distance = 1;
+			twist.Axis = Axis.Y;
+			twist.Enable = true;
+			stack.BaseMesh = Triangle();
+			stack.Modifiers = new List<Modifier> { bend, twist };
+
+			stack.ComputeStack();
+
+			Vector3[] result = go.GetComponent<MeshFilter>().sharedMesh.vertices;
+			Vector3 bent = Quaternion.Euler(0, 0, 90) * new Vector3(2, 2, 0);
+			Near(new Vector3(0, 0, 1), result[0]);
+			Near(Quaternion.Euler(0, 30 * Mathf.Abs(bent.y), 0) * bent, result[1]);
+			Vector3 bent2 = Quaternion.Euler(0, 0, 45) * new Vector3(0, 1, 0);
+			Near(Quaternion.Euler(0, 30 * Mathf.Abs(bent2.y), 0) * bent2, result[2]);
+		}
+
+		/// <summary>J15: children sharing a material are merged into one mesh under CombinerRoot and hidden.</summary>
+		[Fact]
+		public void MeshCombinerMergesChildrenPerMaterial()
+		{
+			Material material = new Material { name = "rock" };
+			GameObject target = new GameObject("target");
+			MeshRenderer[] parts = new MeshRenderer[2];
+			for (int i = 0; i < 2; i++)
+			{
+				GameObject part = new GameObject("part" + i);
+				part.transform.parent = target.transform;
+				part.transform.localPosition = new Vector3(3 * i, 0, 0);
+				part.AddComponent<MeshFilter>().sharedMesh = Triangle();
+				parts[i] = part.AddComponent<MeshRenderer>();
+				parts[i].sharedMaterial = material;
+			}
+
+			Transform root = MeshCombiner.CombineChildren(target.transform);
+
+			Mesh combined = root.Find("Combined_rock").GetComponent<MeshFilter>().sharedMesh;
+			Assert.Equal(6, combined.vertexCount);
+			Near(new Vector3(5, 2, 0), combined.vertices[4]);
+			Assert.False(parts[0].enabled || parts[1].enabled);
+		}
+
+		/// <summary>J16: curve segments are sampled Resolution times each from t = 0, in Bernstein form; PointsClosed repeats the first segment.</summary>
+		[Fact]
+		public void BezierCurveSamplesItsSegments()
+		{
+			BezierCurve curve = ScriptableObject.CreateInstance<BezierCurve>();
+			curve.Resolution = 4;
+			Bezier first = curve.BezierList[0];
+
+			Vector3[] points = curve.Points;
+
+			Assert.Equal(8, points.Length);
+			Near(first.p0.Vector, points[0]);
+			Vector3 p1 = first.hp0.Vector, p2 = first.hp1.Vector;
+			p1.z = first.p0.Vector.z;
+			p2.z = first.p1.Vector.z;
+			Near(first.p0.Vector / 8 + p1 * 3 / 8 + p2 * 3 / 8 + first.p1.Vector / 8, points[2]);
+			Assert.Equal(12, curve.PointsClosed.Length);
+			Near(curve.BezierList[1].p0.Vector, points[4]);
+		}
+	}
+}

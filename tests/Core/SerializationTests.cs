@@ -1,0 +1,53 @@
+using System.Collections.Generic;
+using Framework.AssetBundle;
+using Framework.Serialization.CTOF;
+using Framework.Serialization.JSon;
+using IXSARIA;
+using Xunit;
+
+namespace Game.Tests.Core
+{
+	public class SerializationTests : EngineTest
+	{
+		/// <summary>J9: a game data class goes to JSON and back through JSonManager.</summary>
+		[Fact]
+		public void JSonManagerRoundTripsGameData()
+		{
+			ChapterProgressionData chapter = new ChapterProgressionData { ID = "c2", IsLocked = true };
+			chapter.missions.Add(new MissionProgressionData { ID = "m4", Attemps = 3, IsCompleted = true });
+
+			ChapterProgressionData back = JSonManager.ToObject<ChapterProgressionData>(JSonManager.ToJSon(chapter));
+
+			Assert.Equal("c2", back.ID);
+			Assert.True(back.IsLocked);
+			Assert.Equal(3, back.missions[0].Attemps);
+			Assert.True(back.missions[0].IsCompleted);
+		}
+
+		/// <summary>The reader takes comments and single quotes and skips members the class lacks, as server answers need.</summary>
+		[Fact]
+		public void JSonManagerReadsLenientJson()
+		{
+			AssetBundleDatabase.AssetBundleURL url = JSonManager.ToObject<AssetBundleDatabase.AssetBundleURL>(
+				"{ /* answer */ 'errorCode': 0, 'url': 'http://127.0.0.1/b', 'size': 12 }");
+
+			Assert.Equal("http://127.0.0.1/b", url.url);
+			Assert.Equal("c", (string)JSonManager.ToData("{'a': 'c'}")["a"]);
+		}
+
+		/// <summary>J9: an object's fields go to CTOF text and back.</summary>
+		[Fact]
+		public void CtofRoundTripsAnObject()
+		{
+			MissionProgressionData mission = new MissionProgressionData { ID = "m7", Attemps = 2, IsLocked = true };
+
+			string text = new CTOF(mission).ToString();
+			MissionProgressionData back = (MissionProgressionData)new CTOF(text).Root[0];
+
+			Assert.Equal("m7", back.ID);
+			Assert.Equal(2, back.Attemps);
+			Assert.True(back.IsLocked);
+			Assert.False(back.IsCompleted);
+		}
+	}
+}

@@ -1,0 +1,227 @@
+using System;
+using Framework.Camera;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Rig
+{
+	public class CameraRigTests : EngineTest
+	{
+		private GameObject rig;
+		private CameraBehaviour behaviour;
+		private UnityEngine.Camera camera;
+
+		/// <summary>
+		/// A camera object whose CameraBehaviour wakes (and jump-cuts to its default context) only
+		/// once setup has filled the context, as a scene load would.
+		/// </summary>
+		private CameraContext Rig(Vector3 start)
+		{
+			rig = new GameObject("Rig");
+			rig.SetActive(false);
+			rig.transform.position = start;
+			camera = rig.AddComponent<UnityEngine.Camera>();
+			behaviour = rig.AddComponent<CameraBehaviour>();
+			return behaviour.defaultContext;
+		}
+
+		private void Wake()
+		{
+			rig.SetActive(true);
+		}
+
+		private CameraValueTarget Value(Vector3 v)
+		{
+			var target = rig.AddComponent<CameraValueTarget>();
+			target.value = v;
+			return target;
+		}
+
+		private CameraFixedPositioner At(CameraTarget target)
+		{
+			var positioner = rig.AddComponent<CameraFixedPositioner>();
+			positioner.target = target;
+			return positioner;
+		}
+
+		private CameraFixedFieldOfView Fov(float fov)
+		{
+			var modifier = rig.AddComponent<CameraFixedFieldOfView>();
+			modifier.fieldOfView = fov;
+			return modifier;
+		}
+
+		private static void Near(Vector3 expected, Vector3 actual, float tolerance = 1e-3f)
+		{
+			Assert.True(Vector3.Distance(expected, actual) < tolerance, "expected " + expected + " got " + actual);
+		}
+
+		private static float Angle(Quaternion a, Quaternion b)
+		{
+			float dot = Math.Abs(a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w);
+			return 2f * (float)Math.Acos(Math.Min(1f, dot)) * Mathf.Rad2Deg;
+		}
+
+		[Fact]
+		public void ContextChainPlacesTheCameraThenDampsAndRecoilsFrameByFrame()
+		{
+			CameraContext context = Rig(Vector3.zero);
+			CameraValueTarget subject = Value(Vector3.zero);
+			var eye = rig.AddComponent<CameraOffsetTarget>();
+			eye.target = subject;
+			eye.offset = new Vector3(0, 2, -10);
+			context.positioner = At(eye);
+			var lookAt = rig.AddComponent<CameraLookAtOrienter>();
+			lookAt.target = subject;
+			context.orienter = lookAt;
+			var banker = rig.AddComponent<CameraValueBanker>();
+			banker.angle = 15;
+			context.banker = banker;
+			context.fieldOfView = Fov(50);
+			var recoil = rig.AddComponent<CameraRecoilShaker>();
+			recoil.time = 1;
+			context.shaker = recoil;
+			var damper = rig.AddComponent<CameraLerpDamper>();
+			context.positionDamper = damper;
+			Wake();
+
+			// Waking jumps straight to the pose, rolled by the banker.
+			Near(new Vector3(0, 2, -10), rig.transform.position);
+			Near(new Vector3(0, -2, 10).normalized, rig.transform.forward);
+			Assert.Equal(15f, rig.transform.eulerAngles.z, 2);
+			Assert.Equal(50f, camera.fieldOfView);
+
+			// Lerp damper strength 5 over 0.1 s covers half of the way.
+			subject.value = new Vector3(10, 0, 0);
+			EngineLoop.Frame(0.1f);
+			Near(new Vector3(5, 2, -10), rig.transform.position);
+
+			// A recoil pushes the camera back against its view while it runs, then it settles.
+			recoil.Push();
+			Vector3 goal = new Vector3(10, 2, -10);
+			Vector3 view = new Vector3(0, -2, 10).normalized;
+			bool pushed = false;
+			for (int i = 0; i < 12; i++)
+			{
+				Vector3 damped = Vector3.Lerp(rig.transform.position, goal, 0.5f);
+				EngineLoop.Frame(0.1f);
+				float along = Vector3.Dot(rig.transform.position - damped, view);
+				Assert.True(along <= 1e-4f, "frame " + i + " moved " + along);
+				pushed |= along < -0.01f;
+			}
+			Assert.True(pushed);
+			Frames(30, 0.1f);
+			Near(goal, rig.transform.position);
+		}
+
+		[Fact]
+		public void TransitionBlendsWithEaseInOutSineThenHandsOver()
+		{
+			CameraContext first = Rig(Vector3.zero);
+			first.positioner = At(Value(Vector3.zero));
+			Wake();
+			var second = new CameraContext { positioner = At(Value(new Vector3(0, 0, -20))), fieldOfView = Fov(30) };
+
+			behaviour.Transition(second, 1f);
+			EngineLoop.Frame(0.25f);
+			// easeInOutSine(0.25) = 0.5 (1 - cos(pi / 4)) = 0.1464
+			Assert.Equal(-2.929f, rig.transform.position.z, 2);
+			Assert.Equal(60f - 30f * 0.1464f, camera.fieldOfView, 1);
+			Assert.True(behaviour.IsInTransition);
+			EngineLoop.Frame(0.25f);
+			Assert.Equal(-10f, rig.transform.position.z, 3);
+			EngineLoop.Frame(0.5f);
+			Assert.Equal(-20f, rig.transform.position.z, 3);
+			Assert.False(behaviour.IsInTransition);
+			Assert.Same(first, behaviour.PreviousContext);
+
+			// A zero time cuts at once.
+			behaviour.Transition(first, 0f);
+			Near(Vector3.zero, rig.transform.position);
+		}
+
+		[Fact]
+		public void AdditiveLayerAddsOnceEachFrameAndFadesOut()
+		{
+			CameraContext context = Rig(Vector3.zero);
+			context.positioner = At(Value(new Vector3(0, 0, 5)));
+			Wake();
+			var layer = new CameraContext { positioner = At(Value(new Vector3(0, 1, 0))), fieldOfView = Fov(10) };
+
+			behaviour.AdditiveTransition(layer, 0f);
+			EngineLoop.Frame(0.1f);
+			Near(new Vector3(0, 1, 5), rig.transform.position);
+			Assert.Equal(70f, camera.fieldOfView, 3);
+			// The last frame's offset is taken off before it is added again: no pile-up.
+			EngineLoop.Frame(0.1f);
+			Assert.Equal(70f, camera.fieldOfView, 3);
+
+			behaviour.RemoveAdditive(0.5f);
+			EngineLoop.Frame(0.25f);
+			Assert.Equal(65f, camera.fieldOfView, 2);
+			Near(new Vector3(0, 0.5f, 5), rig.transform.position);
+			EngineLoop.Frame(0.3f);
+			Assert.Equal(60f, camera.fieldOfView, 3);
+			Near(new Vector3(0, 0, 5), rig.transform.position);
+			Assert.Null(behaviour.AdditiveContext);
+		}
+
+		[Fact]
+		public void PoseWithNaNIsDroppedAndTheCameraKeepsItsLastPose()
+		{
+			CameraContext context = Rig(new Vector3(1, 2, 3));
+			// An empty multi target averages nothing: its position is NaN.
+			context.positioner = At(rig.AddComponent<CameraMultiTarget>());
+			Wake();
+			Frames(3);
+			Near(new Vector3(1, 2, 3), rig.transform.position);
+		}
+
+		[Theory]
+		[InlineData(0f)]
+		[InlineData(0.25f)]
+		[InlineData(1f)]
+		public void MergeBlendsAndRemoveUndoesAdd(float weight)
+		{
+			var a = new CameraTransform(60f, new Vector3(1, 2, 3), Quaternion.Euler(10, 20, 0));
+			var b = new CameraTransform(40f, new Vector3(5, 2, -1), Quaternion.Euler(0, 80, 30));
+
+			CameraTransform merged = CameraTransform.Merge(a, b, weight);
+			Assert.Equal(60f - 20f * weight, merged.fieldOfView, 3);
+			Near(Vector3.Lerp(a.position, b.position, weight), merged.position);
+
+			CameraTransform back = CameraTransform.Remove(CameraTransform.Add(a, b, weight), b, weight);
+			Assert.Equal(a.fieldOfView, back.fieldOfView, 3);
+			Near(a.position, back.position);
+			Assert.True(Angle(a.rotation, back.rotation) < 0.01f);
+		}
+
+		[Theory]
+		[InlineData(typeof(CameraLerpDamper))]
+		[InlineData(typeof(CameraSlerpDamper))]
+		[InlineData(typeof(CameraSmoothDamper))]
+		[InlineData(typeof(CameraAxisSmoothDamper))]
+		public void DampersConvergeOnTheirGoal(Type type)
+		{
+			var go = new GameObject("Dampers");
+			var forPosition = (CameraDamper)go.AddComponent(type);
+			var forRotation = (CameraDamper)go.AddComponent(type);
+			if (forPosition is CameraSmoothDamper)
+			{
+				((CameraSmoothDamper)forPosition).reachTime = 0.3f;
+				((CameraSmoothDamper)forRotation).reachTime = 0.3f;
+			}
+			Vector3 position = Vector3.zero;
+			Quaternion rotation = Quaternion.identity;
+			Vector3 goal = new Vector3(10, -4, 2);
+			Quaternion turn = Quaternion.Euler(30, 60, 10);
+			for (int i = 0; i < 120; i++)
+			{
+				position = forPosition.Process(position, goal, 1f / 30f);
+				rotation = forRotation.Process(rotation, turn, 1f / 30f);
+			}
+			Near(goal, position, 0.05f);
+			Assert.True(Angle(rotation, turn) < 0.5f);
+		}
+	}
+}

@@ -1,0 +1,143 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Framework;
+using Framework.Core;
+using Framework.UI;
+using Game.Tests.Run;
+using GridBasedRunner;
+using IXSARIA;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Progress
+{
+	/// <summary>
+	/// Rewards, level-ups and challenges in the shared booted game, with their views.
+	/// </summary>
+	[Xunit.Collection(BootedGame.Name)]
+	public class ProgressGameTests
+	{
+		private readonly BootedGame game;
+
+		public ProgressGameTests(BootedGame game)
+		{
+			this.game = game;
+			Settle(game);
+		}
+
+		/// <summary>Lets the boot's splash and transitions end, then closes every view.</summary>
+		internal static void Settle(BootedGame game)
+		{
+			game.Frames(3);
+			Assert.True(game.FramesUntil(() => UIManager.GetInstance<SplashScreen>() == null && UIManager.GetInstance<LoadingScreen>() == null && !UIManager.Transitioning));
+			game.CloseAll<IView>();
+			game.Frames(2);
+			game.CloseAll<IView>();
+		}
+
+		private static UserManager User { get { return Manager<UserManager>.Instance; } }
+
+		private static List<string> Saved(string key)
+		{
+			return Preference.ActiveProfile.HasKey(key) ? Preference.ActiveProfile.GetValue<List<string>>(key) : new List<string>();
+		}
+
+		/// <summary>J31: tokens given as XP that reach the level's requirement raise the level, show its reward and tell the analytics.</summary>
+		[Fact]
+		public void XpReachingTheLevelRequirementLevelsUpAndShowsTheReward()
+		{
+			int level = User.CurrentLevel;
+			Assert.False(User.MaxedUp);
+			int events = SwrveComponent.Instance.SDK.NamedEvents.Count;
+
+			User.GetXp(User.XpLevels[level].XpRequired - User.Xp - 1);
+			Assert.Equal(level, User.CurrentLevel);
+			User.GetXp(1);
+
+			Assert.Equal(level + 1, User.CurrentLevel);
+			Assert.True(game.FramesUntil(() => UIManager.GetInstance<LevelUpScreen>() != null), "no level-up screen");
+			var sent = SwrveComponent.Instance.SDK.NamedEvents.Skip(events).Single(e => e.Name == "level_up");
+			Assert.Equal((level + 1).ToString(), sent.Payload["level"]);
+			game.CloseAll<LevelUpScreen>();
+		}
+
+		/// <summary>J32: every pending reward is given at the next chance, one after the other; each waits until its blind bags are closed.</summary>
+		[Fact]
+		public void PendingRewardsAreAllGivenAtTheNextChance()
+		{
+			Reward mission = Manager<RewardManager>.Instance.rewardList.OfType<MissionReward>().First();
+			Reward level = Resources.Load<LevelReward>("Progress/Rewards/Level4");
+			User.AddPendingReward(mission);
+			User.AddPendingReward(level);
+			Preference.Save();
+			bool done = false;
+			new GameObject("host").AddComponent<CoroutineComponent>().StartCoroutine(Give(() => done = true));
+
+			int bags = 0;
+			int levelUps = 0;
+			for (int i = 0; i < 10 && !done; i++)
+			{
+				Assert.True(game.FramesUntil(() => done || UIManager.GetInstance<BlindBag>() != null || UIManager.GetInstance<LevelUpScreen>() != null), "the rewards stopped");
+				if (UIManager.GetInstance<LevelUpScreen>() != null)
+				{
+					levelUps++;
+					Assert.True(game.FramesUntil(() => !UIManager.Transitioning));
+					game.Frames(2);
+					Assert.True(EngineLoop.Click(UIManager.GetInstance<LevelUpScreen>().transform.Find("Claim").gameObject));
+					Assert.True(game.FramesUntil(() => UIManager.GetInstance<BlindBag>() != null), "the level reward gave no bag");
+					Assert.False(done);
+				}
+				if (UIManager.GetInstance<BlindBag>() != null)
+				{
+					bags++;
+					UIManager.CloseView(UIManager.GetInstance<BlindBag>());
+					game.Frames(2);
+				}
+			}
+			Assert.True(done);
+			Assert.Equal(1, levelUps);
+			Assert.True(bags >= 2);
+			Assert.DoesNotContain(mission.Id.ToString(), Saved("PendingRewards"));
+			Assert.DoesNotContain(level.Id.ToString(), Saved("PendingRewards"));
+		}
+
+		private static IEnumerator Give(System.Action done)
+		{
+			yield return User.GivePendingRewards();
+			done();
+		}
+
+		/// <summary>J34: a run counts the challenge's events; reaching the objective completes it, and the end of the run gives its blind bag and starts the next challenge.</summary>
+		[Fact]
+		public void ChallengeProgressesInARunAndCompletesWithABlindBag()
+		{
+			if (!FtueManager.Instance.IsNavTutoShowed)
+			{
+				FtueManager.Instance.IsNavTutoShowed = true;
+			}
+			ChallengeManager challenges = Manager<ChallengeManager>.Instance;
+			GamePlayChalenge collect = challenges.CurrentActiveChallenges.OfType<GamePlayChalenge>().Single(c => c.challengeType == Challenge.ChallengeType.Collect);
+			collect.SetProgress(collect.Objective - 2);
+			int pendingBags = Saved("PendingBlindBags").Count;
+			try
+			{
+				RunDriver.StartRun(game, "Run/Plain");
+				RunDriver.RunPastStart(game);
+				RunDriver.PlaceAhead<Token>("Token", 3);
+				RunDriver.PlaceAhead<Token>("Token", 6);
+				Assert.True(game.FramesUntil(() => collect.Progress == collect.Objective - 1, 100));
+				Assert.False(collect.IsComplete);
+				Assert.True(game.FramesUntil(() => collect.IsComplete, 100));
+			}
+			finally
+			{
+				RunDriver.EndRun(game);
+			}
+			Assert.DoesNotContain(collect, challenges.CurrentActiveChallenges);
+			Assert.Equal(2, challenges.CurrentActiveChallenges.Count);
+			Assert.Equal(pendingBags + 1, Saved("PendingBlindBags").Count);
+			Assert.Contains(collect.guid, Preference.ActiveProfile.GetValue<List<SerializableGuid>>("ChallengesComplete"));
+		}
+	}
+}

@@ -1,0 +1,253 @@
+using System;
+using Framework.UI;
+using GridBasedRunner;
+using IXSARIA;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Run
+{
+	/// <summary>
+	/// Heroes in a run (J24-J28): abilities on tap, powers from the gauge, hero switching,
+	/// missiles on the grid, and the boss fight.
+	/// </summary>
+	[Collection(BootedGame.Name)]
+	public class HeroTests : IDisposable
+	{
+		private const string Plain = "Run/Plain";
+		private readonly BootedGame game;
+
+		public HeroTests(BootedGame game)
+		{
+			this.game = game;
+		}
+
+		public void Dispose()
+		{
+			RunDriver.EndRun(game);
+		}
+
+		/// <summary>Runs until the current ability's cooldown is full, as the player waits for it.</summary>
+		private void WaitForAbility(Hero hero)
+		{
+			Assert.True(game.FramesUntil(() => hero.CurrentAbility.Cooldown.PercentReady >= 1f, 400), "the ability never recharged");
+		}
+
+		private GameManager StartWith(string heroAsset)
+		{
+			GameManager gm = RunDriver.StartRun(game, Plain);
+			Resources.Load<Hero>("Heroes/" + heroAsset).Activate();
+			RunDriver.RunPastStart(game);
+			return gm;
+		}
+
+		[Fact]
+		public void TappingThrowsTheBatarangWhichClearsTheObstacleAheadAndItsCell()
+		{
+			StartWith("Batman");
+			Runner runner = Runner.Instance;
+			Hero batman = runner.CurrentHero;
+			WaitForAbility(batman);
+			Obstacle wall = RunDriver.PlaceAhead<Obstacle>("Wall", 6);
+			SplineCoordinate cell = wall.GetComponent<SplineCoordinate>();
+
+			EngineLoop.PressKey(KeyCode.Space);
+			game.Frames(2);
+			Assert.True(batman.CurrentAbility.IsInUse);
+			Assert.Equal(0f, batman.CurrentAbility.Cooldown.PercentReady);
+			Assert.True(game.FramesUntil(() => wall == null, 30), "the batarang missed the wall");
+			Assert.Null(cell.pattern.GetGpiAtCoord(new IntVector3(cell.Binormal, cell.Height, cell.Distance)));
+
+			game.Frames(20);
+			Assert.False(batman.CurrentAbility.IsInUse);
+			EngineLoop.PressKey(KeyCode.Space);
+			game.Frames(2);
+			Assert.False(batman.CurrentAbility.IsInUse);
+			Assert.True(batman.IsAlive);
+		}
+
+		[Fact]
+		public void SupermansAttractorPullsTheTokensAroundIntoTheRunner()
+		{
+			GameManager gm = StartWith("Superman");
+			Runner runner = Runner.Instance;
+			WaitForAbility(runner.CurrentHero);
+			Token token = RunDriver.PlaceAhead<Token>("Token", 5, runner.Coord.X == 0 ? 2 : 0);
+
+			EngineLoop.PressKey(KeyCode.Space);
+			game.Frames(2);
+			Assert.NotNull(token.GetComponent<Attractor>());
+			Assert.True(game.FramesUntil(() => token == null, 30), "the token was never pulled in");
+			Assert.Equal(1, gm.CurrentMission.Tokens);
+		}
+
+		[Fact]
+		public void WonderWomansAbilityChargesTheTeamPowerGauge()
+		{
+			GameManager gm = StartWith("WonderWoman");
+			WaitForAbility(Runner.Instance.CurrentHero);
+
+			EngineLoop.PressKey(KeyCode.Space);
+			game.Frames(2);
+
+			Assert.Equal(10, gm.CurrentPower);
+		}
+
+		[Fact]
+		public void CyborgsLockedScanWorksOnlyOnceUnlockedAndThenShutsTheLaserAhead()
+		{
+			StartWith("Cyborg");
+			Runner runner = Runner.Instance;
+			Hero cyborg = runner.CurrentHero;
+			WaitForAbility(cyborg);
+			EngineLoop.PressKey(KeyCode.Space);
+			game.Frames(2);
+			Assert.False(cyborg.CurrentAbility.IsInUse);
+
+			UserManager.Instance.AddTemporaryUnlocked(cyborg.CurrentAbility);
+			LaserObstacle laser = RunDriver.PlaceAhead<LaserObstacle>("Laser", 8);
+			EngineLoop.PressKey(KeyCode.Space);
+			Assert.True(game.FramesUntil(() => !laser.LaserOn, 30), "the laser stayed on");
+			RunDriver.RunCells(game, 10);
+			UserManager.Instance.TemporaryUnlockedObjects.Remove(cyborg.CurrentAbility);
+
+			Assert.True(cyborg.IsAlive);
+			Assert.False(laser.LaserVisual.activeSelf);
+		}
+
+		[Fact]
+		public void AFullGaugeLetsSupermanFlyForTheDurationThenLandWithoutFiringOn()
+		{
+			GameManager gm = StartWith("Superman");
+			Runner runner = Runner.Instance;
+			Hero superman = runner.CurrentHero;
+			gm.CurrentPower = gm.MaxPower;
+
+			// What the HUD's power button does once the gauge is full.
+			superman.UsePower(true);
+			game.Frames(2);
+			Assert.True(runner.IsFlyModeOn);
+			Assert.Equal(15, runner.Coord.Y);
+			Assert.True(superman.HasPowerActive);
+			Assert.True(game.FramesUntil(() => UnityEngine.Object.FindObjectsOfType<Missile>().Length > 1, 60), "no missile was fired");
+
+			Assert.True(game.FramesUntil(() => !superman.HasPowerActive, 200), "the flight never ended");
+			Assert.False(runner.IsFlyModeOn);
+			Assert.Equal(0, runner.Coord.Y);
+			Assert.True(superman.ActivatePower.IsInUse);
+			game.Frames(120);
+			Assert.Empty(UnityEngine.Object.FindObjectsOfType<Missile>());
+		}
+
+		[Fact]
+		public void LeagueFuryMakesTheRunnerAnInvincibleFlyingFuryForItsDuration()
+		{
+			StartWith("Batman");
+			Runner runner = Runner.Instance;
+			Hero batman = runner.CurrentHero;
+			GameObject visual = batman.CurrentCostume.VisualInstance;
+
+			batman.UseLeagueFury();
+			game.Frames(2);
+			Assert.True(runner.IsInvincible);
+			Assert.True(runner.IsFlyModeOn);
+			Assert.False(visual.activeSelf);
+			RunDriver.PlaceAhead<Obstacle>("Wall", 2);
+			RunDriver.RunCells(game, 3);
+			Assert.True(batman.IsAlive);
+
+			Assert.True(game.FramesUntil(() => !batman.HasPowerActive, 300), "the fury never ended");
+			Assert.False(runner.IsInvincible);
+			Assert.True(visual.activeSelf);
+		}
+
+		[Fact]
+		public void SwitchingHeroesPutsTheNewCostumeUnderTheRunner()
+		{
+			GameManager gm = RunDriver.StartRun(game, Plain);
+			Runner runner = Runner.Instance;
+			GameObject before = gm.Team[0].CurrentCostume.VisualInstance;
+
+			gm.Team[2].Activate();
+			game.Frames(2);
+
+			Assert.Same(gm.Team[2], runner.CurrentHero);
+			Assert.Same(runner.VisualTransform, gm.Team[2].CurrentCostume.VisualInstance.transform.parent);
+			Assert.NotNull(gm.Team[2].CurrentCostume.animator);
+			Assert.Null(before.transform.parent);
+			Assert.Equal("Superhero_Landing", CurrentState(gm.Team[2].CurrentCostume.animator));
+		}
+
+		private static string CurrentState(Animator animator)
+		{
+			foreach (string state in new[] { "Superhero_Landing", "RunCycle", "Idle_Standing" })
+			{
+				if (animator.GetCurrentAnimatorStateInfo(0).IsName(state))
+					return state;
+			}
+			return "";
+		}
+
+		[Fact]
+		public void ACoinMissileDropsCoinsAlongItsWay()
+		{
+			GameManager gm = StartWith("Batman");
+			Runner runner = Runner.Instance;
+			int before = UnityEngine.Object.FindObjectsOfType<Token>().Length;
+
+			// As a flight power drops its coin pattern.
+			UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Missiles/CoinDrop"), runner.transform.position, Quaternion.identity);
+			game.Frames(20);
+
+			// The runner behind the missile picks some of them up.
+			Assert.True(UnityEngine.Object.FindObjectsOfType<Token>().Length - before + gm.CurrentMission.Tokens > 3);
+		}
+
+		[Fact]
+		public void LobosBulletHitsTheRunnerItReaches()
+		{
+			GameManager gm = StartWith("Batman");
+			Runner runner = Runner.Instance;
+			Missile bullet = UnityEngine.Object.Instantiate(Resources.Load<Missile>("Missiles/LoboBullet"));
+			bullet.CurrentModule = runner.CurrentModule;
+			bullet.Coord = runner.Coord + new IntVector3(0, 0, 6);
+
+			Assert.True(game.FramesUntil(() => !gm.Team[0].IsAlive, 40), "the bullet never hit");
+			Assert.Same(gm.Team[1], runner.CurrentHero);
+		}
+
+		/// <summary>
+		/// A boss mission: the boss runs ahead, at the end of the distance the fight starts, and
+		/// the quick-time targets hit it down (tapped) or let it flee (missed).
+		/// </summary>
+		[Theory]
+		[InlineData(true)]
+		[InlineData(false)]
+		public void TheBossFightIsWonByTappingTheTargetsAndLostByMissingThem(bool tap)
+		{
+			GameManager gm = RunDriver.StartRun(game, "Run/Boss");
+			Boss boss = gm.CurrentMission.BossIstance;
+			Assert.Same(boss, Boss.CurrentBoss);
+			Assert.True(boss.speed.Target > 0);
+
+			Assert.True(game.FramesUntil(() => boss.BossFightStarted, 400), "the fight never started");
+			Assert.False(Runner.Instance.IsRunning);
+			Assert.True(game.FramesUntil(() => BossQuickTimeEvent.Instance != null, 10));
+			BossQuickTimeEvent.Instance.BadTargetChance = 0;
+
+			Assert.True(game.FramesUntil(() =>
+			{
+				foreach (QuickTimeEventButton target in UnityEngine.Object.FindObjectsOfType<QuickTimeEventButton>())
+				{
+					if (tap && target.interactable && !target.isBad)
+						EngineLoop.Click(target.gameObject);
+				}
+				return BossFight.Instance == null;
+			}, 600), "the fight never ended");
+
+			Assert.Equal(tap, gm.CurrentMission.IsCompleted);
+			Assert.Equal(tap, boss.Life <= 0);
+			game.CloseAll<IView>();
+		}
+	}
+}

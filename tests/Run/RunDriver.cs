@@ -1,0 +1,97 @@
+using Framework.Core;
+using Framework.UI;
+using GridBasedRunner;
+using IXSARIA;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests.Run
+{
+	/// <summary>
+	/// Starts a mission of the shipped chapter in the shared booted game the way the mission card
+	/// does (GameManager.LoadGame), and ends it the way the result screens do (StopGame, then the
+	/// empty scene).
+	/// </summary>
+	internal static class RunDriver
+	{
+		public static GameManager StartRun(BootedGame game, string mission, bool running = true)
+		{
+			Assert.True(game.FramesUntil(() => GameManager.Instance != null && FtueManager.Instance != null), "the game never booted");
+			FtueManager.Instance.forceTutoStep = true;
+			FtueManager.Instance.forcedStep = EFtueStep.DONE;
+			FtueManager.Instance.Init();
+			FtueManager.Instance.forceTutoStep = false;
+
+			GameManager gm = GameManager.Instance;
+			gm.CurrentChapter = Resources.Load<Chapter>("Level/Chapter1");
+			gm.CurrentMission = Resources.Load<Mission>(mission);
+			gm.UseGodMode = false;
+			gm.LoadGame();
+			Assert.True(game.FramesUntil(() => GameManager.gameIsReady && Runner.Instance != null), "the run never started");
+			game.Frames(2);
+			if (running)
+			{
+				gm.IntroCompleted();
+				game.Frames(2);
+			}
+			return gm;
+		}
+
+		public static void EndRun(BootedGame game)
+		{
+			if (Runner.Instance != null)
+			{
+				GameManager.Instance.StopGame();
+			}
+			game.CloseAll<IView>();
+			TimeManager.SetTarget(1f, 0f);
+			SceneManager.LoadScene("EmptyScene");
+			game.Frames(2);
+		}
+
+		/// <summary>
+		/// Puts a copy of a track item in the runner's lane, cells ahead of it, as a pattern holds
+		/// it.
+		/// </summary>
+		public static T PlaceAhead<T>(string item, int cells, int lane = -1, int height = 0) where T : Component
+		{
+			Runner runner = Runner.Instance;
+			Pattern pattern = runner.CurrentModule.Pattern;
+			int distance = runner.Coord.Z + cells;
+			if (distance >= pattern.Length)
+			{
+				distance -= pattern.Length;
+				pattern = runner.CurrentModule.Next.Pattern;
+			}
+			GameObject go = Object.Instantiate(Resources.Load<GameObject>("Level/Items/" + item));
+			SplineCoordinate cell = go.AddComponent<SplineCoordinate>();
+			cell.Binormal = lane < 0 ? runner.Coord.X : lane;
+			cell.Height = height;
+			cell.Distance = distance;
+			go.transform.parent = pattern.transform;
+			pattern.MoveToSplineCoordinates();
+			return go.GetComponent<T>();
+		}
+
+		/// <summary>
+		/// Runs on past the start of the track, where items clear themselves away.
+		/// </summary>
+		public static void RunPastStart(BootedGame game)
+		{
+			Assert.True(game.FramesUntil(() => Runner.Instance.transform.position.z > 160, 400), "the runner never left the start");
+		}
+
+		/// <summary>Runs frames until the runner has entered the given number of cells.</summary>
+		public static void RunCells(BootedGame game, int cells)
+		{
+			Runner runner = Runner.Instance;
+			int passed = 0;
+			global::Framework.GenericEventHandler count = () => passed++;
+			runner.OnPassZ_Cell += count;
+			bool ran = game.FramesUntil(() => passed >= cells, 200);
+			runner.OnPassZ_Cell -= count;
+			Assert.True(ran, "the runner did not move on");
+		}
+	}
+}

@@ -1,0 +1,168 @@
+using Framework.UI;
+using GridBasedRunner;
+using IXSARIA;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using static Game.Tests.Screens.ScreenDriver;
+
+namespace Game.Tests.Screens
+{
+	[Collection(BootedGame.Name)]
+	public class HudTests : System.IDisposable
+	{
+		private readonly BootedGame game;
+
+		public HudTests(BootedGame game)
+		{
+			this.game = game;
+			Reset(game);
+		}
+
+		public void Dispose()
+		{
+			Reset(game);
+			Framework.Core.TimeManager.SetTarget(1f, 0f);
+			SceneManager.LoadScene("EmptyScene");
+			game.Frames(2);
+		}
+
+		/// <summary>Starts the chapter's first mission from the team screen's start button.</summary>
+		private T StartMission<T>(string mission = "Level/Missions/Travel") where T : IngameHudScreen
+		{
+			GameManager.Instance.CurrentChapter = Resources.Load<Chapter>("Level/Chapter1");
+			GameManager.Instance.CurrentMission = Resources.Load<Mission>(mission);
+			FtueManager.Instance.IsCustoTutoShowed = true;
+			Show<TeamSelectionScreen>(game, ViewLayers.Main);
+			Tap("StartButton");
+			T hud = WaitFor<T>(game);
+			Assert.True(game.FramesUntil(() => hud.missionObjectiveAnimator.gameObject.activeSelf, 600), "no objective intro");
+			return hud;
+		}
+
+		/// <summary>Taps the objective away and waits out the 3-2-1 countdown.</summary>
+		private void PlayIntro(IngameHudScreen hud)
+		{
+			GameObject prompt = hud.transform.Find("TapToContinue/TapPrompt").gameObject;
+			Assert.True(game.FramesUntil(() => prompt.activeSelf, 120), "the objective never asked for a tap");
+			Tap("TapToContinue");
+			Assert.True(Runner.Instance.IsRunning);
+			Assert.Equal("3", hud.transform.Find("Countdowns/IntroCountdown/Number").GetComponent<TMPro.TextMeshProUGUI>().text);
+			var panel = hud.transform.Find("Countdowns/IntroCountdown");
+			for (int i = 0; i < 8; i++) { game.Frames(15); System.Console.WriteLine("DBG " + panel.gameObject.activeInHierarchy + " " + panel.gameObject.activeSelf + " " + panel.Find("Number").GetComponent<TMPro.TextMeshProUGUI>().text + " t " + Time.unscaledTime + " ts " + Time.timeScale); }
+			Assert.True(game.FramesUntil(() => hud.transform.Find("Top/Pause").GetComponent<UButton>().interactable, 200), "the countdown never ended");
+		}
+
+		[Fact]
+		public void Hud_ObjectiveCountdownThenPauseAndResume()
+		{
+			IngameHudScreen hud = StartMission<IngameHudScreen>();
+			PlayIntro(hud);
+
+			Tap("Pause");
+			WaitFor<PauseScreen>(game);
+			Assert.True(GameManager.Instance.IsPaused);
+			Tap("Resume");
+			Assert.True(game.FramesUntil(() => !GameManager.Instance.IsPaused, 200));
+			Assert.True(Runner.Instance.IsRunning);
+		}
+
+		[Fact]
+		public void Hud_AFullPowerBarEnablesThePowerButton_AndASideButtonSwapsTheHero()
+		{
+			IngameHudScreen hud = StartMission<IngameHudScreen>();
+			PlayIntro(hud);
+			UButton power = hud.transform.Find("Bottom/HeroPower").GetComponent<UButton>();
+			Hero first = Runner.Instance.CurrentHero;
+			Hero left = GameManager.Instance.Team[1];
+
+			Assert.False(power.interactable);
+			GameManager.Instance.CurrentPower = GameManager.Instance.MaxPower;
+			Assert.True(game.FramesUntil(() => power.interactable, 200));
+
+			game.Frames(100);
+			Tap("LeftHeroButton");
+			Assert.Same(left, Runner.Instance.CurrentHero);
+			Assert.Same(first, hud.transform.Find("Left/LeftHeroButton").GetComponent<HeroButton>().DisplayedHero);
+		}
+
+		[Fact]
+		public void Hud_AFinishedMissionEndsOnTheResults()
+		{
+			IngameHudScreen hud = StartMission<IngameHudScreen>();
+			PlayIntro(hud);
+
+			IngameHudScreen.ForceMissionComplete();
+			MissionOverScreen over = WaitFor<MissionOverScreen>(game);
+			Assert.True(over.transform.Find("Complete").gameObject.activeSelf);
+			Tap("Continue");
+			WaitFor<MissionResultScreen>(game);
+		}
+
+		[Fact]
+		public void Hud_ALostBossMissionShowsTheNewspaperThenTheResults()
+		{
+			GameManager.Instance.CurrentChapter = Resources.Load<Chapter>("Level/Chapter1");
+			Mission boss = Resources.Load<Mission>("Level/Missions/Boss");
+			boss.IsCompleted = false;
+			GameManager.Instance.CurrentMission = boss;
+
+			GameManager.Instance.MissionFailed();
+			WaitFor<NewspaperScreen>(game);
+			Tap("NewspaperClose");
+
+			WaitFor<MissionResultScreen>(game);
+			Assert.True(game.FramesUntil(() => UIManager.GetInstance<NewspaperScreen>() == null));
+		}
+
+		[Fact]
+		public void Tutorial_ATrackPromptStopsTheRunUntilTheMatchingMove()
+		{
+			SetFtueStep(EFtueStep.STEP_1_2);
+			FtueHudScreen hud = StartMission<FtueHudScreen>();
+			Assert.False(hud.transform.Find("LeagueFuryHud").gameObject.activeSelf);
+			PlayIntro(hud);
+
+			GameObject trigger = new GameObject("JumpPrompt");
+			trigger.AddComponent<BoxCollider>();
+			FtueActionInfo prompt = trigger.AddComponent<FtueActionInfo>();
+			prompt.SetInfo(EFtueActionType.JUMP, "Jump", "Swipe up", null);
+			prompt.Collect();
+			Assert.False(Runner.Instance.IsRunning);
+			Assert.True(hud.transform.Find("ActionInfo/Hand_JUMP").gameObject.activeInHierarchy);
+
+			EngineLoop.PressKey(KeyCode.DownArrow);
+			game.Frames(2);
+			Assert.False(Runner.Instance.IsRunning);
+			EngineLoop.PressKey(KeyCode.UpArrow);
+			game.Frames(2);
+			Assert.True(Runner.Instance.IsRunning);
+			Assert.False(hud.transform.Find("ActionInfo").gameObject.activeSelf);
+			Object.Destroy(trigger);
+		}
+
+		[Fact]
+		public void NavigationTutorial_StepsThroughItsPages_AndIsSavedAsShown()
+		{
+			SetFtueStep(EFtueStep.STEP_1_3);
+			Framework.Core.Preference.ActiveProfile.SetValue("isNavTutoShowed", false);
+			FtueManager.Instance.Init();
+			Assert.False(FtueManager.Instance.IsNavTutoShowed);
+
+			FtueNavScreen nav = Show<FtueNavScreen>(game, ViewLayers.Prompt);
+			for (int page = 1; page <= 3; page++)
+			{
+				GameObject anim = nav.transform.Find("NavAnims/NavAnim" + page).gameObject;
+				Tap("NavTapToContinue");
+				Assert.True(anim.activeSelf);
+				game.Frames(35);
+				Tap("NavTapToContinue");
+				Assert.False(anim.activeSelf);
+			}
+
+			Assert.True(game.FramesUntil(() => UIManager.GetInstance<FtueNavScreen>() == null));
+			Assert.True(FtueManager.Instance.IsNavTutoShowed);
+			Assert.True(Framework.Core.Preference.ActiveProfile.GetValue<bool>("isNavTutoShowed"));
+		}
+	}
+}

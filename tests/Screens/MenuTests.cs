@@ -1,0 +1,155 @@
+using System.Collections.Generic;
+using Framework.UI;
+using GridBasedRunner;
+using IXSARIA;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using static Game.Tests.Screens.ScreenDriver;
+
+namespace Game.Tests.Screens
+{
+	[Collection(BootedGame.Name)]
+	public class MenuTests
+	{
+		private readonly BootedGame game;
+
+		public MenuTests(BootedGame game)
+		{
+			this.game = game;
+			Reset(game);
+		}
+
+		[Fact]
+		public void Splash_LeadsToTheChapters_AfterTheAgeGate_AndAChapterOpensItsMissions()
+		{
+			UserManager.Instance.AgeGateSawOnBoot = false;
+			Show<SplashScreen>(game, ViewLayers.Modal);
+			WaitFor<AgeGateScreen>(game);
+			ChapterSelectionScreen chapters = WaitFor<ChapterSelectionScreen>(game);
+			Assert.NotNull(UIManager.GetInstance<MainScreen>());
+			Assert.Null(UIManager.GetInstance<SplashScreen>());
+			Assert.Equal(UserManager.Instance.CurrentLevel.ToString(), Text(chapters, "Level/LevelText"));
+
+			Tap("AgeGateConfirm");
+			Assert.True(game.FramesUntil(() => UIManager.GetInstance<AgeGateScreen>() == null));
+			Assert.True(UserManager.Instance.AgeGateSawOnBoot);
+
+			Tap("JokerChapterButton");
+			MissionSelectionScreen missions = WaitFor<MissionSelectionScreen>(game);
+			Chapter first = UserManager.Instance.GetChapterAtIndex(0);
+			Assert.Same(first, GameManager.Instance.CurrentChapter);
+			Assert.Null(UIManager.GetInstance<MainScreen>());
+			Assert.Equal(first.Missions.Count, missions.transform.Find("MissionsCarousel/MissionsContainer").childCount);
+		}
+
+		[Theory]
+		[InlineData(0, 0.5f)]
+		[InlineData(1, 1f)]
+		public void ChapterSelection_FillsTheXpBarWithinTheLevel(int level, float fill)
+		{
+			UserManager user = UserManager.Instance;
+			int from = user.XpLevels[0].XpRequired, to = user.XpLevels[1].XpRequired;
+			user.CurrentLevel = 1;
+			user.Xp = from + (to - from) / 2;
+			if (level == 1)
+			{
+				user.CurrentLevel = user.XpLevels.Count;
+			}
+
+			ChapterSelectionScreen chapters = Show<ChapterSelectionScreen>(game, ViewLayers.Main);
+			game.Frames(2);
+
+			Assert.Equal(fill, chapters.transform.Find("Level/LevelBarFill").GetComponent<Image>().fillAmount, 3);
+			string collectMore = Text(chapters, "Level/CollectMore");
+			Assert.Equal(level == 0 ? "Collect " + (to - user.Xp) + " more" : string.Empty, collectMore);
+			user.CurrentLevel = 1;
+		}
+
+		[Fact]
+		public void MissionSelection_DotsMoveTheCarousel_AndPlayOpensTheTeam()
+		{
+			Chapter chapter = UserManager.Instance.GetChapterAtIndex(0);
+			chapter.Missions[0].IsCompleted = false;
+			MissionSelectionScreen missions = Show<MissionSelectionScreen>(game, ViewLayers.Main, new MissionSelectionInfo(chapter));
+			SingleMoveCarousel carousel = missions.GetComponentInChildren<SingleMoveCarousel>();
+			Transform dots = missions.transform.Find("Dots");
+			Assert.Equal(chapter.Missions.Count, dots.childCount);
+
+			Tap(dots.GetChild(1));
+			Assert.Equal(1, carousel.CurrentIndex);
+			Assert.True(dots.GetChild(1).Find("Selected").gameObject.activeSelf);
+			Assert.False(dots.GetChild(0).Find("Selected").gameObject.activeSelf);
+
+			MissionCard card = carousel.GetComponent<MissionCard>(0);
+			Assert.Equal(chapter.Missions[0].Name, card.title.text);
+			Tap(card.playButton);
+			WaitFor<TeamSelectionScreen>(game);
+			Assert.Same(chapter.Missions[0], GameManager.Instance.CurrentMission);
+		}
+
+		[Fact]
+		public void TeamSelection_BoostersToggleOnlyWhenOwned()
+		{
+			GameManager.Instance.CurrentChapter = UserManager.Instance.GetChapterAtIndex(0);
+			GameManager.Instance.CurrentMission = GameManager.Instance.CurrentChapter.Missions[0];
+			BoosterInventoryManager inventory = BoosterInventoryManager.Instance;
+			inventory.AddBooster(BoostersType.DOUBLE_JUMP, 1);
+			inventory.RemoveBooster(BoostersType.LEAGUE_FURY, inventory.GetTotalBoosterType(BoostersType.LEAGUE_FURY));
+			Show<TeamSelectionScreen>(game, ViewLayers.Main);
+			game.Frames(2);
+
+			Tap("DoubleJumpBooster");
+			Assert.True(GameManager.Instance.HaveDoubleJump());
+			Tap("DoubleJumpBooster");
+			Assert.False(GameManager.Instance.HaveDoubleJump());
+			Tap("FuryBooster");
+			Assert.False(GameManager.Instance.HaveLeagueFury());
+		}
+
+		[Fact]
+		public void TeamSelection_ChooseTeamSetsTheTeamFromThePicker()
+		{
+			GameManager.Instance.CurrentChapter = UserManager.Instance.GetChapterAtIndex(0);
+			GameManager.Instance.CurrentMission = GameManager.Instance.CurrentChapter.Missions[0];
+			Hero[] team = GameManager.Instance.Team;
+			bool changed = false;
+			global::Framework.GenericEventHandler onChanged = () => changed = true;
+			HeroSelectionScreen.OnTeamChanged += onChanged;
+			try
+			{
+				Show<TeamSelectionScreen>(game, ViewLayers.Main);
+				Tap("ChooseTeamButton");
+				HeroSelectionScreen picker = WaitFor<HeroSelectionScreen>(game);
+				Transform heroes = picker.transform.Find("Heroes");
+				HeroItem spare = null;
+				foreach (Transform tile in heroes)
+				{
+					HeroItem item = tile.GetComponent<HeroItem>();
+					if (System.Array.IndexOf(team, item.Hero) < 0 && !item.Hero.IsLocked)
+						spare = item;
+				}
+				Assert.NotNull(spare);
+
+				Tap(heroes.GetChild(System.Array.IndexOf(DataManager.Instance.PlayableHeroes.ToArray(), team[2])));
+				Assert.False(picker.transform.Find("ConfirmTeam").GetComponent<UButton>().interactable);
+				Tap(spare);
+				Tap("ConfirmTeam");
+				Assert.Same(spare.Hero, GameManager.Instance.Team[2]);
+				Assert.True(game.FramesUntil(() => UIManager.GetInstance<HeroSelectionScreen>() == null));
+				Assert.True(changed);
+			}
+			finally
+			{
+				HeroSelectionScreen.OnTeamChanged -= onChanged;
+				GameManager.Instance.Team = team;
+			}
+		}
+
+		private static string Text(Component root, string path)
+		{
+			return root.transform.Find(path).GetComponent<TextMeshProUGUI>().text;
+		}
+	}
+}

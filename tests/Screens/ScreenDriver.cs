@@ -1,0 +1,96 @@
+using Framework.UI;
+using IXSARIA;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Screens
+{
+	/// <summary>
+	/// Drives the shared booted game the way a player does: screens are opened as the game opens
+	/// them, and buttons are tapped by their object names.
+	/// </summary>
+	internal static class ScreenDriver
+	{
+		public static T Show<T>(BootedGame game, ViewLayers layer, IViewInfo info = null) where T : class, IView
+		{
+			UIManager.ShowView<T>(layer, info);
+			return WaitFor<T>(game);
+		}
+
+		public static T WaitFor<T>(BootedGame game) where T : class, IView
+		{
+			Assert.True(game.FramesUntil(() => UIManager.GetInstance<T>() != null && !UIManager.Transitioning), typeof(T).Name + " never showed; views: "
+				+ string.Join(", ", System.Array.ConvertAll(UIManager.GetInstances<IView>(), v => v.GetType().Name)) + (UIManager.Transitioning ? " (in transition)" : ""));
+			// One more frame runs the new view's Start, as before a player's first tap.
+			game.Frames(1);
+			return UIManager.GetInstance<T>();
+		}
+
+		public static void Tap(string name)
+		{
+			Assert.True(EngineLoop.Click(name), "no tap reached " + name);
+		}
+
+		public static void Tap(Component component)
+		{
+			Assert.True(EngineLoop.Click(component.gameObject), "no tap reached " + component.name);
+		}
+
+		/// <summary>Closes every view and leaves the tutorial over, as after the first chapter.</summary>
+		public static void Reset(BootedGame game)
+		{
+			game.Frames(2);
+			if (Runner() != null)
+			{
+				GameManager.Instance.StopGame();
+			}
+			game.CloseAll<IView>();
+			game.Frames(2);
+			SetFtueStep(EFtueStep.DONE);
+		}
+
+		private static GridBasedRunner.Runner Runner()
+		{
+			return GridBasedRunner.Runner.Instance;
+		}
+
+		/// <summary>
+		/// Opens the blind bags shown, tap by tap. The stand-in animator runs no animation events,
+		/// so the test calls the ones the bag's clips call: StartUnlockItem after the opening tap,
+		/// UnlockTapButton after each reveal, and the exit state's DestroyBlindBagScreen.
+		/// </summary>
+		/// <returns>The XP the bags gave.</returns>
+		public static int OpenBlindBags(BootedGame game)
+		{
+			int xp = UserManager.Instance.Xp;
+			BlindBag bag = WaitFor<BlindBag>(game);
+			Animator animator = bag.GetComponent<Animator>();
+			Tap("Tap");
+			bag.StartUnlockItem();
+			for (int taps = 0; taps < 50 && !animator.GetCurrentAnimatorStateInfo(0).IsName("Exit"); taps++)
+			{
+				if (animator.GetCurrentAnimatorStateInfo(0).IsName("Restart"))
+				{
+					game.Frames(1);
+					Tap("Tap");
+					bag.StartUnlockItem();
+					continue;
+				}
+				bag.UnlockTapButton();
+				Tap("Tap");
+			}
+			ScriptableObject.CreateInstance<DestroyBlindBagScreen>().OnStateEnter(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
+			Assert.True(game.FramesUntil(() => UIManager.GetInstance<BlindBag>() == null));
+			return UserManager.Instance.Xp - xp;
+		}
+
+		/// <summary>Sets the tutorial step with the FTUE manager's own debug switch.</summary>
+		public static void SetFtueStep(EFtueStep step)
+		{
+			FtueManager.Instance.forceTutoStep = true;
+			FtueManager.Instance.forcedStep = step;
+			FtueManager.Instance.Init();
+			FtueManager.Instance.forceTutoStep = false;
+		}
+	}
+}

@@ -1,0 +1,67 @@
+using System.Collections.Generic;
+using System.Linq;
+using com.adjust.sdk;
+using Framework;
+using Framework.Core;
+using Framework.UI;
+using IXSARIA;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Store
+{
+	/// <summary>
+	/// Store items and analytics in the shared booted game.
+	/// </summary>
+	[Xunit.Collection(BootedGame.Name)]
+	public class StoreGameTests
+	{
+		private readonly BootedGame game;
+
+		public StoreGameTests(BootedGame game)
+		{
+			this.game = game;
+			Progress.ProgressGameTests.Settle(game);
+		}
+
+		private static int PendingBlindBags()
+		{
+			return Preference.ActiveProfile.HasKey("PendingBlindBags") ? Preference.ActiveProfile.GetValue<List<string>>("PendingBlindBags").Count : 0;
+		}
+
+		/// <summary>J36: a booster item adds revives and says so; a blind bag pack queues its bags from the group and opens them.</summary>
+		[Fact]
+		public void StoreItemsGrantTheirContent()
+		{
+			BoosterInventoryManager boosters = Manager<BoosterInventoryManager>.Instance;
+			int revives = boosters.GetTotalBoosterType(BoostersType.REVIVES);
+			Resources.Load<StoreItem>("Store/Revives").Award();
+			Assert.Equal(revives + 3, boosters.GetTotalBoosterType(BoostersType.REVIVES));
+			Assert.True(game.FramesUntil(() => UIManager.GetInstance<GenericAlertScreen>() != null), "no alert");
+			game.CloseAll<GenericAlertScreen>();
+
+			int pending = PendingBlindBags();
+			Resources.Load<StoreItem>("Store/BlindBagPack").Award();
+			Assert.Equal(pending + 2, PendingBlindBags());
+			Assert.True(game.FramesUntil(() => UIManager.GetInstance<BlindBag>() != null), "no blind bag");
+			game.CloseAll<BlindBag>();
+		}
+
+		/// <summary>J37: the boot objects start Swrve and Adjust; the game's events and a tagged button reach the SDKs.</summary>
+		[Fact]
+		public void AnalyticsReachSwrveAndAdjust()
+		{
+			Assert.IsType<SwrveAndroid>(Swrve.Instance);
+			Assert.True(SwrveComponent.Instance.Initialised);
+			Assert.NotNull(SwrveComponent.Instance.SDK.GlobalCustomButtonListener);
+			Assert.Contains(Adjust.StartedConfigs, c => c.AppToken == "YOUR_ANDROID_APP_TOKEN" && c.Environment == AdjustEnvironment.Production);
+			Assert.Contains(SwrveComponent.Instance.SDK.NamedEvents, e => e.Name == "ftue.start");
+
+			GameObject button = Object.Instantiate(Resources.Load<GameObject>("Store/SwrveButton"));
+			game.Frames(1);
+			Assert.True(EngineLoop.Click(button));
+			Assert.Equal("share.click", SwrveComponent.Instance.SDK.NamedEvents.Last().Name);
+			Object.Destroy(button);
+		}
+	}
+}

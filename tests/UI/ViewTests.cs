@@ -1,0 +1,139 @@
+using System.Collections.Generic;
+using Framework.UI;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.UI
+{
+	[Collection(BootedGame.Name)]
+	public class ViewTests
+	{
+		private readonly BootedGame game;
+
+		public ViewTests(BootedGame game)
+		{
+			this.game = game;
+		}
+
+		[Fact]
+		public void ShowView_OpensPrefabOnLayerWithInfo_CloseViewClosesIt()
+		{
+			var showed = new List<IView>();
+			var closed = new List<IView>();
+			UIManager.UIEventViewInfoHandler onShowed = (v, i) => showed.Add(v);
+			UIManager.UIEventViewInfoHandler onClosed = (v, i) => closed.Add(v);
+			UIManager.OnShowedView += onShowed;
+			UIManager.OnClosedView += onClosed;
+			try
+			{
+				var info = new ProbeInfo();
+				UIManager.ShowView<UiProbeView>(ViewLayers.Prompt, info);
+				game.Frames(2);
+
+				UiProbeView view = UIManager.GetInstance<UiProbeView>();
+				Assert.NotNull(view);
+				Assert.Same(info, view.Info);
+				Assert.Same(view.gameObject, view.Visual);
+				Transform layer = view.transform.parent;
+				Assert.Equal("Prompt", layer.name);
+				Assert.Same(UIManager.Canvas.transform, layer.parent);
+				Assert.Equal("Prompt", view.GetComponent<Canvas>().sortingLayerName);
+				Assert.Contains(view, showed);
+
+				UIManager.CloseView(view);
+				game.Frames(2);
+
+				Assert.Contains(view, closed);
+				Assert.True(view == null);
+				Assert.Null(UIManager.GetInstance<UiProbeView>());
+			}
+			finally
+			{
+				UIManager.OnShowedView -= onShowed;
+				UIManager.OnClosedView -= onClosed;
+				game.CloseAll<UiProbeView>();
+			}
+		}
+
+		[Fact]
+		public void ShowView_OfATypeInTransition_IsRefused_ThenCloseAllViewOfTypeClosesIt()
+		{
+			UIManager.ShowView<UiSlowView>(ViewLayers.Prompt);
+			game.Frames(3);
+			UIManager.ShowView<UiSlowView>(ViewLayers.Prompt);
+			game.Frames(45);
+
+			UiSlowView[] shown = UIManager.GetInstances<UiSlowView>();
+			Assert.Single(shown);
+			Assert.True(shown[0].GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Idle"));
+
+			UIManager.CloseAllViewOfType<UiSlowView>();
+			Assert.True(game.FramesUntil(() => UIManager.GetInstances<UiSlowView>().Length == 0, 90));
+		}
+
+		[Fact]
+		public void ShowView_WhosePrefabHoldsADerivedView_CanBeShownAgainAfterClosing()
+		{
+			try
+			{
+				UIManager.ShowView<UiBaseView>(ViewLayers.Prompt);
+				game.Frames(2);
+				UiBaseView first = UIManager.GetInstance<UiBaseView>();
+				Assert.IsType<UiDerivedView>(first);
+
+				UIManager.CloseView(first);
+				game.Frames(2);
+				UIManager.ShowView<UiBaseView>(ViewLayers.Prompt);
+				game.Frames(2);
+
+				UiBaseView second = UIManager.GetInstance<UiBaseView>();
+				Assert.NotNull(second);
+				Assert.NotSame(first, second);
+			}
+			finally
+			{
+				game.CloseAll<UiBaseView>();
+			}
+		}
+
+		[Fact]
+		public void ShowView_OfAnInstance_LoadsItsPrefabAsItsVisual()
+		{
+			var view = new PlainProbe();
+			var info = new ProbeInfo();
+			UIManager.ShowView(view, ViewLayers.Prompt, info);
+			game.Frames(2);
+
+			Assert.NotNull(view.Visual);
+			Assert.Same(info, view.Info);
+			Assert.Equal("Prompt", view.Visual.transform.parent.name);
+			Assert.Same(view, UIManager.GetInstance(typeof(PlainProbe)));
+
+			UIManager.CloseView(view);
+			game.Frames(2);
+			Assert.Null(view.Visual);
+			Assert.Null(UIManager.GetInstance(typeof(PlainProbe)));
+		}
+
+		[Fact]
+		public void MainViews_ReplaceEachOther_AndPreviousMainViewGoesBack()
+		{
+			Assert.True(game.FramesUntil(() => !UIManager.Transitioning));
+			var infoA = new ProbeInfo();
+			UIManager.ShowView<UiMainA>(ViewLayers.Main, infoA);
+			Assert.True(game.FramesUntil(() => UIManager.GetInstance<UiMainA>() != null && !UIManager.Transitioning));
+			UiMainA a = UIManager.GetInstance<UiMainA>();
+
+			UIManager.ShowView<UiMainB>(ViewLayers.Main);
+			Assert.True(game.FramesUntil(() => UIManager.GetInstance<UiMainB>() != null && !UIManager.Transitioning));
+			Assert.True(a == null);
+			Assert.Null(UIManager.GetInstance<UiMainA>());
+
+			UIManager.PreviousMainView();
+			Assert.True(game.FramesUntil(() => UIManager.GetInstance<UiMainA>() != null && !UIManager.Transitioning));
+			Assert.Null(UIManager.GetInstance<UiMainB>());
+			Assert.Same(infoA, UIManager.GetInstance<UiMainA>().Info);
+			game.CloseAll<UiMainA>();
+		}
+	}
+}
