@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using Framework.Core;
+using Framework.AssetBundle;
 
 namespace Framework
 {
@@ -54,6 +55,9 @@ namespace Framework
 			{
 				manager.Deserialize();
 			}
+
+			// The bundle list (or the offline fallback) raises OnUpdated, which loads the audio and localization.
+			AssetBundleDatabase.UpdateBundles();
 		}
 
 		/// <summary>

@@ -42,7 +42,7 @@ namespace IXSARIA
         {
             // Uses unscaled time so the countdown keeps running while the game is paused or time
             // scale is zero.
-            if (this.remainingTime > 0)
+            if (this.hasStarted)
             {
                 this.remainingTime -= Time.unscaledDeltaTime;
                 this.deltaTime += Time.unscaledDeltaTime;
@@ -127,9 +127,10 @@ namespace IXSARIA
         {
             this.gameObject.SetActive(true);
             this.ShowPanel();
-            // totalTime also sets the fill ratio; a value of 0 leaves the countdown idle and
-            // divides by zero only if Update ran, which it does not.
+            // totalTime also sets the fill ratio. The countdown runs until its finishing tick,
+            // which StopCountdown also ends.
             this.totalTime = this.remainingTime = value;
+            this.hasStarted = true;
 
             this.deltaTime = 0f;
 
@@ -139,6 +140,7 @@ namespace IXSARIA
         public void StopCountdown()
         {
             this.remainingTime = 0;
+            this.hasStarted = false;
         }
 
         private void UpdateDisplayedTime()

@@ -258,7 +258,7 @@ namespace IXSARIA
 
     public class NewsItem : MonoBehaviour
     {
-        const string SERVER = "http://stage.newsfeed.example";
+        public static string SERVER = "http://stage.newsfeed.example";
 
         private NewsItemData newsItem;
 

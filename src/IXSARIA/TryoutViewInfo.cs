@@ -33,6 +33,8 @@ namespace IXSARIA {
           Manager<UserManager>.Instance.TemporaryUnlockedObjects = new System.Collections.Generic.List<iUnlockable>();
           Manager<UserManager>.Instance.AddTemporaryUnlocked(Unlockable);
         }
+      } else {
+        Manager<UserManager>.Instance.AddTemporaryUnlocked(unlockable);
       }
     }
 

@@ -153,7 +153,7 @@ namespace Game.Tests.Progress
 			Assert.Equal(new[] { "LaserHack", "Roll" }, pulled.Select(s => s.name).OrderBy(n => n).ToArray());
 		}
 
-		/// <summary>J35: the daily tryout is kept for 24 hours from its start, then replaced by a new one started at the last noon.</summary>
+		/// <summary>J35: the daily tryout is kept, and usable, for 24 hours from its start across restarts, then replaced by a new one started at the last noon.</summary>
 		[Theory]
 		[InlineData(1, true)]
 		[InlineData(25, false)]
@@ -170,10 +170,10 @@ namespace Game.Tests.Progress
 			Assert.Equal(kept, tryout.startTime == start);
 			Assert.True(DateTime.Now - tryout.startTime <= TimeSpan.FromDays(1));
 			Assert.Equal(kept, User.FreeTryoutUnlockable.Unlockable.Id.Equals((SerializableGuid)darkCostume));
+			Assert.Equal(new[] { User.FreeTryoutUnlockable.Unlockable }, User.TemporaryUnlockedObjects);
 			if (!kept)
 			{
 				Assert.Equal(12, tryout.startTime.Hour);
-				Assert.Contains(User.FreeTryoutUnlockable.Unlockable, User.TemporaryUnlockedObjects);
 			}
 		}
 	}

@@ -225,6 +225,7 @@ namespace Game.Tests.Run
 		[InlineData(false)]
 		public void TheBossFightIsWonByTappingTheTargetsAndLostByMissingThem(bool tap)
 		{
+			Resources.Load<Mission>("Run/Boss").IsCompleted = false;
 			GameManager gm = RunDriver.StartRun(game, "Run/Boss");
 			Boss boss = gm.CurrentMission.BossIstance;
 			Assert.Same(boss, Boss.CurrentBoss);

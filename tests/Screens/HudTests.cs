@@ -22,6 +22,7 @@ namespace Game.Tests.Screens
 		public void Dispose()
 		{
 			Reset(game);
+			GameManager.Instance.UseGodMode = false;
 			Framework.Core.TimeManager.SetTarget(1f, 0f);
 			SceneManager.LoadScene("EmptyScene");
 			game.Frames(2);
@@ -33,6 +34,7 @@ namespace Game.Tests.Screens
 			GameManager.Instance.CurrentChapter = Resources.Load<Chapter>("Level/Chapter1");
 			GameManager.Instance.CurrentMission = Resources.Load<Mission>(mission);
 			FtueManager.Instance.IsCustoTutoShowed = true;
+			GameManager.Instance.UseGodMode = true;
 			Show<TeamSelectionScreen>(game, ViewLayers.Main);
 			Tap("StartButton");
 			T hud = WaitFor<T>(game);
@@ -48,8 +50,6 @@ namespace Game.Tests.Screens
 			Tap("TapToContinue");
 			Assert.True(Runner.Instance.IsRunning);
 			Assert.Equal("3", hud.transform.Find("Countdowns/IntroCountdown/Number").GetComponent<TMPro.TextMeshProUGUI>().text);
-			var panel = hud.transform.Find("Countdowns/IntroCountdown");
-			for (int i = 0; i < 8; i++) { game.Frames(15); System.Console.WriteLine("DBG " + panel.gameObject.activeInHierarchy + " " + panel.gameObject.activeSelf + " " + panel.Find("Number").GetComponent<TMPro.TextMeshProUGUI>().text + " t " + Time.unscaledTime + " ts " + Time.timeScale); }
 			Assert.True(game.FramesUntil(() => hud.transform.Find("Top/Pause").GetComponent<UButton>().interactable, 200), "the countdown never ended");
 		}
 
@@ -80,7 +80,6 @@ namespace Game.Tests.Screens
 			GameManager.Instance.CurrentPower = GameManager.Instance.MaxPower;
 			Assert.True(game.FramesUntil(() => power.interactable, 200));
 
-			game.Frames(100);
 			Tap("LeftHeroButton");
 			Assert.Same(left, Runner.Instance.CurrentHero);
 			Assert.Same(first, hud.transform.Find("Left/LeftHeroButton").GetComponent<HeroButton>().DisplayedHero);
@@ -96,6 +95,10 @@ namespace Game.Tests.Screens
 			MissionOverScreen over = WaitFor<MissionOverScreen>(game);
 			Assert.True(over.transform.Find("Complete").gameObject.activeSelf);
 			Tap("Continue");
+			Assert.NotEmpty(ChallengeManager.Instance.CurrentActiveChallenges);
+			ChallengesRecapScreen recap = WaitFor<ChallengesRecapScreen>(game);
+			Assert.True(recap.transform.Find("Challenge1").gameObject.activeSelf);
+			Tap("RecapContinue");
 			WaitFor<MissionResultScreen>(game);
 		}
 

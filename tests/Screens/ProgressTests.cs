@@ -108,7 +108,7 @@ namespace Game.Tests.Screens
 		[Fact]
 		public void DailyTryout_AppliesAHeroNotInTheTeam_ThroughTheSwapPrompt()
 		{
-			Hero[] team = GameManager.Instance.Team;
+			Hero[] team = (Hero[])GameManager.Instance.Team.Clone();
 			Hero outsider = DataManager.Instance.PlayableHeroes.Find(h => Array.IndexOf(team, h) < 0);
 			UnlockablePP pp = new UnlockablePP { Id = outsider.Costumes[0].Id, startTime = DateTime.Now.AddHours(-20) };
 			TryoutViewInfo info = new TryoutViewInfo { tryout = new Tryout(pp, outsider.Costumes[0]) };
@@ -131,7 +131,7 @@ namespace Game.Tests.Screens
 			}
 			finally
 			{
-				GameManager.Instance.Team = new[] { team[0], team[1], team[2] };
+				GameManager.Instance.Team = team;
 			}
 		}
 	}

@@ -1,3 +1,4 @@
+using System.Reflection;
 using Framework.UI;
 using IXSARIA;
 using UnityEngine;
@@ -47,6 +48,14 @@ namespace Game.Tests.Screens
 			game.CloseAll<IView>();
 			game.Frames(2);
 			SetFtueStep(EFtueStep.DONE);
+			// Rewards left pending by an earlier test would pop up on the next chapter screen, and
+			// emblems won earlier would change what a blind bag's emblem unlocks.
+			foreach (string pending in new[] { "pendingRewardsId", "pendingBlindBagsId", "userEmblems" })
+			{
+				FieldInfo field = typeof(UserManager).GetField(pending, BindingFlags.Instance | BindingFlags.NonPublic);
+				object list = field.GetValue(UserManager.Instance);
+				list.GetType().GetMethod("Clear", System.Type.EmptyTypes).Invoke(list, null);
+			}
 		}
 
 		private static GridBasedRunner.Runner Runner()

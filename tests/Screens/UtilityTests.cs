@@ -1,0 +1,178 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Framework.Localization;
+using Framework.UI;
+using Game.Tests.Core;
+using IXSARIA;
+using TMPro;
+using UnityEngine;
+using Xunit;
+using static Game.Tests.Screens.ScreenDriver;
+
+namespace Game.Tests.Screens
+{
+	[Collection(BootedGame.Name)]
+	public class UtilityTests
+	{
+		private readonly BootedGame game;
+
+		public UtilityTests(BootedGame game)
+		{
+			this.game = game;
+			Reset(game);
+		}
+
+		private static string Text(Component root, string path)
+		{
+			return root.transform.Find(path).GetComponent<TextMeshProUGUI>().text;
+		}
+
+		[Theory]
+		[InlineData(true)]
+		[InlineData(false)]
+		public void ParentalGate_PassesOnlyOnTheFourSpelledDigits(bool rightDigits)
+		{
+			ParentalViewInfo info = new ParentalViewInfo();
+			ParentalGateScreen gate = Show<ParentalGateScreen>(game, ViewLayers.Prompt, info);
+			string[] words = Text(gate, "SequenceText").Trim().Split(' ');
+			Assert.Equal(4, words.Length);
+
+			for (int i = 0; i < words.Length; i++)
+			{
+				int digit = Array.FindIndex(new int[10], d => false);
+				for (int d = 0; d < 10; d++)
+					if (LocalizationManager.GetText("ParentGate", "Number_" + d) == words[i])
+						digit = d;
+				Assert.True(digit >= 0);
+				Tap("Digit" + (rightDigits || i < 3 ? digit : (digit + 1) % 10));
+			}
+			Tap("Digit0");
+			Assert.Equal(4, Text(gate, "SequenceNumber").Length);
+			Tap("GateConfirm");
+
+			Assert.Equal(rightDigits, info.IsPassed);
+			Assert.True(game.FramesUntil(() => UIManager.GetInstance<ParentalGateScreen>() == null));
+		}
+
+		[Theory]
+		[InlineData("RateConfirm", true)]
+		[InlineData("RateCancel", false)]
+		public void RateApp_ReportsTheChoiceOnce_AndCloses(string button, bool confirmed)
+		{
+			List<bool> choices = new List<bool>();
+			RateAppScreen.onSelection += (sender, choice) => choices.Add(choice);
+			RateAppScreen.Pop();
+			WaitFor<RateAppScreen>(game);
+
+			Tap(button);
+			Assert.Equal(new[] { confirmed }, choices);
+			Assert.True(game.FramesUntil(() => UIManager.GetInstance<RateAppScreen>() == null));
+			RateAppScreen.onSelection.Invoke(null, true);
+			Assert.Single(choices);
+		}
+
+		/// <summary>
+		/// Confirming quits the application, which would end the shared booted game, so only the
+		/// cancel is played here; the player program shows the confirm.
+		/// </summary>
+		[Fact]
+		public void BackOnTheChapters_AsksBeforeLeavingTheGame()
+		{
+			Show<ChapterSelectionScreen>(game, ViewLayers.Main);
+			EngineLoop.PressKey(KeyCode.Escape);
+			GenericAlertScreen alert = WaitFor<GenericAlertScreen>(game);
+			Assert.Equal("Leaving the game", Text(alert, "AlertTitle"));
+			Assert.True(alert.transform.Find("AlertCancel").gameObject.activeSelf);
+
+			Tap("AlertCancel");
+			Assert.False(EngineLoop.QuitRequested);
+			Assert.True(game.FramesUntil(() => UIManager.GetInstance<GenericAlertScreen>() == null));
+			Assert.NotNull(UIManager.GetInstance<ChapterSelectionScreen>());
+		}
+
+		[Fact]
+		public void Settings_OpenTheCredits_AndBackClosesTheCreditsBeforeTheSettings()
+		{
+			Show<ChapterSelectionScreen>(game, ViewLayers.Main);
+			WaitFor<MainScreen>(game);
+			Tap("MenuSettings");
+			WaitFor<SettingScreen>(game);
+			Tap("SettingsCredits");
+			WaitFor<CreditsScreen>(game);
+			Assert.False(SettingScreen.Instance.lockBackButton);
+
+			EngineLoop.PressKey(KeyCode.Escape);
+			Assert.True(game.FramesUntil(() => UIManager.GetInstance<CreditsScreen>() == null));
+			Assert.NotNull(UIManager.GetInstance<SettingScreen>());
+			EngineLoop.PressKey(KeyCode.Escape);
+			Assert.True(game.FramesUntil(() => UIManager.GetInstance<SettingScreen>() == null));
+			Assert.NotNull(UIManager.GetInstance<ChapterSelectionScreen>());
+		}
+
+		[Fact]
+		public void Challenges_ShowTheDailyAndWeeklyProgress()
+		{
+			ChallengeManager.Instance.SaveChallenges();
+			List<Chalenge> active = ChallengeManager.Instance.CurrentActiveChallenges;
+			Assert.NotEmpty(active);
+			Show<ChapterSelectionScreen>(game, ViewLayers.Main);
+			WaitFor<MainScreen>(game);
+
+			Tap("MenuChallenges");
+			ChallengesScreen screen = WaitFor<ChallengesScreen>(game);
+			Assert.Equal(active[0].Progress + "/" + active[0].Objective, Text(screen, "Daily/Progress"));
+			Assert.Equal(active.Count > 1, screen.transform.Find("Weekly").gameObject.activeSelf);
+			Tap("MenuChallenges");
+			Assert.True(game.FramesUntil(() => UIManager.GetInstance<ChallengesScreen>() == null));
+		}
+
+		[Fact]
+		public void VideoPlayer_PlaysTheUrlInLandscape_ThenGoesBackToPortrait()
+		{
+			TextWriter console = Console.Out;
+			StringWriter log = new StringWriter();
+			Console.SetOut(log);
+			try
+			{
+				VideoPlayer player = Show<VideoPlayer>(game, ViewLayers.Prompt, new VideoPlayerInfo("http://127.0.0.1/movie.mp4", true));
+				Assert.True(game.FramesUntil(() => Screen.orientation == ScreenOrientation.LandscapeLeft || log.ToString().Contains("movie.mp4")));
+				Assert.True(game.FramesUntil(() => player == null));
+				Assert.Contains("Handheld.PlayFullScreenMovie(http://127.0.0.1/movie.mp4", log.ToString());
+				Assert.Equal(ScreenOrientation.Portrait, Screen.orientation);
+			}
+			finally
+			{
+				Console.SetOut(console);
+			}
+		}
+
+		[Fact]
+		public void DevConsole_SetsTheServerAndVersionTheConfigThenFetchesFrom()
+		{
+			using (LocalServer server = new LocalServer())
+			{
+				server.Routes["/Linux/versions"] = "1.0.0=ab7\n";
+				IConfig config = new AppConfig("AssetBundleUrl=http://127.0.0.1:9/none\nversion=1.0.0\nabversion=ab1");
+				DevConsole console = Show<DevConsole>(game, ViewLayers.Modal, new DevConsoleInfo(config));
+				Assert.Equal("ab1", Text(console, "Console/ConsoleMain/VersionInput/Input"));
+				TextInputManager keyboard = TextInputManager.Instance;
+
+				Tap(console.transform.Find("Console/ConsoleMain/ServerUrl/UrlInput/Edit"));
+				keyboard.Type(server.Url);
+				keyboard.Done();
+				Tap(console.transform.Find("Console/ConsoleMain/VersionInput/Edit"));
+				keyboard.Type("ab2");
+				keyboard.Done();
+				Assert.Equal(server.Url, (string)config.AssetBundleServerUrl);
+				Assert.Equal("ab2", config.AssetBundleVersion.VersionName);
+
+				GameManager.Instance.StartCoroutine(config.FetchAssetbundleVersion());
+				Assert.True(LocalServer.FramesUntil(() => config.AssetBundleVersion.VersionName == "ab7"));
+
+				Tap("StartGame");
+				WaitFor<SplashScreen>(game);
+			}
+		}
+	}
+}
