@@ -359,7 +359,14 @@ namespace IXSARIA
 
         public override IEnumerator Load()
         {
-            yield break;
+            int x = 1000;
+
+            while (x > 0)
+            {
+                x--;
+                Debug.Log(x);
+                yield return null;
+            }
         }
 
         public override void OnDestroy() {
