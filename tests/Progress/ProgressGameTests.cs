@@ -91,6 +91,7 @@ namespace Game.Tests.Progress
 				if (UIManager.GetInstance<BlindBag>() != null)
 				{
 					bags++;
+					Assert.True(game.FramesUntil(() => !UIManager.Transitioning));
 					UIManager.CloseView(UIManager.GetInstance<BlindBag>());
 					game.Frames(2);
 				}

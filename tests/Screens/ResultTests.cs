@@ -71,8 +71,7 @@ namespace Game.Tests.Screens
 			Assert.Equal("+ 50", Text(result, "Details/MissionBonus"));
 			Assert.Equal("+ 20", Text(result, "Details/FirstTryBonus"));
 
-			// The buttons come in with the animation's end; the stand-in animator does not show them.
-			result.transform.Find("Buttons").gameObject.SetActive(true);
+			// The buttons come in with the animation's end.
 			Tap("Play");
 			WaitFor<MissionSelectionScreen>(game);
 		}

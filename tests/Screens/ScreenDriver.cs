@@ -48,6 +48,14 @@ namespace Game.Tests.Screens
 			game.CloseAll<IView>();
 			game.Frames(2);
 			SetFtueStep(EFtueStep.DONE);
+			// Skipping the tutorial completes its chapter, the only one authored; the tests play
+			// on in it as in a chapter still open.
+			GridBasedRunner.Chapter first = UserManager.Instance.GetChapterAtIndex(0);
+			first.Complete = false;
+			foreach (GridBasedRunner.Mission mission in first.Missions)
+			{
+				mission.IsCompleted = false;
+			}
 			// Rewards left pending by an earlier test would pop up on the next chapter screen, and
 			// emblems won earlier would change what a blind bag's emblem unlocks.
 			foreach (string pending in new[] { "pendingRewardsId", "pendingBlindBagsId", "userEmblems" })
@@ -64,32 +72,20 @@ namespace Game.Tests.Screens
 		}
 
 		/// <summary>
-		/// Opens the blind bags shown, tap by tap. The stand-in animator runs no animation events,
-		/// so the test calls the ones the bag's clips call: StartUnlockItem after the opening tap,
-		/// UnlockTapButton after each reveal, and the exit state's DestroyBlindBagScreen.
+		/// Opens the blind bags shown, tap by tap; after each tap the bag's clip plays out (its
+		/// animation events let the next tap in, its exit state closes the screen).
 		/// </summary>
 		/// <returns>The XP the bags gave.</returns>
 		public static int OpenBlindBags(BootedGame game)
 		{
 			int xp = UserManager.Instance.Xp;
-			BlindBag bag = WaitFor<BlindBag>(game);
-			Animator animator = bag.GetComponent<Animator>();
-			Tap("Tap");
-			bag.StartUnlockItem();
-			for (int taps = 0; taps < 50 && !animator.GetCurrentAnimatorStateInfo(0).IsName("Exit"); taps++)
+			WaitFor<BlindBag>(game);
+			for (int taps = 0; taps < 50 && UIManager.GetInstance<BlindBag>() != null; taps++)
 			{
-				if (animator.GetCurrentAnimatorStateInfo(0).IsName("Restart"))
-				{
-					game.Frames(1);
-					Tap("Tap");
-					bag.StartUnlockItem();
-					continue;
-				}
-				bag.UnlockTapButton();
 				Tap("Tap");
+				game.Frames(40);
 			}
-			ScriptableObject.CreateInstance<DestroyBlindBagScreen>().OnStateEnter(animator, animator.GetCurrentAnimatorStateInfo(0), 0);
-			Assert.True(game.FramesUntil(() => UIManager.GetInstance<BlindBag>() == null));
+			Assert.Null(UIManager.GetInstance<BlindBag>());
 			return UserManager.Instance.Xp - xp;
 		}
 

@@ -3,8 +3,8 @@
 // live objects that Find, FindObjectsOfType, scene loads and the frame loop walk.
 //
 // Frame(dt): time advances; async operations due complete; Start for new behaviours; fixed steps of 0.02 s of scaled
-// time (FixedUpdate, then trigger overlaps); Update; coroutines; LateUpdate; end-of-frame coroutines; pending
-// destroys.
+// time (FixedUpdate, then trigger overlaps); Update; coroutines; animators (their states' events and objects turned
+// on/off); LateUpdate; end-of-frame coroutines; pending destroys.
 using System;
 using System.Collections.Generic;
 
@@ -16,6 +16,7 @@ namespace UnityEngine
 		internal static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
 		internal static readonly List<MonoBehaviour> s_PendingStart = new List<MonoBehaviour>();
 		internal static readonly List<Collider> s_Colliders = new List<Collider>();
+		internal static readonly List<Animator> s_Animators = new List<Animator>();
 		internal static readonly List<ScriptableObject> s_ScriptableObjects = new List<ScriptableObject>();
 		internal static readonly List<AsyncOperation> s_PendingOperations = new List<AsyncOperation>();
 		private static readonly List<KeyValuePair<Object, float>> s_PendingDestroys = new List<KeyValuePair<Object, float>>();
@@ -81,6 +82,7 @@ namespace UnityEngine
 			RunStarts();
 			RunMessage(m => m.Update);
 			CoroutineScheduler.RunPhase(false);
+			RunAnimators();
 			RunMessage(m => m.LateUpdate);
 			CoroutineScheduler.RunPhase(true);
 			ProcessDestroys(false);
@@ -118,6 +120,14 @@ namespace UnityEngine
 				if (result is System.Collections.IEnumerator routine && b.isActiveAndEnabled)
 					b.StartCoroutine(routine);
 			}
+		}
+
+		private static void RunAnimators()
+		{
+			int count = s_Animators.Count;
+			for (int i = 0; i < count; i++)
+				if (s_Animators[i].isActiveAndEnabled)
+					s_Animators[i].Animate();
 		}
 
 		private static void RunMessage(Func<MessageTable, Func<object, object>> select)
@@ -165,6 +175,7 @@ namespace UnityEngine
 			s_GameObjects.RemoveAll(g => g.m_Destroyed);
 			s_Behaviours.RemoveAll(b => b.m_Destroyed);
 			s_Colliders.RemoveAll(c => c.m_Destroyed);
+			s_Animators.RemoveAll(a => a.m_Destroyed);
 			s_ScriptableObjects.RemoveAll(s => s.m_Destroyed);
 			s_PendingDestroys.RemoveAll(p => p.Key.m_Destroyed);
 		}
@@ -186,6 +197,8 @@ namespace UnityEngine
 			}
 			else if (c is Collider collider)
 				s_Colliders.Add(collider);
+			else if (c is Animator animator)
+				s_Animators.Add(animator);
 		}
 
 		internal static void Register(ScriptableObject so) => s_ScriptableObjects.Add(so);
@@ -270,6 +283,7 @@ namespace UnityEngine
 			s_Behaviours.Clear();
 			s_PendingStart.Clear();
 			s_Colliders.Clear();
+			s_Animators.Clear();
 			s_ScriptableObjects.Clear();
 			s_PendingOperations.Clear();
 			s_PendingDestroys.Clear();
