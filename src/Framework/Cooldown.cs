@@ -5,7 +5,7 @@ namespace Framework
 {
 	/// <summary>
 	/// A gauge that its owner fills toward maxValue (usually by the frame time). Use empties it;
-	/// OnReady is raised once, when a Fill or SetReady makes it full.
+	/// OnReady is raised by every Fill or SetReady that leaves it full, until Use empties it again.
 	/// </summary>
 	[Serializable]
 	public class Cooldown
@@ -13,7 +13,6 @@ namespace Framework
 		public float maxValue;
 
 		private float value;
-		private bool ready;
 
 		public event GenericEventHandler OnReady;
 
@@ -31,28 +30,18 @@ namespace Framework
 		public void Use()
 		{
 			value = 0f;
-			ready = false;
 		}
 
 		public void Fill(float amount)
 		{
-			if (ready)
-				return;
 			value = Mathf.Min(value + amount, maxValue);
-			if (value >= maxValue)
-				BecomeReady();
+			if (value >= maxValue && OnReady != null)
+				OnReady();
 		}
 
 		public void SetReady()
 		{
 			value = maxValue;
-			if (!ready)
-				BecomeReady();
-		}
-
-		private void BecomeReady()
-		{
-			ready = true;
 			if (OnReady != null)
 				OnReady();
 		}

@@ -36,7 +36,6 @@ namespace IXSARIA
             base.Use();
             // LaunchMissile calls missileRate.Use after each shot, so shots repeat while OnReady
             // keeps firing.
-            missileRate.Use();
             missileRate.OnReady += LaunchMissile;
             Runner.Instance.FlyModeOn();
             if(MustCallState)

@@ -52,7 +52,6 @@ namespace IXSARIA
             base.Use();
             // LaunchMissile runs on each OnReady and calls missileRate.Use itself after every
             // shot.
-            missileRate.Use();
             missileRate.OnReady += LaunchMissile;
             Runner.Instance.FlyModeOn();
             if (MustCallState)

@@ -62,7 +62,6 @@ namespace IXSARIA
 
             CameraOverrider.SetCameraOverride();
 
-            missileRate.Use();
             missileRate.OnReady += LaunchMissile;
         }
 
