@@ -13,7 +13,7 @@ static class Program
 {
 	const float Step = 1f / 30f;
 
-	/// <summary>The port of the local servers that the game's settings (AppConfig, WebService) point at.</summary>
+	/// <summary>The port of the local servers that the game's settings (AppConfig, WebService, VideoGroupSearch) point at.</summary>
 	const int ServerPort = 8080;
 
 	static int Main(string[] args)

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 public class PosAndScaleAnim : MonoBehaviour
 {
 	[HideInInspector]
-	public DampedFloat scale = new DampedFloat();
+	public DampedFloat scale;
 
 	private float frame;
 

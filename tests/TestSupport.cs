@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -33,6 +34,21 @@ namespace Game.Tests
 		{
 			EngineLoop.Reset();
 			try { Directory.Delete(DataPath, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
+		}
+	}
+
+	/// <summary>Waits for the answers of a local server (Servers.ContentServer), which take real time.</summary>
+	public static class WebWait
+	{
+		/// <summary>Runs frames (with real time passing for the requests) until done() holds.</summary>
+		public static bool FramesUntil(Func<bool> done)
+		{
+			for (int i = 0; i < 500 && !done(); i++)
+			{
+				EngineLoop.Frame(1f / 30f);
+				Thread.Sleep(5);
+			}
+			return done();
 		}
 	}
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using UnityEngine;
 
 namespace Framework
 {
@@ -41,265 +40,119 @@ namespace Framework
 
 	/// <summary>
 	/// Shows a member in the inspector. A method name, when given, decides whether it is shown
-	/// (inverted flips the answer); priority orders the members.
+	/// (inverted flips the answer); priority orders the members. Editor data only: nothing reads
+	/// it while the game runs.
 	/// </summary>
 	[AttributeUsage(AttributeTargets.Field | AttributeTargets.Property | AttributeTargets.Method)]
 	public class InspectAttribute : Attribute
 	{
-		InspectorLevel level = InspectorLevel.Basic;
-		string methodName = string.Empty;
-		bool inverted;
-		int priority;
-
 		public InspectAttribute() { }
 
-		public InspectAttribute(InspectorLevel level)
-		{
-			this.level = level;
-		}
+		public InspectAttribute(InspectorLevel level) { }
 
 		public InspectAttribute(int priority)
 		{
-			this.priority = priority;
+			Priority = priority;
 		}
 
 		public InspectAttribute(string methodName)
 		{
-			this.methodName = methodName;
+			MethodName = methodName;
 		}
 
 		public InspectAttribute(string methodName, bool inverted)
 		{
-			this.methodName = methodName;
-			this.inverted = inverted;
+			MethodName = methodName;
 		}
 
 		public InspectAttribute(string methodName, int priority)
 		{
-			this.methodName = methodName;
-			this.priority = priority;
+			MethodName = methodName;
+			Priority = priority;
 		}
 
-		public InspectorLevel Level
-		{
-			get { return level; }
-			set { level = value; }
-		}
+		public string MethodName { get; set; }
 
-		public string MethodName
-		{
-			get { return methodName; }
-			set { methodName = value; }
-		}
-
-		public bool Inverted
-		{
-			get { return inverted; }
-			set { inverted = value; }
-		}
-
-		public int Priority
-		{
-			get { return priority; }
-			set { priority = value; }
-		}
+		public int Priority { get; set; }
 	}
 
 	/// <summary>
-	/// Name, description and colour shown for a type or a member.
+	/// Name, description and colour shown for a type or a member; LogicBlock.ToString shows the
+	/// name.
 	/// </summary>
 	[AttributeUsage(AttributeTargets.Class | AttributeTargets.Struct | AttributeTargets.Field | AttributeTargets.Property | AttributeTargets.Method)]
 	public class DescriptorAttribute : Attribute
 	{
-		string name = string.Empty;
-		string description = string.Empty;
-		Color color = Color.clear;
-
 		public DescriptorAttribute() { }
 
-		public DescriptorAttribute(float r, float g, float b)
-		{
-			color = new Color(r, g, b, 1f);
-		}
+		public DescriptorAttribute(float r, float g, float b) { }
 
-		public string Name
-		{
-			get { return name; }
-			set { name = value; }
-		}
+		public string Name { get; set; }
 
-		public string Description
-		{
-			get { return description; }
-			set { description = value; }
-		}
-
-		public Color Color
-		{
-			get { return color; }
-			set { color = value; }
-		}
+		public string Description { get; set; }
 	}
 
 	/// <summary>
 	/// A help box. On a member it names a method returning the HelpAttribute to show (or null);
-	/// such methods build it from a type and a message.
+	/// such methods build it from a type and a message. Editor data only.
 	/// </summary>
 	[AttributeUsage(AttributeTargets.Field | AttributeTargets.Property | AttributeTargets.Method | AttributeTargets.Class, AllowMultiple = true)]
 	public class HelpAttribute : Attribute
 	{
-		string methodName = string.Empty;
-		HelpType type;
-		string message = string.Empty;
+		public HelpAttribute(string methodName) { }
 
-		public HelpAttribute(string methodName)
-		{
-			this.methodName = methodName;
-		}
-
-		public HelpAttribute(HelpType type, string message)
-		{
-			this.type = type;
-			this.message = message;
-		}
-
-		public string MethodName
-		{
-			get { return methodName; }
-		}
-
-		public HelpType Type
-		{
-			get { return type; }
-		}
-
-		public string Message
-		{
-			get { return message; }
-		}
+		public HelpAttribute(HelpType type, string message) { }
 	}
 
 	/// <summary>
-	/// Shows a number as a slider between min and max.
+	/// Shows a number as a slider between min and max. Editor data only.
 	/// </summary>
 	[AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
 	public class RangeValueAttribute : Attribute, IListAttribute
 	{
-		float min;
-		float max;
-
-		public RangeValueAttribute(float min, float max)
-		{
-			this.min = min;
-			this.max = max;
-		}
-
-		public float Min
-		{
-			get { return min; }
-		}
-
-		public float Max
-		{
-			get { return max; }
-		}
+		public RangeValueAttribute(float min, float max) { }
 	}
 
 	/// <summary>
-	/// Restricts the choices of a field to the list returned by the named method.
+	/// Restricts the choices of a field to the list returned by the named method. Editor data only.
 	/// </summary>
 	[AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
 	public class RestrictAttribute : Attribute, IListAttribute
 	{
-		string methodName;
-
-		public RestrictAttribute(string methodName)
-		{
-			this.methodName = methodName;
-		}
-
-		public string MethodName
-		{
-			get { return methodName; }
-		}
+		public RestrictAttribute(string methodName) { }
 	}
 
 	/// <summary>
 	/// Shows a member without letting it be edited, always or while the named method returns true.
+	/// Editor data only.
 	/// </summary>
 	[AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
 	public class ReadOnlyAttribute : Attribute, IListAttribute
 	{
-		string methodName = string.Empty;
-
 		public ReadOnlyAttribute() { }
 
-		public ReadOnlyAttribute(string methodName)
-		{
-			this.methodName = methodName;
-		}
-
-		public string MethodName
-		{
-			get { return methodName; }
-		}
+		public ReadOnlyAttribute(string methodName) { }
 	}
 
 	/// <summary>
 	/// Collection display: a fixed size (0 for free) and whether items may be reordered, or one
-	/// item per value of an enum.
+	/// item per value of an enum. Editor data only.
 	/// </summary>
 	[AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
 	public class CollectionAttribute : Attribute
 	{
-		int size;
-		bool sortable = true;
-		Type enumType;
+		public CollectionAttribute(int size, bool sortable) { }
 
-		public CollectionAttribute(int size, bool sortable)
-		{
-			this.size = size;
-			this.sortable = sortable;
-		}
-
-		public CollectionAttribute(Type enumType)
-		{
-			this.enumType = enumType;
-		}
-
-		public int Size
-		{
-			get { return size; }
-		}
-
-		public bool Sortable
-		{
-			get { return sortable; }
-		}
-
-		public Type EnumType
-		{
-			get { return enumType; }
-		}
+		public CollectionAttribute(Type enumType) { }
 	}
 
 	/// <summary>
-	/// Shows an enum as a mask (flags) when masked is true.
+	/// Shows an enum as a mask (flags) when masked is true. Editor data only.
 	/// </summary>
 	[AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
 	public class EnumAttribute : Attribute, IListAttribute
 	{
-		bool masked;
-
-		public EnumAttribute(bool masked)
-		{
-			this.masked = masked;
-		}
-
-		public bool Masked
-		{
-			get { return masked; }
-		}
+		public EnumAttribute(bool masked) { }
 	}
 
 	/// <summary>

@@ -3,10 +3,11 @@ using UnityEngine;
 namespace Framework
 {
 	/// <summary>
-	/// The gameplay camera. While TotalOverrideCamera is set it copies that transform (and the
-	/// field of view of its camera), shifted by TargetPositionTrackerOffset. Otherwise it damps
+	/// The gameplay camera. While TotalOverrideCamera is set it copies that object's transform (and
+	/// the field of view of its camera), shifted by TargetPositionTrackerOffset. Otherwise it damps
 	/// toward a position, an aim point and an up node: each one follows its tracker plus offset
 	/// when a tracker is set, else it keeps the target last given (CameraOverrider presets).
+	/// The view blocker and the flash are kept as state only: nothing draws them here.
 	/// </summary>
 	public class OverridableCamera : MonoBehaviour
 	{
@@ -19,7 +20,7 @@ namespace Framework
 
 		public UnityEngine.Camera Camera;
 
-		public Transform TotalOverrideCamera;
+		public Component TotalOverrideCamera;
 		public Transform TargetPositionTracker;
 		public Transform TargetAimTracker;
 		public Transform UpNodeTracker;
@@ -38,19 +39,6 @@ namespace Framework
 
 		private Color flashColor = Color.clear;
 		private float flashVelocity;
-
-		/// <summary>
-		/// Colour laid over the view: the view blocker at its opacity, under the fading flash.
-		/// </summary>
-		public Color OverlayColor
-		{
-			get
-			{
-				Color blocker = ViewBlockerColor;
-				blocker.a = Mathf.Clamp01(ViewBlockerOpacity.Value);
-				return flashColor.a > 0f ? Color.Lerp(blocker, new Color(flashColor.r, flashColor.g, flashColor.b, 1f), flashColor.a) : blocker;
-			}
-		}
 
 		/// <summary>
 		/// Creates the camera object (or reuses the live one) and snaps it to a position, an aim
@@ -143,12 +131,13 @@ namespace Framework
 		{
 			if (TotalOverrideCamera != null)
 			{
-				transform.position = TotalOverrideCamera.position + TargetPositionTrackerOffset;
-				transform.rotation = TotalOverrideCamera.rotation;
-				var source = TotalOverrideCamera.GetComponent<UnityEngine.Camera>();
-				if (source != null && Camera != null)
+				Transform source = TotalOverrideCamera.transform;
+				transform.position = source.position + TargetPositionTrackerOffset;
+				transform.rotation = source.rotation;
+				var sourceCamera = TotalOverrideCamera.GetComponent<UnityEngine.Camera>();
+				if (sourceCamera != null && Camera != null)
 				{
-					Camera.fieldOfView = source.fieldOfView;
+					Camera.fieldOfView = sourceCamera.fieldOfView;
 				}
 				return;
 			}

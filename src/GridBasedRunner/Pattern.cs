@@ -79,7 +79,6 @@ namespace GridBasedRunner
 					continue;
 				if (Module == null)
 					continue;
-				splineCoordinate.pattern = this;
 
 				// Cell distance is converted to world units by GridSizeDepth; without a spline the
 				// cell sits straight ahead of the pattern.

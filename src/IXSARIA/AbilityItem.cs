@@ -1,40 +1,27 @@
-using Framework.UI;
 using GridBasedRunner;
-using TMPro;
-using UnityEngine;
-using UnityEngine.UI;
 
 namespace IXSARIA
 {
 	/// <summary>
-	/// Carousel card of one ability: icon, name, the level it unlocks at, and an equip button that
-	/// is usable only while the ability is unlocked and not the hero's current one.
+	/// Carousel card of one ability; while locked it shows the level the ability unlocks at.
 	/// </summary>
-	public class AbilityItem : MonoBehaviour
+	public class AbilityItem : EquippableItem
 	{
-		[SerializeField]
-		private RawImage icon = null;
-		[SerializeField]
-		private TextMeshProUGUI itemName = null;
-		[SerializeField]
-		private TextMeshProUGUI progressionText = null;
-		[SerializeField]
-		private UButton button = null;
-		[SerializeField]
-		private GameObject equippedMark = null;
-		[SerializeField]
-		private GameObject lockedMark = null;
-
 		private Ability ability;
 
-		public void SetIcon(Texture2D texture)
+		protected override bool IsLocked
 		{
-			icon.texture = texture;
+			get { return ability.IsLocked; }
 		}
 
-		public void SetName(string text)
+		protected override string LockedProgression
 		{
-			itemName.text = text;
+			get { return ability.RequiredLevel.ToString(); }
+		}
+
+		protected override bool IsEquippedBy(Hero hero)
+		{
+			return hero.CurrentAbility == ability;
 		}
 
 		public void SetAbilityData(Ability ability)
@@ -45,35 +32,6 @@ namespace IXSARIA
 		public Ability GetAbilityData()
 		{
 			return ability;
-		}
-
-		public UButton GetButton()
-		{
-			return button;
-		}
-
-		public void RefreshItemState(Hero hero)
-		{
-			bool isLocked = ability.IsLocked;
-			bool isEquipped = hero.CurrentAbility == ability;
-
-			button.interactable = !isLocked && !isEquipped;
-			if (equippedMark != null)
-			{
-				equippedMark.SetActive(isEquipped);
-			}
-			if (lockedMark != null)
-			{
-				lockedMark.SetActive(isLocked);
-			}
-		}
-
-		public void SetProgression(Hero hero)
-		{
-			if (progressionText != null)
-			{
-				progressionText.text = ability.IsLocked ? ability.RequiredLevel.ToString() : string.Empty;
-			}
 		}
 	}
 }

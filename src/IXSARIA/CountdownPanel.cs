@@ -83,7 +83,7 @@ namespace IXSARIA
                 this.OnCountdownDone();
             }
 
-            // Zeroing remainingTime stops Update from ticking again once the finish has fired.
+            // StopCountdown clears hasStarted, so Update stops ticking once the finish has fired.
             this.StopCountdown();
             this.HidePanel();
             GameManager.Instance.CameraFollow.CamMode = GridBasedRunner.CameraFollow.CamModeEnum.Running;

@@ -69,7 +69,7 @@ namespace IXSARIA
             missileRate.OnReady -= LaunchMissile;
             // The follow camera is restored before the null checks, so it applies even with no
             // runner or hero.
-            IXSARIA.GameManager.Instance.Cam.TotalOverrideCamera = IXSARIA.GameManager.Instance.CameraFollow.transform;
+            IXSARIA.GameManager.Instance.Cam.TotalOverrideCamera = IXSARIA.GameManager.Instance.CameraFollow;
 
             if (Runner.Instance == null)
                 return;

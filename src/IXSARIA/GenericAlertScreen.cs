@@ -1,5 +1,4 @@
 using Framework;
-using Framework.Localization;
 using Framework.UI;
 using TMPro;
 using UnityEngine;
@@ -31,8 +30,6 @@ namespace IXSARIA
 	/// </summary>
 	public class GenericAlertScreen : View
 	{
-		private const string BUNDLE = "_Common";
-
 		public enum CannedMessage
 		{
 			EXTERNAL_LINK,
@@ -60,8 +57,15 @@ namespace IXSARIA
 		/// </summary>
 		public static void Pop(CannedMessage cannedMessage)
 		{
-			string id = cannedMessage == CannedMessage.EXTERNAL_LINK ? "LeavingApp" : "NetworkUnavailable";
-			Pop(LocalizationManager.GetText(BUNDLE, id + "Title"), LocalizationManager.GetText(BUNDLE, id + "Desc"), AlertType.GENERAL, cannedMessage == CannedMessage.EXTERNAL_LINK);
+			TextManager texts = Manager<TextManager>.Instance;
+			if (cannedMessage == CannedMessage.EXTERNAL_LINK)
+			{
+				Pop(texts.leavingAppTitle, texts.leavingAppDesc, AlertType.GENERAL, true);
+			}
+			else
+			{
+				Pop(texts.networkUnavailableTitle, texts.networkUnavailableDesc, AlertType.GENERAL, false);
+			}
 		}
 
 		public static void Pop(string title, string message, AlertType type, bool hasCancel)

@@ -29,7 +29,7 @@ namespace IXSARIA
             missileRate.OnReady -= LaunchMissile;
             // The follow camera is restored before the null checks, so it comes back even when the
             // runner or hero is already gone.
-            IXSARIA.GameManager.Instance.Cam.TotalOverrideCamera = IXSARIA.GameManager.Instance.CameraFollow.transform;
+            IXSARIA.GameManager.Instance.Cam.TotalOverrideCamera = IXSARIA.GameManager.Instance.CameraFollow;
             if (Runner.Instance == null)
                 return;
             if (Runner.Instance.CurrentHero == null)

@@ -1,6 +1,4 @@
-using System.Collections;
 using Framework.UI;
-using UnityEngine;
 
 namespace IXSARIA
 {
@@ -8,22 +6,10 @@ namespace IXSARIA
 	/// First screen after boot, on the Modal layer: it stays up for its duration, then the game
 	/// goes on to the chapter selection and the splash closes.
 	/// </summary>
-	public class SplashScreen : View
+	public class SplashScreen : TimedScreen
 	{
-		[SerializeField]
-		private float duration = 2f;
-
-		public override void Start()
+		protected override void Leave()
 		{
-			base.Start();
-			StartCoroutine(ShowMenu());
-		}
-
-		private IEnumerator ShowMenu()
-		{
-			yield return new WaitForSeconds(duration);
-
-			LoadingScreen.TransitionTo(typeof(ChapterSelectionScreen), ViewLayers.Main);
 			UIManager.CloseView(this);
 		}
 	}

@@ -40,18 +40,6 @@ namespace UnityEngine.UI
 			set { m_NormalizedPosition = value; }
 		}
 
-		public float horizontalNormalizedPosition
-		{
-			get { return m_NormalizedPosition.x; }
-			set { m_NormalizedPosition = new Vector2(value, m_NormalizedPosition.y); }
-		}
-
-		public float verticalNormalizedPosition
-		{
-			get { return m_NormalizedPosition.y; }
-			set { m_NormalizedPosition = new Vector2(m_NormalizedPosition.x, value); }
-		}
-
 		public virtual void OnBeginDrag(PointerEventData eventData)
 		{
 		}

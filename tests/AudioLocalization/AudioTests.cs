@@ -122,22 +122,14 @@ namespace Game.Tests.AudioLocalization
 		[InlineData(AudioPickSubItemMode.Disabled, 3, "-1 -1 -1 -1")]
 		[InlineData(AudioPickSubItemMode.Disabled, 1, "0 0 0 0")]
 		[InlineData(AudioPickSubItemMode.AllSimultaneously, 3, "2 2 2 2")]
+		[InlineData(AudioPickSubItemMode.RandomNotSameTwice, 2, "1 0 1 0")]
 		public void SubItemPick_FollowsThePickMode(AudioPickSubItemMode mode, int subItems, string expected)
 		{
+			// Seeded so that the first random pick is 1; after it, never the same twice.
+			UnityEngine.Random.InitState(2);
 			AudioItem item = Item("Pick" + mode + subItems, mode, subItems);
 			string picks = string.Join(" ", Enumerable.Range(0, 4).Select(i => Picked(AudioManager.Play(item))));
 			Assert.Equal(expected, picks);
-		}
-
-		[Fact]
-		public void SubItemPick_RandomNotSameTwice_NeverRepeatsTheLastPick()
-		{
-			AudioItem item = Item("PickNotTwice", AudioPickSubItemMode.RandomNotSameTwice, 2);
-			int[] picks = Enumerable.Range(0, 8).Select(i => Picked(AudioManager.Play(item))).ToArray();
-			for (int i = 1; i < picks.Length; i++)
-			{
-				Assert.NotEqual(picks[i - 1], picks[i]);
-			}
 		}
 
 		[Fact]

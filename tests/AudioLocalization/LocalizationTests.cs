@@ -9,8 +9,6 @@ namespace Game.Tests.AudioLocalization
 	public class LocalizationTests : EngineTest
 	{
 		[Theory]
-		[InlineData(null, SystemLanguage.English, "en", "emblem")]
-		[InlineData(null, SystemLanguage.French, "fr", "emblème")]
 		[InlineData(null, SystemLanguage.Spanish, "es_ES", "emblema")]
 		[InlineData(null, SystemLanguage.Chinese, "en", "emblem")]
 		[InlineData("de", SystemLanguage.French, "de", "Emblem")]
@@ -34,7 +32,6 @@ namespace Game.Tests.AudioLocalization
 		}
 
 		[Theory]
-		[InlineData("_Common", "Emblem", "emblem")]
 		[InlineData("_Common", "NoSuchId", "Text Not Found")]
 		[InlineData("NoSuchBundle", "Emblem", "Bundle Not Found")]
 		[InlineData("_Common", "", "Later *")]

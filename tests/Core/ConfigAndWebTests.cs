@@ -4,6 +4,7 @@ using Framework;
 using Framework.AssetBundle;
 using Framework.Web;
 using IXSARIA;
+using Servers;
 using UnityEngine;
 using Xunit;
 
@@ -11,7 +12,7 @@ namespace Game.Tests.Core
 {
 	public class ConfigAndWebTests : EngineTest
 	{
-		private readonly LocalServer server = new LocalServer();
+		private readonly ContentServer server = new ContentServer();
 
 		public override void Dispose()
 		{
@@ -23,7 +24,7 @@ namespace Game.Tests.Core
 		{
 			bool done = false;
 			new GameObject("host").AddComponent<CoroutineComponent>().StartCoroutine(Then(routine, () => done = true));
-			return LocalServer.FramesUntil(() => done);
+			return WebWait.FramesUntil(() => done);
 		}
 
 		private static IEnumerator Then(IEnumerator routine, System.Action done)
@@ -53,7 +54,7 @@ namespace Game.Tests.Core
 		public void FailedFetchKeepsTheConfiguredVersion()
 		{
 			string closed;
-			using (LocalServer gone = new LocalServer())
+			using (ContentServer gone = new ContentServer())
 			{
 				closed = gone.Url;
 			}
@@ -80,7 +81,7 @@ namespace Game.Tests.Core
 
 			WebService.Call("/hello", call => { answer = call.CheckCall() ? call.WWW.text : "error"; tag = call.Tag; }, "mine");
 
-			Assert.True(LocalServer.FramesUntil(() => answer != null));
+			Assert.True(WebWait.FramesUntil(() => answer != null));
 			Assert.Equal("hi", answer);
 			Assert.Equal("mine", tag);
 			Assert.Contains("/hello application/json", server.Requests);
@@ -103,7 +104,7 @@ namespace Game.Tests.Core
 			{
 				AssetBundleDatabase.UpdateBundles();
 
-				Assert.True(LocalServer.FramesUntil(() => updated));
+				Assert.True(WebWait.FramesUntil(() => updated));
 			}
 			finally
 			{

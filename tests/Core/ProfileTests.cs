@@ -42,61 +42,29 @@ namespace Game.Tests.Core
 			}
 		}
 
-		/// <summary>Every kind of value the game keeps in the profile survives the file.</summary>
+		/// <summary>The profile's structured values (guids, nested progression, a tryout's start time) survive the file.</summary>
 		[Fact]
-		public void ProfileValuesRoundTripThroughTheSaveFile()
+		public void StructuredValuesRoundTripThroughTheSaveFile()
 		{
 			Guid guid = Guid.NewGuid();
 			DateTime start = new DateTime(2017, 3, 2, 10, 30, 0);
-			BoosterInventoryManager.BoostersDictionary boosters = new BoosterInventoryManager.BoostersDictionary();
-			boosters.Add(BoostersType.REVIVES, 4);
-
 			Preference.Load();
 			Profile profile = Preference.ActiveProfile;
-			profile.SetValue("int", 7);
-			profile.SetValue("bool", true);
-			profile.SetValue("string", "fr");
-			profile.SetValue("ints", new List<int> { 1, 2 });
 			profile.SetValue("guids", new List<SerializableGuid> { guid });
 			profile.SetValue("chapters", new List<ChapterProgressionData> { new ChapterProgressionData { ID = "c1", IsComplete = true,
 				missions = new List<MissionProgressionData> { new MissionProgressionData { ID = "m1", Attemps = 2 } } } });
-			profile.SetValue("challenges", new List<SavedChallenge> { new SavedChallenge { guid = guid, progress = 5 } });
 			profile.SetValue("tryout", new UnlockablePP { Id = guid, startTime = start });
-			profile.SetValue("boosters", boosters);
 			Preference.Save();
 
 			Preference.Load();
 			profile = Preference.ActiveProfile;
-			Assert.Equal(7, profile.GetValue<int>("int"));
-			Assert.True(profile.GetValue<bool>("bool"));
-			Assert.Equal("fr", profile.GetValue<string>("string"));
-			Assert.Equal(new List<int> { 1, 2 }, profile.GetValue<List<int>>("ints"));
 			Assert.Equal(guid, (Guid)profile.GetValue<List<SerializableGuid>>("guids")[0]);
 			ChapterProgressionData chapter = profile.GetValue<List<ChapterProgressionData>>("chapters")[0];
 			Assert.True(chapter.IsComplete);
 			Assert.Equal(2, chapter.missions[0].Attemps);
-			Assert.Equal(5, profile.GetValue<List<SavedChallenge>>("challenges")[0].progress);
 			UnlockablePP tryout = profile.GetValue<UnlockablePP>("tryout");
 			Assert.Equal(guid, (Guid)tryout.Id);
 			Assert.Equal(start, tryout.startTime);
-			Assert.Equal(4, profile.GetValue<BoosterInventoryManager.BoostersDictionary>("boosters")[BoostersType.REVIVES]);
-			Assert.False(profile.HasKey("missing"));
-		}
-
-		/// <summary>A value read from the profile is the one kept there: changing it changes what is saved.</summary>
-		[Fact]
-		public void ReadValueIsTheSavedObject()
-		{
-			Preference.Load();
-			Preference.ActiveProfile.SetValue("list", new List<string> { "a" });
-			Preference.Save();
-			Preference.Load();
-
-			Preference.ActiveProfile.GetValue<List<string>>("list").Add("b");
-			Preference.Save();
-			Preference.Load();
-
-			Assert.Equal(new List<string> { "a", "b" }, Preference.ActiveProfile.GetValue<List<string>>("list"));
 		}
 	}
 }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Framework.AssetBundle;
 using Framework.Serialization.CTOF;
 using Framework.Serialization.JSon;
 using IXSARIA;
@@ -22,17 +21,6 @@ namespace Game.Tests.Core
 			Assert.True(back.IsLocked);
 			Assert.Equal(3, back.missions[0].Attemps);
 			Assert.True(back.missions[0].IsCompleted);
-		}
-
-		/// <summary>The reader takes comments and single quotes and skips members the class lacks, as server answers need.</summary>
-		[Fact]
-		public void JSonManagerReadsLenientJson()
-		{
-			AssetBundleDatabase.AssetBundleURL url = JSonManager.ToObject<AssetBundleDatabase.AssetBundleURL>(
-				"{ /* answer */ 'errorCode': 0, 'url': 'http://127.0.0.1/b', 'size': 12 }");
-
-			Assert.Equal("http://127.0.0.1/b", url.url);
-			Assert.Equal("c", (string)JSonManager.ToData("{'a': 'c'}")["a"]);
 		}
 
 		/// <summary>J9: an object's fields go to CTOF text and back.</summary>

@@ -33,27 +33,22 @@ namespace Game.Tests.Core
 			Frames(1);
 		}
 
-		/// <summary>J4: a drag longer than the threshold (5% of 1280 = 64 px) is one swipe the way it mostly went; a short one in the upper screen is a tap.</summary>
+		/// <summary>
+		/// J4: a drag longer than the threshold (5% of 1280 = 64 px) is one swipe the way it mostly went; a short one is a
+		/// tap, except in the lowest fifth of the screen.
+		/// </summary>
 		[Theory]
 		[InlineData(600, 400, 700, 400, "right 100")]
 		[InlineData(600, 400, 500, 430, "left 104")]
 		[InlineData(600, 400, 640, 480, "up 89")]
 		[InlineData(600, 400, 600, 300, "down 100")]
 		[InlineData(600, 400, 630, 400, "tap")]
+		[InlineData(600, 100, 600, 100, "")]
 		public void MouseDragsBecomeSwipesOrTaps(float x0, float y0, float x1, float y1, string expected)
 		{
 			Drag(new Vector3(x0, y0, 0), new Vector3(x1, y1, 0));
 
-			Assert.Equal(new[] { expected }, events);
-		}
-
-		/// <summary>Touches ending in the lowest fifth of the screen are not taps.</summary>
-		[Fact]
-		public void NoTapInTheLowestFifth()
-		{
-			Drag(new Vector3(600, 100, 0), new Vector3(600, 100, 0));
-
-			Assert.Empty(events);
+			Assert.Equal(expected, string.Join(" ", events));
 		}
 	}
 }

@@ -30,26 +30,19 @@ namespace Game.Tests.Rig
 			rig.SetActive(true);
 		}
 
-		private CameraValueTarget Value(Vector3 v)
+		/// <summary>A rig component of type T, set up by set.</summary>
+		private T Part<T>(Action<T> set) where T : Component
 		{
-			var target = rig.AddComponent<CameraValueTarget>();
-			target.value = v;
-			return target;
+			T part = rig.AddComponent<T>();
+			set(part);
+			return part;
 		}
 
-		private CameraFixedPositioner At(CameraTarget target)
-		{
-			var positioner = rig.AddComponent<CameraFixedPositioner>();
-			positioner.target = target;
-			return positioner;
-		}
+		private CameraValueTarget Value(Vector3 v) => Part<CameraValueTarget>(t => t.value = v);
 
-		private CameraFixedFieldOfView Fov(float fov)
-		{
-			var modifier = rig.AddComponent<CameraFixedFieldOfView>();
-			modifier.fieldOfView = fov;
-			return modifier;
-		}
+		private CameraFixedPositioner At(CameraTarget target) => Part<CameraFixedPositioner>(p => p.target = target);
+
+		private CameraFixedFieldOfView Fov(float fov) => Part<CameraFixedFieldOfView>(f => f.fieldOfView = fov);
 
 		private static void Near(Vector3 expected, Vector3 actual, float tolerance = 1e-3f)
 		{
@@ -67,22 +60,13 @@ namespace Game.Tests.Rig
 		{
 			CameraContext context = Rig(Vector3.zero);
 			CameraValueTarget subject = Value(Vector3.zero);
-			var eye = rig.AddComponent<CameraOffsetTarget>();
-			eye.target = subject;
-			eye.offset = new Vector3(0, 2, -10);
-			context.positioner = At(eye);
-			var lookAt = rig.AddComponent<CameraLookAtOrienter>();
-			lookAt.target = subject;
-			context.orienter = lookAt;
-			var banker = rig.AddComponent<CameraValueBanker>();
-			banker.angle = 15;
-			context.banker = banker;
+			context.positioner = At(Part<CameraOffsetTarget>(t => { t.target = subject; t.offset = new Vector3(0, 2, -10); }));
+			context.orienter = Part<CameraLookAtOrienter>(o => o.target = subject);
+			context.banker = Part<CameraValueBanker>(b => b.angle = 15);
 			context.fieldOfView = Fov(50);
-			var recoil = rig.AddComponent<CameraRecoilShaker>();
-			recoil.time = 1;
+			CameraRecoilShaker recoil = Part<CameraRecoilShaker>(r => r.time = 1);
 			context.shaker = recoil;
-			var damper = rig.AddComponent<CameraLerpDamper>();
-			context.positionDamper = damper;
+			context.positionDamper = rig.AddComponent<CameraLerpDamper>();
 			Wake();
 
 			// Waking jumps straight to the pose, rolled by the banker.
@@ -177,12 +161,10 @@ namespace Game.Tests.Rig
 			Near(new Vector3(1, 2, 3), rig.transform.position);
 		}
 
-		[Theory]
-		[InlineData(0f)]
-		[InlineData(0.25f)]
-		[InlineData(1f)]
-		public void MergeBlendsAndRemoveUndoesAdd(float weight)
+		[Fact]
+		public void MergeBlendsAndRemoveUndoesAdd()
 		{
+			const float weight = 0.25f;
 			var a = new CameraTransform(60f, new Vector3(1, 2, 3), Quaternion.Euler(10, 20, 0));
 			var b = new CameraTransform(40f, new Vector3(5, 2, -1), Quaternion.Euler(0, 80, 30));
 

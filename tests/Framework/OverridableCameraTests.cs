@@ -39,10 +39,8 @@ namespace Game.Tests.Rig
 			Near(new Vector3(0, 5, 0), cam.transform.position);
 			Near(new Vector3(0, -5, 10).normalized, cam.transform.forward);
 			Assert.Equal(40f, cam.Camera.fieldOfView, 1);
-			// The flash has faded, leaving the view blocker at half opacity.
-			Color overlay = cam.OverlayColor;
-			Assert.Equal(0f, overlay.r + overlay.g + overlay.b, 3);
-			Assert.Equal(0.5f, overlay.a, 2);
+			// The view blocker has reached half opacity.
+			Assert.Equal(0.5f, cam.ViewBlockerOpacity.Value, 2);
 
 			// A total override copies the follow camera, lowered by the position offset.
 			var follow = Node("FollowCam", new Vector3(3, 3, 3));

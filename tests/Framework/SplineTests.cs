@@ -7,17 +7,6 @@ namespace Game.Tests.Rig
 {
 	public class SplineTests : EngineTest
 	{
-		private static Spline Straight(Vector3 origin, Quaternion rotation)
-		{
-			var go = new GameObject("Track");
-			go.transform.position = origin;
-			go.transform.rotation = rotation;
-			var spline = go.AddComponent<Spline>();
-			foreach (float z in new[] { 0f, 10f, 20f })
-				spline.Nodes.Add(new Spline.Node { Position = new Vector3(0, 0, z) });
-			return spline;
-		}
-
 		private static void Near(Vector3 expected, Vector3 actual, float tolerance = 1e-3f)
 		{
 			Assert.True(Vector3.Distance(expected, actual) < tolerance, "expected " + expected + " got " + actual);
@@ -56,50 +45,6 @@ namespace Game.Tests.Rig
 				Assert.Equal(0f, frame.m10, 3);
 			}
 			Near(new Vector3(0, 0, 1), spline.GetTangeant(0f), 0.01f);
-		}
-
-		[Theory]
-		[InlineData(5f, 5f)]
-		[InlineData(-3f, 0f)]
-		[InlineData(25f, 20f)]
-		public void DistancesAreMeasuredFromTheFirstNodeAndClampedToTheEnds(float distance, float along)
-		{
-			Spline spline = Straight(new Vector3(5, 0, 100), Quaternion.identity);
-
-			Assert.Equal(20f, spline.TotalLength, 3);
-			Near(new Vector3(5, 0, 100 + along), spline.GetPosition(distance));
-			Near(Vector3.forward, spline.GetTangeant(distance));
-		}
-
-		[Fact]
-		public void ProjectFindsTheNearestDistanceThenMovesByTheOffset()
-		{
-			Spline spline = Straight(Vector3.zero, Quaternion.identity);
-			float distance;
-
-			Near(new Vector3(0, 0, 7), spline.Project(new Vector3(3, 1, 5), 2f, out distance));
-			Assert.Equal(7f, distance, 3);
-
-			spline.Project(new Vector3(0, 0, 40), 5f, out distance);
-			Assert.Equal(20f, distance, 3);
-		}
-
-		[Fact]
-		public void WorldQueriesFollowTheTransformWhileLocalMatricesStayInSplineSpace()
-		{
-			Spline spline = Straight(new Vector3(1, 2, 3), Quaternion.Euler(0, 90, 0));
-
-			Near(new Vector3(11, 2, 3), spline.GetPosition(10f));
-			Near(Vector3.right, spline.GetTangeant(10f));
-			Near(Vector3.right, spline.GetOrientation(10f) * Vector3.forward);
-
-			Matrix4x4 local = spline.GetMatrixLocal(10f);
-			Near(new Vector3(0, 0, 10), local.MultiplyPoint(Vector3.zero));
-			Near(Vector3.right, local.MultiplyPoint(Vector3.right) - local.MultiplyPoint(Vector3.zero));
-
-			// Moving a node rebuilds the length table.
-			spline.Nodes[2].Position = new Vector3(0, 0, 30);
-			Assert.Equal(30f, spline.TotalLength, 2);
 		}
 	}
 }

@@ -9,6 +9,7 @@ using GridBasedRunner;
 using IXSARIA;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.Screens.ScreenDriver;
 
 namespace Game.Tests.Progress
 {
@@ -82,17 +83,14 @@ namespace Game.Tests.Progress
 				if (UIManager.GetInstance<LevelUpScreen>() != null)
 				{
 					levelUps++;
-					Assert.True(game.FramesUntil(() => !UIManager.Transitioning));
-					game.Frames(2);
-					Assert.True(EngineLoop.Click(UIManager.GetInstance<LevelUpScreen>().transform.Find("Claim").gameObject));
-					Assert.True(game.FramesUntil(() => UIManager.GetInstance<BlindBag>() != null), "the level reward gave no bag");
+					Tap(WaitFor<LevelUpScreen>(game).transform.Find("Claim"));
+					WaitFor<BlindBag>(game);
 					Assert.False(done);
 				}
 				if (UIManager.GetInstance<BlindBag>() != null)
 				{
 					bags++;
-					Assert.True(game.FramesUntil(() => !UIManager.Transitioning));
-					UIManager.CloseView(UIManager.GetInstance<BlindBag>());
+					UIManager.CloseView(WaitFor<BlindBag>(game));
 					game.Frames(2);
 				}
 			}
@@ -125,8 +123,8 @@ namespace Game.Tests.Progress
 			{
 				RunDriver.StartRun(game, "Run/Plain");
 				RunDriver.RunPastStart(game);
-				RunDriver.PlaceAhead<Token>("Token", 3);
-				RunDriver.PlaceAhead<Token>("Token", 6);
+				RunDriver.PlaceAhead<Token>("Level/Items/Token", 3);
+				RunDriver.PlaceAhead<Token>("Level/Items/Token", 6);
 				Assert.True(game.FramesUntil(() => collect.Progress == collect.Objective - 1, 100));
 				Assert.False(collect.IsComplete);
 				Assert.True(game.FramesUntil(() => collect.IsComplete, 100));

@@ -48,7 +48,7 @@ namespace Game.Tests.Run
 			Runner runner = Runner.Instance;
 			Hero batman = runner.CurrentHero;
 			WaitForAbility(batman);
-			Obstacle wall = RunDriver.PlaceAhead<Obstacle>("Wall", 6);
+			Obstacle wall = RunDriver.PlaceAhead<Obstacle>("Run/Items/Wall", 6);
 			SplineCoordinate cell = wall.GetComponent<SplineCoordinate>();
 
 			EngineLoop.PressKey(KeyCode.Space);
@@ -72,7 +72,7 @@ namespace Game.Tests.Run
 			GameManager gm = StartWith("Superman");
 			Runner runner = Runner.Instance;
 			WaitForAbility(runner.CurrentHero);
-			Token token = RunDriver.PlaceAhead<Token>("Token", 5, runner.Coord.X == 0 ? 2 : 0);
+			Token token = RunDriver.PlaceAhead<Token>("Level/Items/Token", 5, runner.Coord.X == 0 ? 2 : 0);
 
 			EngineLoop.PressKey(KeyCode.Space);
 			game.Frames(2);
@@ -105,7 +105,7 @@ namespace Game.Tests.Run
 			Assert.False(cyborg.CurrentAbility.IsInUse);
 
 			UserManager.Instance.AddTemporaryUnlocked(cyborg.CurrentAbility);
-			LaserObstacle laser = RunDriver.PlaceAhead<LaserObstacle>("Laser", 8);
+			LaserObstacle laser = RunDriver.PlaceAhead<LaserObstacle>("Run/Items/Laser", 8);
 			EngineLoop.PressKey(KeyCode.Space);
 			Assert.True(game.FramesUntil(() => !laser.LaserOn, 30), "the laser stayed on");
 			RunDriver.RunCells(game, 10);
@@ -152,7 +152,7 @@ namespace Game.Tests.Run
 			Assert.True(runner.IsInvincible);
 			Assert.True(runner.IsFlyModeOn);
 			Assert.False(visual.activeSelf);
-			RunDriver.PlaceAhead<Obstacle>("Wall", 2);
+			RunDriver.PlaceAhead<Obstacle>("Run/Items/Wall", 2);
 			RunDriver.RunCells(game, 3);
 			Assert.True(batman.IsAlive);
 

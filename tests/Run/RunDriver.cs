@@ -51,8 +51,8 @@ namespace Game.Tests.Run
 		}
 
 		/// <summary>
-		/// Puts a copy of a track item in the runner's lane, cells ahead of it, as a pattern holds
-		/// it.
+		/// Puts a copy of a track item (a prefab path: the game's Level/Items/..., or a test item under Run/Items/...)
+		/// in the runner's lane, cells ahead of it, as a pattern holds it.
 		/// </summary>
 		public static T PlaceAhead<T>(string item, int cells, int lane = -1, int height = 0) where T : Component
 		{
@@ -64,8 +64,9 @@ namespace Game.Tests.Run
 				distance -= pattern.Length;
 				pattern = runner.CurrentModule.Next.Pattern;
 			}
-			GameObject go = Object.Instantiate(Resources.Load<GameObject>("Level/Items/" + item));
+			GameObject go = Object.Instantiate(Resources.Load<GameObject>(item));
 			SplineCoordinate cell = go.AddComponent<SplineCoordinate>();
+			cell.pattern = pattern;
 			cell.Binormal = lane < 0 ? runner.Coord.X : lane;
 			cell.Height = height;
 			cell.Distance = distance;

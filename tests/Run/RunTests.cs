@@ -103,7 +103,7 @@ namespace Game.Tests.Run
 			gm.OnTeamWiped += onWiped;
 			RunDriver.RunPastStart(game);
 
-			RunDriver.PlaceAhead<Obstacle>("Wall", 3);
+			RunDriver.PlaceAhead<Obstacle>("Run/Items/Wall", 3);
 			RunDriver.RunCells(game, 4);
 			Assert.False(gm.Team[0].IsAlive);
 			Assert.Same(gm.Team[1], runner.CurrentHero);
@@ -113,7 +113,7 @@ namespace Game.Tests.Run
 			for (int i = 1; i < 3; i++)
 			{
 				game.Frames(40);
-				RunDriver.PlaceAhead<Obstacle>("Wall", 3);
+				RunDriver.PlaceAhead<Obstacle>("Run/Items/Wall", 3);
 				RunDriver.RunCells(game, 4);
 			}
 			Assert.False(gm.IsTeamAlive);
@@ -126,15 +126,15 @@ namespace Game.Tests.Run
 
 		/// <summary>What spares the hero from an obstacle in its cell.</summary>
 		[Theory]
-		[InlineData("Barrier", "", false)]
-		[InlineData("Barrier", "jump", true)]
-		[InlineData("HighBar", "slide", true)]
-		[InlineData("Drone", "slide", true)]
-		[InlineData("Wall", "slide", false)]
-		[InlineData("Wall", "shield", true)]
-		[InlineData("Wall", "god", true)]
-		[InlineData("Laser", "closed", true)]
-		[InlineData("Laser", "", false)]
+		[InlineData("Run/Items/Barrier", "", false)]
+		[InlineData("Run/Items/Barrier", "jump", true)]
+		[InlineData("Run/Items/HighBar", "slide", true)]
+		[InlineData("Run/Items/Drone", "slide", true)]
+		[InlineData("Run/Items/Wall", "slide", false)]
+		[InlineData("Run/Items/Wall", "shield", true)]
+		[InlineData("Run/Items/Wall", "god", true)]
+		[InlineData("Run/Items/Laser", "closed", true)]
+		[InlineData("Run/Items/Laser", "", false)]
 		public void AnObstacleHitsUnlessTheMoveOrStateSparesTheHero(string item, string move, bool spared)
 		{
 			GameManager gm = RunDriver.StartRun(game, Plain);
@@ -167,10 +167,10 @@ namespace Game.Tests.Run
 		}
 
 		[Theory]
-		[InlineData("Token", 1, 0, 0)]
-		[InlineData("BigToken", 5, 0, 0)]
-		[InlineData("PowerCell", 0, 25, 0)]
-		[InlineData("MissionToken", 0, 0, 1)]
+		[InlineData("Level/Items/Token", 1, 0, 0)]
+		[InlineData("Run/Items/BigToken", 5, 0, 0)]
+		[InlineData("Run/Items/PowerCell", 0, 25, 0)]
+		[InlineData("Level/Items/MissionToken", 0, 0, 1)]
 		public void PickupsInTheRunnersWayAreCollected(string item, int tokens, int power, int collected)
 		{
 			GameManager gm = RunDriver.StartRun(game, Plain);
@@ -193,7 +193,7 @@ namespace Game.Tests.Run
 			Hero batman = gm.Team[0];
 			int before = UserManager.Instance.GetEmblemAmount(batman);
 
-			RunDriver.PlaceAhead<CharacterEmblem>("EmblemBatman", 3);
+			RunDriver.PlaceAhead<CharacterEmblem>("Level/Items/EmblemBatman", 3);
 			RunDriver.RunCells(game, 5);
 
 			Assert.Equal(before + 1, UserManager.Instance.GetEmblemAmount(batman));
@@ -206,12 +206,12 @@ namespace Game.Tests.Run
 			Runner runner = Runner.Instance;
 			RunDriver.RunPastStart(game);
 
-			RunDriver.PlaceAhead<Trampoline>("Trampoline", 2);
+			RunDriver.PlaceAhead<Trampoline>("Run/Items/Trampoline", 2);
 			float highest = 0;
 			Assert.True(game.FramesUntil(() => (highest = Mathf.Max(highest, runner.HeightOffset)) > 2f, 40));
 			Assert.True(game.FramesUntil(() => runner.IsOnGround, 60));
 
-			RunDriver.PlaceAhead<MovingObstacle>("MovingObstacle", 3);
+			RunDriver.PlaceAhead<MovingObstacle>("Level/Items/MovingObstacle", 3);
 			RunDriver.RunCells(game, 5);
 			Assert.False(gm.Team[0].IsAlive);
 		}

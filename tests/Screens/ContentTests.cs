@@ -1,8 +1,8 @@
 using System.Reflection;
 using Framework.UI;
 using Framework.Web;
-using Game.Tests.Core;
 using IXSARIA;
+using Servers;
 using TMPro;
 using UnityEngine;
 using Xunit;
@@ -14,7 +14,7 @@ namespace Game.Tests.Screens
 	public class ContentTests : System.IDisposable
 	{
 		private readonly BootedGame game;
-		private readonly LocalServer server = new LocalServer();
+		private readonly ContentServer server = new ContentServer();
 		private readonly string oldServer;
 
 		public ContentTests(BootedGame game)
@@ -52,7 +52,7 @@ namespace Game.Tests.Screens
 			OpenFromMenu("MenuNews");
 			NewsScreen news = WaitFor<NewsScreen>(game);
 			Transform panel = news.transform.Find("NewsPanel");
-			Assert.True(LocalServer.FramesUntil(() => panel.childCount == 3));
+			Assert.True(WebWait.FramesUntil(() => panel.childCount == 3));
 
 			Assert.NotNull(panel.GetChild(0).GetComponent<DailyTryoutPanel>());
 			Assert.Equal("Joker escapes", panel.GetChild(1).Find("NewsTitle").GetComponent<TextMeshProUGUI>().text);
@@ -76,7 +76,7 @@ namespace Game.Tests.Screens
 			OpenFromMenu("MenuComics");
 			ComicsScreen comics = WaitFor<ComicsScreen>(game);
 			Transform rest = comics.transform.Find("ComicsPanel");
-			Assert.True(LocalServer.FramesUntil(() => rest.childCount == 1));
+			Assert.True(WebWait.FramesUntil(() => rest.childCount == 1));
 
 			Assert.Equal("Top new", Title(comics.transform.Find("FeaturedComic")));
 			Assert.Equal("Top old", Title(comics.transform.Find("TopComics/TopComic1")));

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Framework.UI;
 using GridBasedRunner;
 using IXSARIA;
@@ -92,8 +93,7 @@ namespace Game.Tests.Screens
 		[Fact]
 		public void TeamSelection_BoostersToggleOnlyWhenOwned()
 		{
-			GameManager.Instance.CurrentChapter = UserManager.Instance.GetChapterAtIndex(0);
-			GameManager.Instance.CurrentMission = GameManager.Instance.CurrentChapter.Missions[0];
+			PickFirstMission();
 			BoosterInventoryManager inventory = BoosterInventoryManager.Instance;
 			inventory.AddBooster(BoostersType.DOUBLE_JUMP, 1);
 			inventory.RemoveBooster(BoostersType.LEAGUE_FURY, inventory.GetTotalBoosterType(BoostersType.LEAGUE_FURY));
@@ -111,8 +111,7 @@ namespace Game.Tests.Screens
 		[Fact]
 		public void TeamSelection_ChooseTeamSetsTheTeamFromThePicker()
 		{
-			GameManager.Instance.CurrentChapter = UserManager.Instance.GetChapterAtIndex(0);
-			GameManager.Instance.CurrentMission = GameManager.Instance.CurrentChapter.Missions[0];
+			PickFirstMission();
 			Hero[] team = GameManager.Instance.Team;
 			bool changed = false;
 			global::Framework.GenericEventHandler onChanged = () => changed = true;
@@ -123,14 +122,7 @@ namespace Game.Tests.Screens
 				Tap("ChooseTeamButton");
 				HeroSelectionScreen picker = WaitFor<HeroSelectionScreen>(game);
 				Transform heroes = picker.transform.Find("Heroes");
-				HeroItem spare = null;
-				foreach (Transform tile in heroes)
-				{
-					HeroItem item = tile.GetComponent<HeroItem>();
-					if (System.Array.IndexOf(team, item.Hero) < 0 && !item.Hero.IsLocked)
-						spare = item;
-				}
-				Assert.NotNull(spare);
+				HeroItem spare = heroes.Cast<Transform>().Select(t => t.GetComponent<HeroItem>()).Last(h => System.Array.IndexOf(team, h.Hero) < 0 && !h.Hero.IsLocked);
 
 				Tap(heroes.GetChild(System.Array.IndexOf(DataManager.Instance.PlayableHeroes.ToArray(), team[2])));
 				Assert.False(picker.transform.Find("ConfirmTeam").GetComponent<UButton>().interactable);

@@ -66,6 +66,13 @@ namespace Game.Tests.Screens
 			}
 		}
 
+		/// <summary>Makes the first mission of the first chapter the current one, as its mission card does.</summary>
+		public static void PickFirstMission()
+		{
+			GameManager.Instance.CurrentChapter = UserManager.Instance.GetChapterAtIndex(0);
+			GameManager.Instance.CurrentMission = GameManager.Instance.CurrentChapter.Missions[0];
+		}
+
 		private static GridBasedRunner.Runner Runner()
 		{
 			return GridBasedRunner.Runner.Instance;

@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using Framework.Localization;
 using Framework.UI;
-using Game.Tests.Core;
 using IXSARIA;
+using Servers;
 using TMPro;
 using UnityEngine;
 using Xunit;
@@ -150,7 +150,7 @@ namespace Game.Tests.Screens
 		[Fact]
 		public void DevConsole_SetsTheServerAndVersionTheConfigThenFetchesFrom()
 		{
-			using (LocalServer server = new LocalServer())
+			using (ContentServer server = new ContentServer())
 			{
 				server.Routes["/Linux/versions"] = "1.0.0=ab7\n";
 				IConfig config = new AppConfig("AssetBundleUrl=http://127.0.0.1:9/none\nversion=1.0.0\nabversion=ab1");
@@ -168,7 +168,7 @@ namespace Game.Tests.Screens
 				Assert.Equal("ab2", config.AssetBundleVersion.VersionName);
 
 				GameManager.Instance.StartCoroutine(config.FetchAssetbundleVersion());
-				Assert.True(LocalServer.FramesUntil(() => config.AssetBundleVersion.VersionName == "ab7"));
+				Assert.True(WebWait.FramesUntil(() => config.AssetBundleVersion.VersionName == "ab7"));
 
 				Tap("StartGame");
 				WaitFor<SplashScreen>(game);

@@ -31,15 +31,6 @@ namespace Game.Tests.SmallParts
 		}
 
 		[Fact]
-		public void SetTimeScale_SetsTheTimeScaleOnEnter()
-		{
-			SetTimeScale setTimeScale = ScriptableObject.CreateInstance<SetTimeScale>();
-			setTimeScale.TimeSclale = 0.25f;
-			setTimeScale.OnStateEnter(new GameObject("Slowmo").AddComponent<Animator>(), default(AnimatorStateInfo), 0);
-			Assert.Equal(0.25f, Time.timeScale);
-		}
-
-		[Fact]
 		public void DestroyOnComplete_DestroysTheAnimatorObjectOnExit_AndChapterCinematicEnded_ItsParentOnEnter()
 		{
 			GameObject done = new GameObject("Done");

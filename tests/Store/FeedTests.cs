@@ -3,8 +3,8 @@ using System.Linq;
 using System.Reflection;
 using Framework.Serialization.JSon;
 using Framework.Web;
-using Game.Tests.Core;
 using IXSARIA;
+using Servers;
 using UnityEngine;
 using Xunit;
 
@@ -15,7 +15,7 @@ namespace Game.Tests.Store
 	/// </summary>
 	public class FeedTests : EngineTest
 	{
-		private readonly LocalServer server = new LocalServer();
+		private readonly ContentServer server = new ContentServer();
 
 		public override void Dispose()
 		{
@@ -32,7 +32,7 @@ namespace Game.Tests.Store
 		{
 			string text = null;
 			WebService.Call(feed, call => text = call.WWW.text);
-			Assert.True(LocalServer.FramesUntil(() => text != null));
+			Assert.True(WebWait.FramesUntil(() => text != null));
 			return text;
 		}
 
@@ -83,7 +83,7 @@ namespace Game.Tests.Store
 			search.OnThumbnailLoaded += (sender, index) => thumbnails.Add(index);
 
 			search.LoadVideoGroup(new List<string> { "abc", "abc" });
-			Assert.True(LocalServer.FramesUntil(() => parsed && thumbnails.Count == 2));
+			Assert.True(WebWait.FramesUntil(() => parsed && thumbnails.Count == 2));
 			Assert.Equal(new[] { "Trailer", "Trailer" }, search.videoList.Select(v => v.title).ToArray());
 			Assert.Equal("4M13S", search.videoList[0].duration);
 			Assert.Equal(new[] { 0, 1 }, thumbnails.OrderBy(i => i).ToArray());
@@ -105,7 +105,7 @@ namespace Game.Tests.Store
 			Frames(1);
 
 			search.YoutubeV3Call("video");
-			Assert.True(LocalServer.FramesUntil(() => search.videos.Count == 1 && search.thumbs[0] != null));
+			Assert.True(WebWait.FramesUntil(() => search.videos.Count == 1 && search.thumbs[0] != null));
 			Assert.Equal("v1", search.videos[0].id);
 			Assert.Equal("12", search.videos[0].views);
 			Assert.Contains(server.Requests, r => r.StartsWith("/youtube/v3/search"));

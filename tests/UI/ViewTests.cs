@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Framework.UI;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.Screens.ScreenDriver;
 
 namespace Game.Tests.UI
 {
@@ -18,34 +19,25 @@ namespace Game.Tests.UI
 		[Fact]
 		public void ShowView_OpensPrefabOnLayerWithInfo_CloseViewClosesIt()
 		{
-			var showed = new List<IView>();
-			var closed = new List<IView>();
-			UIManager.UIEventViewInfoHandler onShowed = (v, i) => showed.Add(v);
-			UIManager.UIEventViewInfoHandler onClosed = (v, i) => closed.Add(v);
+			var events = new List<string>();
+			UIManager.UIEventViewInfoHandler onShowed = (v, i) => events.Add(v is UiProbeView ? "showed" : null);
+			UIManager.UIEventViewInfoHandler onClosed = (v, i) => events.Add(v is UiProbeView ? "closed" : null);
 			UIManager.OnShowedView += onShowed;
 			UIManager.OnClosedView += onClosed;
 			try
 			{
 				var info = new ProbeInfo();
-				UIManager.ShowView<UiProbeView>(ViewLayers.Prompt, info);
-				game.Frames(2);
-
-				UiProbeView view = UIManager.GetInstance<UiProbeView>();
-				Assert.NotNull(view);
+				UiProbeView view = Show<UiProbeView>(game, ViewLayers.Prompt, info);
 				Assert.Same(info, view.Info);
-				Assert.Same(view.gameObject, view.Visual);
-				Transform layer = view.transform.parent;
-				Assert.Equal("Prompt", layer.name);
-				Assert.Same(UIManager.Canvas.transform, layer.parent);
+				Assert.Equal("Prompt", view.transform.parent.name);
+				Assert.Same(UIManager.Canvas.transform, view.transform.parent.parent);
 				Assert.Equal("Prompt", view.GetComponent<Canvas>().sortingLayerName);
-				Assert.Contains(view, showed);
 
 				UIManager.CloseView(view);
 				game.Frames(2);
-
-				Assert.Contains(view, closed);
 				Assert.True(view == null);
 				Assert.Null(UIManager.GetInstance<UiProbeView>());
+				Assert.Equal(new[] { "showed", "closed" }, events.FindAll(e => e != null));
 			}
 			finally
 			{

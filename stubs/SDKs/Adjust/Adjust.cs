@@ -1,6 +1,7 @@
 // Stand-in for the Adjust Unity SDK (namespace com.adjust.sdk): Adjust.start with an AdjustConfig built through the
-// setters the game calls. No attribution server is reached; each start is recorded with its config and logged
-// (through the config's log delegate when one is set, as the SDK logs).
+// setters the game calls. No attribution server is reached; each start is recorded with its config (token,
+// environment) and logged (through the config's log delegate when one is set, as the SDK logs); the other settings
+// change nothing here and are not kept.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -22,10 +23,6 @@ namespace com.adjust.sdk
 	{
 		public string AppToken { get; private set; }
 		public AdjustEnvironment Environment { get; private set; }
-		public bool? EventBufferingEnabled { get; private set; }
-		public bool? SendInBackground { get; private set; }
-		public bool? LaunchDeferredDeeplink { get; private set; }
-		public AdjustLogLevel? LogLevel { get; private set; }
 		public Action<string> LogDelegate { get; private set; }
 
 		public AdjustConfig(string appToken, AdjustEnvironment environment)
@@ -34,10 +31,10 @@ namespace com.adjust.sdk
 			Environment = environment;
 		}
 
-		public void setEventBufferingEnabled(bool enabled) { EventBufferingEnabled = enabled; }
-		public void setSendInBackground(bool enabled) { SendInBackground = enabled; }
-		public void setLaunchDeferredDeeplink(bool launch) { LaunchDeferredDeeplink = launch; }
-		public void setLogLevel(AdjustLogLevel level) { LogLevel = level; }
+		public void setEventBufferingEnabled(bool enabled) { }
+		public void setSendInBackground(bool enabled) { }
+		public void setLaunchDeferredDeeplink(bool launch) { }
+		public void setLogLevel(AdjustLogLevel level) { }
 		public void setLogDelegate(Action<string> logDelegate) { LogDelegate = logDelegate; }
 	}
 

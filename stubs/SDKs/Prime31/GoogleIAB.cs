@@ -2,11 +2,15 @@
 // events, GooglePurchase and GoogleSkuInfo. No store is reached and nothing is ever paid: the answers arrive on a
 // later frame, as the store's would; init answers billingNotSupportedEvent, every purchase answers
 // purchaseFailedEvent, and purchaseSucceededEvent / purchaseCompleteAwaitingVerificationEvent are never raised.
-// Only a test may make billing answer as supported (GoogleIAB.TestAnswerBillingSupported); purchases still fail.
+// Only a test may make billing answer as supported (GoogleIAB.TestAnswerBillingSupported, internal to the Stubs
+// assembly and visible to Game.Tests alone); purchases still fail.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using UnityEngine;
+
+[assembly: InternalsVisibleTo("Game.Tests")]
 
 namespace Prime31
 {
@@ -36,7 +40,7 @@ namespace Prime31
 
 		// Test hook (nothing in the game calls it): when supported, init answers billingSupportedEvent and
 		// queryInventory answers with the given SKUs that were asked for (and no owned purchases). Purchases still fail.
-		public static void TestAnswerBillingSupported(bool supported, params GoogleSkuInfo[] skus)
+		internal static void TestAnswerBillingSupported(bool supported, params GoogleSkuInfo[] skus)
 		{
 			billingSupported = supported;
 			testSkus = skus.ToList();

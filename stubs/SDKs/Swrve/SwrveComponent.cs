@@ -1,5 +1,5 @@
-// Stand-in for SwrveComponent (Swrve Unity SDK): the SDK's scene component. No Swrve server is reached; Init and
-// every SDK call are recorded on the instance (see SwrveUnity.SwrveSDK) and logged with Debug.Log.
+// Stand-in for SwrveComponent (Swrve Unity SDK): the SDK's scene component. No Swrve server is reached; Init is
+// recorded (Initialised) and logged with Debug.Log, as are the SDK's calls (see SwrveUnity.SwrveSDK).
 using UnityEngine;
 using SwrveUnity;
 
@@ -25,10 +25,8 @@ public class SwrveComponent : MonoBehaviour
 	public SwrveConfig Config = new SwrveConfig();
 	public SwrveSDK SDK = new SwrveSDK();
 
-	// Recorded by Init.
+	// Set by Init.
 	public bool Initialised { get; private set; }
-	public int AppId { get; private set; }
-	public string ApiKey { get; private set; }
 
 	void Awake()
 	{
@@ -39,8 +37,6 @@ public class SwrveComponent : MonoBehaviour
 	public void Init(int appId, string apiKey)
 	{
 		Initialised = true;
-		AppId = appId;
-		ApiKey = apiKey;
 		Debug.Log("SwrveComponent.Init(" + appId + ", " + apiKey + ") app store " + Config.AppStore + ", push " + Config.PushNotificationEnabled);
 	}
 }

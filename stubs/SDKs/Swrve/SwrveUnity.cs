@@ -1,6 +1,6 @@
 // Stand-in for the SwrveUnity namespace of the Swrve Unity SDK: the config the game fills, the SDK object whose calls
-// the game makes (each recorded in a public list and logged with Debug.Log), the push provider enum and the
-// push-notification listener interface.
+// the game makes (each logged with Debug.Log; named events are also kept in a public list), the push provider enum and
+// the push-notification listener interface.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -40,12 +40,6 @@ namespace SwrveUnity
 
 		// What the game sent.
 		public readonly List<(string Name, Dictionary<string, string> Payload)> NamedEvents = new List<(string, Dictionary<string, string>)>();
-		public readonly List<Dictionary<string, string>> UserUpdates = new List<Dictionary<string, string>>();
-		public readonly List<(string Name, DateTime Date)> UserDateUpdates = new List<(string, DateTime)>();
-		public readonly List<(string Item, string Currency, int Cost, int Quantity)> Purchases = new List<(string, string, int, int)>();
-		public readonly List<(string Currency, int Amount)> CurrenciesGiven = new List<(string, int)>();
-		public readonly List<(int Quantity, string ProductId, double Cost, string Currency)> Iaps = new List<(int, string, double, string)>();
-		public readonly List<(string ProductId, double Cost, string Currency, string Receipt, string Signature)> GooglePlayIaps = new List<(string, double, string, string, string)>();
 
 		public void NamedEvent(string name, Dictionary<string, string> payload)
 		{
@@ -55,37 +49,31 @@ namespace SwrveUnity
 
 		public void UserUpdate(Dictionary<string, string> attributes)
 		{
-			UserUpdates.Add(attributes);
 			Debug.Log("Swrve UserUpdate " + Text(attributes));
 		}
 
 		public void UserUpdate(string name, DateTime date)
 		{
-			UserDateUpdates.Add((name, date));
 			Debug.Log("Swrve UserUpdate " + name + " = " + date.ToString("o"));
 		}
 
 		public void Purchase(string item, string currency, int cost, int quantity)
 		{
-			Purchases.Add((item, currency, cost, quantity));
 			Debug.Log("Swrve Purchase " + item + " " + currency + " " + cost + " x" + quantity);
 		}
 
 		public void CurrencyGiven(string currency, int amount)
 		{
-			CurrenciesGiven.Add((currency, amount));
 			Debug.Log("Swrve CurrencyGiven " + currency + " " + amount);
 		}
 
 		public void Iap(int quantity, string productId, double cost, string currency)
 		{
-			Iaps.Add((quantity, productId, cost, currency));
 			Debug.Log("Swrve Iap " + quantity + " " + productId + " " + cost + " " + currency);
 		}
 
 		public void IapGooglePlay(string productId, double cost, string currency, string receipt, string signature)
 		{
-			GooglePlayIaps.Add((productId, cost, currency, receipt, signature));
 			Debug.Log("Swrve IapGooglePlay " + productId + " " + cost + " " + currency);
 		}
 

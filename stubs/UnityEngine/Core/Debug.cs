@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Debug (Unity engine): the log goes to standard output; errors are prefixed "Error: ",
-// warnings "Warning: ". Drawing helpers are no-ops.
+// Stand-in for UnityEngine.Debug (Unity engine): the log goes to standard output; errors are prefixed "Error: ".
+// Drawing helpers are no-ops.
 using System;
 
 namespace UnityEngine
@@ -7,8 +7,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) => Console.WriteLine(Format(message));
-
-		public static void LogWarning(object message) => Console.WriteLine("Warning: " + Format(message));
 
 		public static void LogError(object message) => Console.WriteLine("Error: " + Format(message));
 

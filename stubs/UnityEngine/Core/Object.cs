@@ -35,8 +35,6 @@ namespace UnityEngine
 
 		public HideFlags hideFlags { get; set; }
 
-		public int GetInstanceID() => m_InstanceID;
-
 		public override string ToString() => m_Destroyed ? "null" : name + " (" + GetType().FullName + ")";
 
 		internal static bool IsNull(Object o) => (object)o == null || o.m_Destroyed;

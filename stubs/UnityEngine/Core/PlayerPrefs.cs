@@ -76,12 +76,6 @@ namespace UnityEngine
 			s_Dirty = true;
 		}
 
-		public static void DeleteAll()
-		{
-			s_Store = new Store();
-			s_Dirty = true;
-		}
-
 		public static void Save()
 		{
 			string file = Path.Combine(Application.persistentDataPath, FileName);

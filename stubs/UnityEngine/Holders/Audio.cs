@@ -22,10 +22,7 @@ namespace UnityEngine
 		[SerializeField] private float m_Volume = 1f;
 		[SerializeField] private float m_Pitch = 1f;
 		[SerializeField] private bool m_Loop;
-		[SerializeField] private bool m_Mute;
-		[SerializeField] private bool m_PlayOnAwake = true;
 		[SerializeField] private float m_PanStereo;
-		[SerializeField] private float m_SpatialBlend;
 		[SerializeField] private float m_MinDistance = 1f;
 		[SerializeField] private float m_MaxDistance = 500f;
 
@@ -60,28 +57,10 @@ namespace UnityEngine
 			set { m_Loop = value; }
 		}
 
-		public bool mute
-		{
-			get { return m_Mute; }
-			set { m_Mute = value; }
-		}
-
-		public bool playOnAwake
-		{
-			get { return m_PlayOnAwake; }
-			set { m_PlayOnAwake = value; }
-		}
-
 		public float panStereo
 		{
 			get { return m_PanStereo; }
 			set { m_PanStereo = Mathf.Clamp(value, -1f, 1f); }
-		}
-
-		public float spatialBlend
-		{
-			get { return m_SpatialBlend; }
-			set { m_SpatialBlend = Mathf.Clamp01(value); }
 		}
 
 		public float minDistance

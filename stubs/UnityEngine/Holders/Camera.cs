@@ -138,38 +138,6 @@ namespace UnityEngine
 			return transform.position + transform.rotation * local;
 		}
 
-		/// <summary>x, y in screen pixels (0,0 bottom left); z = distance in front of the camera.</summary>
-		public Vector3 WorldToScreenPoint(Vector3 position)
-		{
-			Vector3 v = WorldToViewportPoint(position);
-			return new Vector3((m_Rect.x + v.x * m_Rect.width) * Screen.width, (m_Rect.y + v.y * m_Rect.height) * Screen.height, v.z);
-		}
-
-		public Vector3 ScreenToWorldPoint(Vector3 position)
-		{
-			return ViewportToWorldPoint(ScreenToViewport(position));
-		}
-
-		public Ray ScreenPointToRay(Vector3 position)
-		{
-			Vector3 v = ScreenToViewport(position);
-			if (m_Orthographic)
-			{
-				Vector3 origin = ViewportToWorldPoint(new Vector3(v.x, v.y, m_NearClipPlane));
-				return new Ray(origin, transform.rotation * new Vector3(0f, 0f, 1f));
-			}
-			Vector3 through = ViewportToWorldPoint(new Vector3(v.x, v.y, 1f));
-			return new Ray(transform.position, through - transform.position);
-		}
-
-		private Vector3 ScreenToViewport(Vector3 position)
-		{
-			float w = Screen.width * m_Rect.width;
-			float h = Screen.height * m_Rect.height;
-			return new Vector3(w == 0f ? 0f : (position.x - m_Rect.x * Screen.width) / w,
-				h == 0f ? 0f : (position.y - m_Rect.y * Screen.height) / h, position.z);
-		}
-
 		// Half the height of the view at distance z in front of the camera.
 		private float HalfHeightAt(float z)
 		{

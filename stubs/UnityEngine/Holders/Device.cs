@@ -2,7 +2,7 @@
 // Screen is 1280x720 unless the host sets another size with Screen.SetResolution. SystemInfo gives this machine's
 // values where .NET has them (processor count, memory), else fixed plain values. QualitySettings holds what is set.
 // Handheld.PlayFullScreenMovie logs its arguments and returns at once. HolderState (not a Unity name) is the host hook
-// that puts these static values, GUI/Gizmos colours and Shader globals back to their defaults.
+// that puts these static values and GUI/Gizmos colours back to their defaults.
 using System;
 using System.IO;
 
@@ -13,7 +13,6 @@ namespace UnityEngine
 		public static int width { get; private set; } = 1280;
 		public static int height { get; private set; } = 720;
 		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-		public static float dpi { get { return 96f; } }
 
 		public static void SetResolution(int width, int height, bool fullscreen)
 		{
@@ -53,17 +52,6 @@ namespace UnityEngine
 		public static int systemMemorySize
 		{
 			get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024)); }
-		}
-
-		public static int graphicsMemorySize { get { return 0; } }
-
-		public static string deviceUniqueIdentifier
-		{
-			get
-			{
-				byte[] hash = System.Security.Cryptography.SHA1.HashData(System.Text.Encoding.UTF8.GetBytes(Environment.MachineName));
-				return Convert.ToHexString(hash).ToLowerInvariant();
-			}
 		}
 
 		private static int ReadFrequency()
@@ -138,7 +126,6 @@ namespace UnityEngine
 		{
 			Screen.ResetState();
 			QualitySettings.ResetState();
-			Shader.ResetGlobals();
 			GUI.color = new Color(1f, 1f, 1f, 1f);
 			GUI.enabled = true;
 			Gizmos.color = new Color(1f, 1f, 1f, 1f);

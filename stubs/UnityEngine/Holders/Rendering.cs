@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Renderer, MeshRenderer, MeshFilter, Material, Shader, Texture, Texture2D, Sprite, Font and
 // ParticleSystem (Unity engine): plain holders. Nothing is drawn; they keep what the game writes so it reads it back.
-// Shader globals are kept in a static table (Shader.GetGlobal* reads them) so the values the game sets can be checked.
+// Shader globals are output only: SetGlobalFloat keeps nothing.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -119,9 +119,6 @@ namespace UnityEngine
 	public class Shader : Object
 	{
 		private static readonly Dictionary<string, Shader> found = new Dictionary<string, Shader>();
-		private static readonly Dictionary<string, float> globalFloats = new Dictionary<string, float>();
-		private static readonly Dictionary<string, Vector4> globalVectors = new Dictionary<string, Vector4>();
-		private static readonly Dictionary<string, Color> globalColors = new Dictionary<string, Color>();
 
 		/// <summary>A shader of that name (every name is found: shaders are not loaded).</summary>
 		public static Shader Find(string name)
@@ -136,36 +133,8 @@ namespace UnityEngine
 			return shader;
 		}
 
-		public static void SetGlobalFloat(string name, float value) { globalFloats[name] = value; }
-
-		public static float GetGlobalFloat(string name)
+		public static void SetGlobalFloat(string name, float value)
 		{
-			float value;
-			return globalFloats.TryGetValue(name, out value) ? value : 0f;
-		}
-
-		public static void SetGlobalVector(string name, Vector4 value) { globalVectors[name] = value; }
-
-		public static Vector4 GetGlobalVector(string name)
-		{
-			Vector4 value;
-			return globalVectors.TryGetValue(name, out value) ? value : new Vector4(0f, 0f, 0f, 0f);
-		}
-
-		public static void SetGlobalColor(string name, Color value) { globalColors[name] = value; }
-
-		public static Color GetGlobalColor(string name)
-		{
-			Color value;
-			return globalColors.TryGetValue(name, out value) ? value : new Color(0f, 0f, 0f, 0f);
-		}
-
-		/// <summary>Host use (EngineLoop.Reset): forgets the global values.</summary>
-		internal static void ResetGlobals()
-		{
-			globalFloats.Clear();
-			globalVectors.Clear();
-			globalColors.Clear();
 		}
 	}
 
@@ -287,13 +256,6 @@ namespace UnityEngine
 			x = ((x % m_Width) + m_Width) % m_Width;
 			y = ((y % m_Height) + m_Height) % m_Height;
 			return pixels[y * m_Width + x];
-		}
-
-		public void SetPixel(int x, int y, Color color)
-		{
-			if (x < 0 || y < 0 || x >= m_Width || y >= m_Height)
-				return;
-			pixels[y * m_Width + x] = color;
 		}
 
 		public void Apply()

@@ -53,12 +53,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys)
-		{
-			this.colorKeys = colorKeys;
-			this.alphaKeys = alphaKeys;
-		}
-
 		public Color Evaluate(float time)
 		{
 			time = Mathf.Clamp01(time);

@@ -75,15 +75,6 @@ namespace UnityEngine
 		}
 
 		public Vector4 GetColumn(int i) => new Vector4(Get(0, i), Get(1, i), Get(2, i), Get(3, i));
-		public Vector4 GetRow(int i) => new Vector4(Get(i, 0), Get(i, 1), Get(i, 2), Get(i, 3));
-
-		public void SetColumn(int i, Vector4 v)
-		{
-			Set(0, i, v.x);
-			Set(1, i, v.y);
-			Set(2, i, v.z);
-			Set(3, i, v.w);
-		}
 
 		// Translation * Rotation * Scale.
 		public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
