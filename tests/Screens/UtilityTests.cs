@@ -92,6 +92,14 @@ namespace Game.Tests.Screens
 		}
 
 		[Fact]
+		public void CheatKey_RunsTheMethodMarkedWithIt()
+		{
+			EngineLoop.PressKey(KeyCode.Z);
+			WaitFor<BlindBag>(game);
+			game.CloseAll<BlindBag>();
+		}
+
+		[Fact]
 		public void Settings_OpenTheCredits_AndBackClosesTheCreditsBeforeTheSettings()
 		{
 			Show<ChapterSelectionScreen>(game, ViewLayers.Main);

@@ -119,6 +119,13 @@ namespace UnityEngine
 			return null;
 		}
 
+		public static Object FindObjectOfType(Type type)
+		{
+			foreach (Object o in EngineLoop.FindLive(type, false))
+				return o;
+			return null;
+		}
+
 		public static T[] FindObjectsOfType<T>() where T : Object
 		{
 			var list = new List<T>();
