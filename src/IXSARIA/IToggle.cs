@@ -1,21 +1,21 @@
 namespace IXSARIA
 {
-    public delegate void ToggleEvent(IToggle toggle);
+	public delegate void ToggleEvent(IToggle toggle);
 
-    /// <summary>
-    /// A toggle an IXSARIAToggleGroup coordinates: it reports its clicks through OnToggled and the
-    /// group sets its state back with ChangeState.
-    /// </summary>
-    public interface IToggle
-    {
-        bool IsOn { get; set; }
+	/// <summary>
+	/// A toggle an IXSARIAToggleGroup coordinates: it reports its clicks through OnToggled and the
+	/// group sets its state back with ChangeState.
+	/// </summary>
+	public interface IToggle
+	{
+		bool IsOn { get; set; }
 
-        int Id { get; set; }
+		int Id { get; set; }
 
-        event ToggleEvent OnToggled;
+		event ToggleEvent OnToggled;
 
-        void ChangeState(bool on);
+		void ChangeState(bool on);
 
-        void ListenToGroup(IXSARIAToggleGroup group);
-    }
+		void ListenToGroup(IXSARIAToggleGroup group);
+	}
 }
