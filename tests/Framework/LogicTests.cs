@@ -61,6 +61,18 @@ namespace Game.Tests.Rig
 		}
 
 		[Fact]
+		public void ClickedSwitchOpensTheDoorWhenItsButtonIsClicked()
+		{
+			GameObject door = Spawn("ClickSwitch").transform.Find("Door").gameObject;
+			Frames(2);
+			Assert.False(door.activeSelf);
+
+			Assert.True(EngineLoop.Click("Button"));
+			Frames(2);
+			Assert.True(door.activeSelf);
+		}
+
+		[Fact]
 		public void SwitchWithoutConditionPlaysEachActionOnItsFirstUpdate()
 		{
 			GameObject root = Spawn("ActionsSwitch");

@@ -3,7 +3,9 @@
 // an IPointerDownHandler (or, failing one, with an IPointerClickHandler); the click goes to the nearest
 // IPointerClickHandler owner if that is the pressed object, as Unity requires. Each event reaches every enabled
 // handler component of that object; an exception in a handler is logged and the tap goes on, as in Unity.
+// On an object with a collider the tap is also a mouse click: its behaviours get OnMouseUpAsButton.
 using System;
+using System.Reflection;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine
@@ -43,7 +45,16 @@ namespace UnityEngine
 			// The release is looked up again: the press may have changed what sits under the pointer.
 			if (pressed != null && target.activeInHierarchy && HandlerOwner<IPointerClickHandler>(target) == pressed)
 				handled |= Send<IPointerClickHandler>(pressed, h => h.OnPointerClick(data));
+			if (target.GetComponent<Collider>() != null)
+				handled |= Send<MonoBehaviour>(target, MouseUpAsButton);
 			return handled;
+		}
+
+		private static void MouseUpAsButton(MonoBehaviour behaviour)
+		{
+			MethodInfo message = behaviour.GetType().GetMethod("OnMouseUpAsButton", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+			if (message != null)
+				message.Invoke(behaviour, null);
 		}
 
 		private static bool ReceivesRaycasts(GameObject target)
