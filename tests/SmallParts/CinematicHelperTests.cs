@@ -3,47 +3,20 @@ using Xunit;
 
 namespace Game.Tests.SmallParts
 {
-	/// <summary>J49: the animator state helpers, called as the Animator calls its state behaviours.</summary>
+	/// <summary>
+	/// J49: an animator state helper that no game asset holds, run by the Animator through a state of a
+	/// controller. The cinematic's helpers run on the game's own cinematic (PartsOnAssetsTests).
+	/// </summary>
 	public class CinematicHelperTests : EngineTest
 	{
-		/// <summary>Stands for the Animator, which calls OnStateUpdate of the state's behaviours every frame.</summary>
-		private class StateUpdater : MonoBehaviour
-		{
-			public StateMachineBehaviour behaviour;
-
-			private void Update()
-			{
-				behaviour.OnStateUpdate(GetComponent<Animator>(), default(AnimatorStateInfo), 0);
-			}
-		}
-
 		[Fact]
-		public void SkipCinematic_FiresTheSkipTriggerOnATap()
+		public void DestroyOnComplete_DestroysTheAnimatorObjectWhenItsStateIsLeft()
 		{
-			GameObject cinematic = new GameObject("Cinematic");
-			Animator animator = cinematic.AddComponent<Animator>();
-			cinematic.AddComponent<StateUpdater>().behaviour = ScriptableObject.CreateInstance<SkipCinematic>();
-			Frames(2);
-			Assert.False(animator.GetCurrentAnimatorStateInfo(0).IsName("Skip"));
-			EngineLoop.MouseDown(0);
-			Frames(1);
-			Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("Skip"));
-		}
-
-		[Fact]
-		public void DestroyOnComplete_DestroysTheAnimatorObjectOnExit_AndChapterCinematicEnded_ItsParentOnEnter()
-		{
-			GameObject done = new GameObject("Done");
-			GameObject root = new GameObject("CinematicRoot");
-			GameObject cinematic = new GameObject("Cinematic");
-			cinematic.transform.parent = root.transform;
-
-			ScriptableObject.CreateInstance<DestroyOnComplete>().OnStateExit(done.AddComponent<Animator>(), default(AnimatorStateInfo), 0);
-			ScriptableObject.CreateInstance<ChapterCinematicEnded>().OnStateEnter(cinematic.AddComponent<Animator>(), default(AnimatorStateInfo), 0);
-			Frames(1);
-			Assert.True(done == null);
-			Assert.True(root == null);
-			Assert.True(cinematic == null);
+			GameObject oneShot = Object.Instantiate(Resources.Load<GameObject>("SmallParts/OneShot"));
+			Frames(20);
+			Assert.True(oneShot != null);
+			Frames(20);
+			Assert.True(oneShot == null);
 		}
 	}
 }
