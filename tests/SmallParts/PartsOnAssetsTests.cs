@@ -70,9 +70,9 @@ namespace Game.Tests.SmallParts
 
 			AudioTagRef cinematic = UnityEngine.Object.FindObjectOfType<AudioTagRef>();
 			Assert.NotNull(cinematic);
-			Animator film = cinematic.GetComponentInChildren<Animator>();
-			Assert.True(film.GetCurrentAnimatorStateInfo(0).IsName("Start"));
-			Assert.True(film.transform.Find("Shot").gameObject.activeSelf);
+			Animator cinematicAnimator = cinematic.GetComponentInChildren<Animator>();
+			Assert.True(cinematicAnimator.GetCurrentAnimatorStateInfo(0).IsName("Start"));
+			Assert.True(cinematicAnimator.transform.Find("Shot").gameObject.activeSelf);
 
 			EngineLoop.MouseDown(0);
 			game.Frames(2);
