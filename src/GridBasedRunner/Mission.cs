@@ -11,8 +11,8 @@ namespace GridBasedRunner
 	/// <summary>
 	/// One mission of a chapter: its goal, the level it runs on and its progress. The run state
 	/// (distance, tokens, collected items) is cleared by ResetMission at each start; the goal is
-	/// checked as the values change and ends the attempt once, through OnMissionComplete or
-	/// OnMissionFailed.
+	/// checked as the values change and ends the attempt once, through OnMissionComplete,
+	/// OnDistanceRunOut (the distance covered without the goal) or OnMissionFailed.
 	/// </summary>
 	[CreateAssetMenu(fileName = "Mission", menuName = "GamePlay/Mission", order = 1)]
 	public class Mission : ScriptableObject
@@ -35,6 +35,7 @@ namespace GridBasedRunner
 
 		public event GenericEventHandler OnMissionComplete;
 		public event GenericEventHandler OnMissionFailed;
+		public event GenericEventHandler OnDistanceRunOut;
 		public event MissionCollectedHandler OnMissionCollected;
 		public event IntEventHandler OnTokenCollected;
 
@@ -168,8 +169,8 @@ namespace GridBasedRunner
 		}
 
 		/// <summary>
-		/// Travel and Reach missions are won at the end of the distance; the other missions fail
-		/// there unless their goal was reached first. Boss missions end with the boss.
+		/// Travel and Reach missions are won at the end of the distance; the other missions run
+		/// out there unless their goal was reached first. Boss missions end with the boss.
 		/// </summary>
 		public float DistanceTraveled
 		{
@@ -187,7 +188,9 @@ namespace GridBasedRunner
 				}
 				else if (missionType != MissionType.Boss)
 				{
-					MissionLost();
+					currentAttemptFinished = true;
+					if (OnDistanceRunOut != null)
+						OnDistanceRunOut();
 				}
 			}
 		}
@@ -270,7 +273,10 @@ namespace GridBasedRunner
 				OnMissionComplete();
 		}
 
-		void MissionLost()
+		/// <summary>
+		/// Loses the current attempt (a boss that got away).
+		/// </summary>
+		public void MissionLost()
 		{
 			currentAttemptFinished = true;
 

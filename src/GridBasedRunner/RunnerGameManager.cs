@@ -238,6 +238,12 @@ namespace GridBasedRunner
 			if(OnCurrentMissionFailed!=null)OnCurrentMissionFailed();
 		}
 		
+		// The run reached the end of the mission's track without its goal.
+		void EndModules()
+		{
+			if(OnEndModules!=null)OnEndModules();
+		}
+		
 		public void PowerUsed()
 		{
 			powerUseCount++;
@@ -387,6 +393,9 @@ namespace GridBasedRunner
 			
 			currentMission.OnMissionFailed	 -= MissionFailed;
 			currentMission.OnMissionFailed 	 += MissionFailed;
+
+			currentMission.OnDistanceRunOut -= EndModules;
+			currentMission.OnDistanceRunOut += EndModules;
 
 			currentMission.EmblemSpawned = false;
 		}

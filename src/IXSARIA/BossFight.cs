@@ -4,7 +4,8 @@ namespace IXSARIA
 {
 	/// <summary>
 	/// Root of the boss fight prefab (its quick-time event canvas). The fight lasts while it
-	/// lives; EndFight wins or loses the mission.
+	/// lives; EndFight wins the mission through the animator's cleared state (ClearedMissionState),
+	/// or loses it.
 	/// </summary>
 	public class BossFight : MonoBehaviour
 	{
@@ -22,10 +23,12 @@ namespace IXSARIA
 			isFighting = false;
 
 			if (won)
-				GameManager.Instance.CurrentMission.MissionCleared();
-			else
-				GameManager.Instance.MissionFailed();
+			{
+				GetComponent<Animator>().Play("Cleared");
+				return;
+			}
 
+			GameManager.Instance.CurrentMission.MissionLost();
 			Destroy(gameObject);
 		}
 

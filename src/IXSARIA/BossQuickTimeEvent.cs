@@ -4,9 +4,10 @@ using UnityEngine;
 namespace IXSARIA
 {
 	/// <summary>
-	/// The quick-time event of a boss fight: shows TargetCount targets one after the other. A
-	/// tapped good target takes HitDamage from the boss, a tapped bad one gives it back. The fight
-	/// is won when the boss has no life left, lost when the targets run out first.
+	/// The quick-time event of a boss fight: shows targets one after the other until TargetCount
+	/// good ones have come, with bad ones among them at BadTargetChance. A tapped good target takes
+	/// HitDamage from the boss, a tapped bad one gives it back. The fight is won when the hit that
+	/// takes the boss's last life lands, lost when the good targets run out first.
 	/// </summary>
 	public class BossQuickTimeEvent : MonoBehaviour
 	{
@@ -22,9 +23,10 @@ namespace IXSARIA
 		public float HitDamage = 1;
 		public float TimeBetweenTargets = 0.3f;
 
-		int targetsShown;
+		int goodTargetsShown;
 		float startLife;
 		bool finished;
+		QuickTimeEventButton target;
 
 		void Awake()
 		{
@@ -41,34 +43,48 @@ namespace IXSARIA
 		public void ButtonPressed(bool isBad)
 		{
 			Boss boss = Boss.CurrentBoss;
-			if (boss == null)
+			if (boss == null || finished)
 				return;
 
 			boss.Life = isBad ? Mathf.Min(startLife, boss.Life + HitDamage) : boss.Life - HitDamage;
+			if (boss.Life <= 0)
+				Finish(true);
 		}
 
+		/// <summary>
+		/// A target closes (tapped or timed out) before its tap reaches ButtonPressed, so what
+		/// follows is settled after the pause between targets.
+		/// </summary>
 		public void TargetClosed()
 		{
-			if (finished)
-				return;
-
-			if (Boss.CurrentBoss == null || Boss.CurrentBoss.Life <= 0)
-				Finish(true);
-			else if (targetsShown >= TargetCount)
-				Finish(false);
-			else
+			if (!finished)
 				StartCoroutine(ShowTarget(TimeBetweenTargets));
 		}
 
+		/// <summary>
+		/// After the delay the closed target leaves the screen; then the next target comes, or the
+		/// fight is lost when no good target is left.
+		/// </summary>
 		IEnumerator ShowTarget(float delay)
 		{
 			yield return new WaitForSeconds(delay);
 
-			targetsShown++;
-			QuickTimeEventButton target = Instantiate(TargetPrefab);
+			if (target != null)
+				Destroy(target.gameObject);
+			if (finished)
+				yield break;
+			if (goodTargetsShown >= TargetCount)
+			{
+				Finish(false);
+				yield break;
+			}
+
+			target = Instantiate(TargetPrefab);
 			Transform area = TargetsArea != null ? (Transform)TargetsArea : transform;
 			target.transform.SetParent(area, false);
 			target.isBad = Random.value < BadTargetChance;
+			if (!target.isBad)
+				goodTargetsShown++;
 
 			if (TargetsArea != null)
 			{
@@ -81,6 +97,8 @@ namespace IXSARIA
 		{
 			finished = true;
 			InQTE = false;
+			if (target != null)
+				Destroy(target.gameObject);
 			BossFight.Instance.EndFight(won);
 		}
 

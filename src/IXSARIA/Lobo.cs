@@ -4,10 +4,11 @@ using UnityEngine;
 namespace IXSARIA
 {
 	/// <summary>
-	/// Lobo, met on the mission's Lobo pattern: when the runner comes within ReachDistance he runs
-	/// ahead of it at its speed and attacks every AttackRate seconds (his animator's attack state,
-	/// whose event makes LoboAnimEventReceiver fire Attack1Missile back at the runner), then leaves
-	/// after AttackCount attacks.
+	/// Lobo, met on the mission's Lobo pattern, starts in his cell: when the runner comes within
+	/// ReachDistance he runs ahead of it at its speed and attacks at once, then every AttackRate
+	/// seconds (his animator's attack state, whose event makes LoboAnimEventReceiver fire
+	/// Attack1Missile back at the runner), then leaves after AttackCount attacks: he runs off
+	/// ahead and is gone at the end of the track.
 	/// </summary>
 	public class Lobo : Missile
 	{
@@ -37,11 +38,18 @@ namespace IXSARIA
 
 			base.Start();
 			animator = GetComponentInChildren<Animator>();
+			pos.ForceImediateValue(transform.position);
 		}
 
 		protected override void FixedUpdate()
 		{
 			base.FixedUpdate();
+
+			if (CurrentModule == null)
+			{
+				Destroy(gameObject);
+				return;
+			}
 
 			Runner runner = Runner.Instance;
 			if (runner == null)
@@ -55,7 +63,7 @@ namespace IXSARIA
 				engaged = true;
 				IsFighting = true;
 				speed.Target = runner.Speed.Target;
-				nextAttack = AttackRate;
+				nextAttack = 0;
 				if (IngameHudScreen.Instance != null)
 					IngameHudScreen.Instance.SetForLobo();
 				return;

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using Framework.UI;
 using GridBasedRunner;
 using IXSARIA;
@@ -8,8 +10,8 @@ using Xunit;
 namespace Game.Tests.Run
 {
 	/// <summary>
-	/// Heroes in a run (J24-J28): abilities on tap, powers from the gauge, hero switching,
-	/// missiles on the grid, and the boss fight.
+	/// Heroes in a run (J24-J27): abilities on tap, powers from the gauge, hero switching,
+	/// missiles on the grid, and Lobo's.
 	/// </summary>
 	[Collection(BootedGame.Name)]
 	public class HeroTests : IDisposable
@@ -188,67 +190,65 @@ namespace Game.Tests.Run
 			return "";
 		}
 
+		/// <summary>
+		/// Superman's flight drops its coin missile: in a Collect mission it lays the mission's token
+		/// every few cells and coins between them.
+		/// </summary>
 		[Fact]
-		public void ACoinMissileDropsCoinsAlongItsWay()
+		public void InACollectMissionTheFlightsCoinMissileDropsCoinsAndMissionTokens()
 		{
-			GameManager gm = StartWith("Batman");
-			Runner runner = Runner.Instance;
-			int before = UnityEngine.Object.FindObjectsOfType<Token>().Length;
+			GameManager gm = RunDriver.StartRun(game, "Level/Missions/Collect");
+			Hero superman = Resources.Load<Hero>("Heroes/Superman");
+			superman.Activate();
+			RunDriver.RunPastStart(game);
+			gm.CurrentPower = gm.MaxPower;
 
-			// As a flight power drops its coin pattern.
-			UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Missiles/CoinDrop"), runner.transform.position, Quaternion.identity);
-			game.Frames(20);
+			// What the HUD's power button does once the gauge is full.
+			superman.UsePower(true);
+			Assert.True(game.FramesUntil(() => UnityEngine.Object.FindObjectOfType<CoinMissile>() != null, 5), "no coin missile");
 
-			// The runner behind the missile picks some of them up.
-			Assert.True(UnityEngine.Object.FindObjectsOfType<Token>().Length - before + gm.CurrentMission.Tokens > 3);
-		}
+			// Dropped items are picked up right behind the missile: each is counted as it shows.
+			HashSet<Collectable> dropped = new HashSet<Collectable>();
+			for (int frame = 0; frame < 30; frame++)
+			{
+				game.Frames(1);
+				foreach (Collectable item in UnityEngine.Object.FindObjectsOfType<Collectable>())
+					if (item.name == "Token(Clone)" || item.name == "MissionToken(Clone)")
+						dropped.Add(item);
+			}
 
-		[Fact]
-		public void LobosBulletHitsTheRunnerItReaches()
-		{
-			GameManager gm = StartWith("Batman");
-			Runner runner = Runner.Instance;
-			Missile bullet = UnityEngine.Object.Instantiate(Resources.Load<Missile>("Missiles/LoboBullet"));
-			bullet.CurrentModule = runner.CurrentModule;
-			bullet.Coord = runner.Coord + new IntVector3(0, 0, 6);
-
-			Assert.True(game.FramesUntil(() => !gm.Team[0].IsAlive, 40), "the bullet never hit");
-			Assert.Same(gm.Team[1], runner.CurrentHero);
+			Assert.True(dropped.Count(item => item.name == "Token(Clone)") > 3, "no coins");
+			Assert.True(dropped.Count(item => item.name == "MissionToken(Clone)") >= 1, "no mission token");
 		}
 
 		/// <summary>
-		/// A boss mission: the boss runs ahead, at the end of the distance the fight starts, and
-		/// the quick-time targets hit it down (tapped) or let it flee (missed).
+		/// In a Reach mission Lobo waits in his cell of the Lobo pattern, engages when the runner
+		/// comes near, and his bullet hits the runner in his lane.
 		/// </summary>
-		[Theory]
-		[InlineData(true)]
-		[InlineData(false)]
-		public void TheBossFightIsWonByTappingTheTargetsAndLostByMissingThem(bool tap)
+		[Fact]
+		public void LobosBulletHitsTheRunnerItReaches()
 		{
-			Resources.Load<Mission>("Run/Boss").IsCompleted = false;
-			GameManager gm = RunDriver.StartRun(game, "Run/Boss");
-			Boss boss = gm.CurrentMission.BossIstance;
-			Assert.Same(boss, Boss.CurrentBoss);
-			Assert.True(boss.speed.Target > 0);
+			RunDriver.StartRun(game, "Level/Missions/Reach");
+			Runner runner = Runner.Instance;
+			Lobo lobo = null;
+			Assert.True(game.FramesUntil(() => (lobo = UnityEngine.Object.FindObjectOfType<Lobo>()) != null, 300), "no Lobo on the track");
+			float start = lobo.transform.position.z;
+			Assert.True(start > runner.transform.position.z + lobo.ReachDistance);
+			Assert.True(game.FramesUntil(() => Lobo.IsFighting, 300), "Lobo never engaged");
+			Assert.InRange(lobo.transform.position.z - runner.transform.position.z, 0f, lobo.ReachDistance + 1f);
+			Assert.InRange(lobo.transform.position.z, start, start + 1f);
 
-			Assert.True(game.FramesUntil(() => boss.BossFightStarted, 400), "the fight never started");
-			Assert.False(Runner.Instance.IsRunning);
-			Assert.True(game.FramesUntil(() => BossQuickTimeEvent.Instance != null, 10));
-			BossQuickTimeEvent.Instance.BadTargetChance = 0;
-
-			Assert.True(game.FramesUntil(() =>
+			Hero hero = runner.CurrentHero;
+			float bulletAtHit = float.MaxValue;
+			global::Framework.GenericEventHandler onHit = () =>
 			{
-				foreach (QuickTimeEventButton target in UnityEngine.Object.FindObjectsOfType<QuickTimeEventButton>())
-				{
-					if (tap && target.interactable && !target.isBad)
-						EngineLoop.Click(target.gameObject);
-				}
-				return BossFight.Instance == null;
-			}, 600), "the fight never ended");
-
-			Assert.Equal(tap, gm.CurrentMission.IsCompleted);
-			Assert.Equal(tap, boss.Life <= 0);
-			game.CloseAll<IView>();
+				foreach (LoboBullet bullet in UnityEngine.Object.FindObjectsOfType<LoboBullet>())
+					bulletAtHit = Mathf.Min(bulletAtHit, (bullet.transform.position - runner.transform.position).magnitude);
+			};
+			runner.OnGetHit += onHit;
+			Assert.True(game.FramesUntil(() => !hero.IsAlive, 90), "the bullet never hit");
+			runner.OnGetHit -= onHit;
+			Assert.True(bulletAtHit < 2f, "the hit was not Lobo's bullet");
 		}
 	}
 }

@@ -11,7 +11,7 @@ namespace Game.Tests.Run
 	{
 		/// <summary>
 		/// Distance missions are won at their distance; collect-type missions are won by their
-		/// count and lost when the distance runs out first; a boss mission ends with its boss.
+		/// count and run out of distance when it ends first; a boss mission ends with its boss.
 		/// </summary>
 		[Theory]
 		[InlineData("Travel", 600, 0, true, false)]
@@ -23,15 +23,15 @@ namespace Game.Tests.Run
 		[InlineData("Hoop", 900, 2, false, true)]
 		[InlineData("Target", 100, 3, true, false)]
 		[InlineData("Boss", 600, 0, false, false)]
-		public void AMissionEndsOnceByItsGoal(string type, float distance, int collected, bool won, bool lost)
+		public void AMissionEndsOnceByItsGoal(string type, float distance, int collected, bool won, bool ranOut)
 		{
 			Mission mission = Resources.Load<Mission>("Level/Missions/" + type);
 			mission.IsCompleted = false;
 			mission.ResetMission();
 			int completes = 0;
-			int fails = 0;
+			int runOuts = 0;
 			mission.OnMissionComplete += () => completes++;
-			mission.OnMissionFailed += () => fails++;
+			mission.OnDistanceRunOut += () => runOuts++;
 
 			for (int i = 0; i < collected; i++)
 				mission.AmountCollected += 1;
@@ -40,9 +40,9 @@ namespace Game.Tests.Run
 			mission.DistanceTraveled += 1;
 
 			Assert.Equal(won ? 1 : 0, completes);
-			Assert.Equal(lost ? 1 : 0, fails);
+			Assert.Equal(ranOut ? 1 : 0, runOuts);
 			Assert.Equal(won, mission.IsCompleted);
-			Assert.Equal(won || lost, mission.CurrentAttemptFinished);
+			Assert.Equal(won || ranOut, mission.CurrentAttemptFinished);
 
 			mission.ResetMission();
 			Assert.False(mission.CurrentAttemptFinished);

@@ -216,6 +216,30 @@ namespace Game.Tests.Run
 			Assert.False(gm.Team[0].IsAlive);
 		}
 
+		/// <summary>
+		/// A Collect mission whose distance runs out first ends as a lost run does: the runner stops
+		/// and the track stops spawning under the HUD's over screen, on its failed panel.
+		/// </summary>
+		[Fact]
+		public void AMissionLostByDistanceStopsTheRunOnTheOverScreen()
+		{
+			Game.Tests.Screens.ScreenDriver.Reset(game);
+			GameManager gm = RunDriver.StartRun(game, "Run/Collect");
+			Runner runner = Runner.Instance;
+			MissionOverScreen over = null;
+			Assert.True(game.FramesUntil(() => (over = UIManager.GetInstance<MissionOverScreen>()) != null, 400), "no over screen");
+			game.Frames(2);
+
+			Assert.True(over.transform.Find("Failed").gameObject.activeSelf);
+			Assert.False(gm.CurrentMission.IsCompleted);
+			Assert.False(runner.IsRunning);
+			float z = runner.transform.position.z;
+			int sections = LevGen.Modules.Count;
+			game.Frames(60);
+			Assert.InRange(runner.transform.position.z, z, z + 1f);
+			Assert.Equal(sections, LevGen.Modules.Count);
+		}
+
 		/// <summary>A mission spawner on the track gives its item only to missions of its type.</summary>
 		[Theory]
 		[InlineData("Level/Missions/Collect", true)]

@@ -1,0 +1,104 @@
+using System;
+using Framework.UI;
+using GridBasedRunner;
+using IXSARIA;
+using UnityEngine;
+using Xunit;
+using static Game.Tests.Screens.ScreenDriver;
+
+namespace Game.Tests.Run
+{
+	/// <summary>
+	/// Boss missions (J28): the fight at the end of the distance, played by tapping its targets as
+	/// the player does, and the boss card of the mission screen.
+	/// </summary>
+	[Collection(BootedGame.Name)]
+	public class BossTests : IDisposable
+	{
+		private const string Target = "QTETarget(Clone)";
+		private readonly BootedGame game;
+
+		public BossTests(BootedGame game)
+		{
+			this.game = game;
+			Reset(game);
+		}
+
+		public void Dispose()
+		{
+			RunDriver.EndRun(game);
+		}
+
+		/// <summary>
+		/// The boss runs ahead; at the end of the distance the fight starts, and its targets come one
+		/// at a time: tapping the good ones hits the boss down and clears the mission through the
+		/// fight's cleared state, missing them lets it flee.
+		/// </summary>
+		[Theory]
+		[InlineData(true)]
+		[InlineData(false)]
+		public void TheBossFightIsWonByTappingTheTargetsAndLostByMissingThem(bool tap)
+		{
+			Resources.Load<Mission>("Run/Boss").IsCompleted = false;
+			GameManager gm = RunDriver.StartRun(game, "Run/Boss");
+			IngameHudScreen hud = IngameHudScreen.Instance;
+			Boss boss = gm.CurrentMission.BossIstance;
+			Assert.Same(boss, Boss.CurrentBoss);
+			Assert.True(boss.speed.Target > 0);
+			Assert.True(game.FramesUntil(() => boss.BossFightStarted, 400), "the fight never started");
+			Assert.False(Runner.Instance.IsRunning);
+
+			int taps = 0;
+			Assert.True(game.FramesUntil(() =>
+			{
+				Assert.True(UnityEngine.Object.FindObjectsOfType<QuickTimeEventButton>().Length <= 1, "a closed target stayed on screen");
+				GameObject target = GameObject.Find(Target);
+				// A player taps the targets shown good, and leaves the bad ones.
+				if (tap && target != null && Shows(target, "Good") && !Shows(target, "Bad") && EngineLoop.Click(Target))
+					taps++;
+				return !BossFight.isFighting;
+			}, 900), "the fight never ended");
+			game.Frames(2);
+
+			Assert.Equal(tap, gm.CurrentMission.IsCompleted);
+			Assert.Equal(tap ? 3 : 0, taps);
+			Assert.Equal(tap, boss.Life <= 0);
+			Assert.Null(GameObject.Find(Target));
+			if (tap)
+			{
+				Assert.False(hud.BossProgressBar.gameObject.activeSelf);
+				Assert.False(hud.Top.activeSelf || hud.Bottom.activeSelf || hud.Left.activeSelf || hud.Right.activeSelf);
+				Assert.True(UIManager.GetInstance<MissionOverScreen>().transform.Find("Complete").gameObject.activeSelf);
+			}
+			else
+			{
+				Assert.NotNull(UIManager.GetInstance<NewspaperScreen>());
+			}
+		}
+
+		private static bool Shows(GameObject target, string image)
+		{
+			return target.transform.Find("Visual/" + image).gameObject.activeSelf;
+		}
+
+		/// <summary>A locked boss mission's card shows its lock and no Play, as the locked cards do.</summary>
+		[Fact]
+		public void ALockedBossCardOffersNoPlayUntilTheMissionBeforeIsDone()
+		{
+			Chapter chapter = UserManager.Instance.GetChapterAtIndex(0);
+			// As in a save where the mission before the boss is not done yet.
+			chapter.Missions[chapter.Missions.Count - 1].IsLocked = true;
+
+			for (int done = 0; done < 2; done++)
+			{
+				MissionSelectionScreen missions = Show<MissionSelectionScreen>(game, ViewLayers.Main, new MissionSelectionInfo(chapter));
+				BossMissionCard card = missions.GetComponentInChildren<BossMissionCard>();
+				Assert.Equal(done == 0, card.lockedButton.activeSelf);
+				Assert.Equal(done == 1, card.playButton.gameObject.activeInHierarchy);
+				game.CloseAll<IView>();
+				chapter.Missions[chapter.Missions.Count - 2].IsCompleted = true;
+			}
+			Reset(game);
+		}
+	}
+}
