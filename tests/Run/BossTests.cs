@@ -66,6 +66,9 @@ namespace Game.Tests.Run
 			Assert.Null(GameObject.Find(Target));
 			if (tap)
 			{
+				// The fight's animator (Prefab/BossFightController) is in its cleared state, whose
+				// ClearedMissionState hid the boss bar, cleared the mission and turned the HUD off.
+				Assert.True(BossFight.Instance.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Cleared"));
 				Assert.False(hud.BossProgressBar.gameObject.activeSelf);
 				Assert.False(hud.Top.activeSelf || hud.Bottom.activeSelf || hud.Left.activeSelf || hud.Right.activeSelf);
 				Assert.True(UIManager.GetInstance<MissionOverScreen>().transform.Find("Complete").gameObject.activeSelf);
