@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.EventSystems.BaseEventData and PointerEventData (Unity engine): the data handed to the
-// UI event handlers. EngineLoop.Click builds one per tap (left button, position = the tapped object's position).
+// UI event handlers. EngineLoop.Click builds one per tap (left button, position = the tapped object's position), a
+// drag one per drag (press position and the mouse's current position).
 namespace UnityEngine.EventSystems
 {
 	public class BaseEventData

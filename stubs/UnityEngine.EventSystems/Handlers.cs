@@ -1,6 +1,6 @@
 // Stand-in for the UnityEngine.EventSystems handler interfaces (Unity engine) that the game implements or calls.
-// EngineLoop.Click delivers IPointerDownHandler then IPointerClickHandler; nothing sends drags or submits (the game
-// only forwards drags between ScrollRects itself).
+// EngineLoop.Click delivers IPointerDownHandler then IPointerClickHandler; a mouse drag begun with
+// EngineLoop.MouseDown(over) delivers the drag handlers; nothing sends submits.
 namespace UnityEngine.EventSystems
 {
 	public interface IPointerDownHandler

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.UI.ScrollRect (Unity engine): a holder for the scroll axes, content and normalized
-// position the game reads and writes. Dragging is not simulated (no host call sends drags); the drag handlers, which
-// the game forwards to by hand, do nothing.
+// position the game reads and writes. It does not scroll: its drag handlers (sent by EngineLoop's drags, and by the
+// game forwarding drags by hand) do nothing.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Framework.Localization;
 using Framework.UI;
 using IXSARIA;
@@ -91,12 +92,69 @@ namespace Game.Tests.Screens
 			Assert.NotNull(UIManager.GetInstance<ChapterSelectionScreen>());
 		}
 
-		[Fact]
-		public void CheatKey_RunsTheMethodMarkedWithIt()
+		/// <summary>Shows the first chapter's missions as a fresh save holds them (all locked after the first), then puts the locks back.</summary>
+		private void OnFreshMissions(Action<MissionSelectionScreen> play)
 		{
-			EngineLoop.PressKey(KeyCode.Z);
-			WaitFor<BlindBag>(game);
-			game.CloseAll<BlindBag>();
+			List<GridBasedRunner.Mission> missions = UserManager.Instance.GetChapterAtIndex(0).Missions;
+			bool[] locked = missions.Select(m => m.IsLocked).ToArray();
+			try
+			{
+				for (int i = 1; i < missions.Count; i++)
+					missions[i].IsLocked = true;
+				play(Show<MissionSelectionScreen>(game, ViewLayers.Main, new MissionSelectionInfo(UserManager.Instance.GetChapterAtIndex(0))));
+			}
+			finally
+			{
+				for (int i = 0; i < missions.Count; i++)
+					missions[i].IsLocked = locked[i];
+			}
+		}
+
+		/// <summary>J4: Ctrl+M runs "Unlock All Missions": M alone does not, and the cards come back all playable.</summary>
+		[Fact]
+		public void CheatKey_RunsTheMethodMarkedWithIt_OnlyWithItsModifierHeld()
+		{
+			OnFreshMissions(screen =>
+			{
+				Transform cards = screen.transform.Find("MissionsCarousel/MissionsContainer");
+				Func<int> playable = () => cards.Cast<Transform>().Count(card => card.Find("Play") != null);
+				Assert.Equal(2, playable());
+
+				EngineLoop.PressKey(KeyCode.M);
+				game.Frames(2);
+				Assert.Equal(2, playable());
+				EngineLoop.PressKey(KeyCode.LeftControl);
+				EngineLoop.PressKey(KeyCode.M);
+				game.Frames(2);
+				Assert.Equal(cards.childCount, playable());
+
+				EngineLoop.PressKey(KeyCode.LeftControl);
+				EngineLoop.PressKey(KeyCode.M);
+				game.Frames(2);
+				Assert.Equal(2, playable());
+			});
+		}
+
+		/// <summary>J40: a mouse drag over a mission card reaches the carousel as Unity's drag events and moves it one card.</summary>
+		[Fact]
+		public void MissionCarousel_ADragToTheLeftMovesToTheNextCard_AndItsDot()
+		{
+			OnFreshMissions(screen =>
+			{
+				SingleMoveCarousel carousel = screen.GetComponentInChildren<SingleMoveCarousel>();
+				Assert.Equal(0, carousel.CurrentIndex);
+
+				EngineLoop.MousePosition(new Vector3(640, 360, 0));
+				EngineLoop.MouseDown(carousel.GetComponent<MissionCard>(0).title.gameObject);
+				game.Frames(1);
+				EngineLoop.MousePosition(new Vector3(400, 370, 0));
+				game.Frames(1);
+				EngineLoop.MouseUp(0);
+				game.Frames(1);
+
+				Assert.Equal(1, carousel.CurrentIndex);
+				Assert.True(screen.transform.Find("Dots").GetChild(1).Find("Selected").gameObject.activeSelf);
+			});
 		}
 
 		[Fact]

@@ -4,6 +4,9 @@
 // IPointerClickHandler owner if that is the pressed object, as Unity requires. Each event reaches every enabled
 // handler component of that object; an exception in a handler is logged and the tap goes on, as in Unity.
 // On an object with a collider the tap is also a mouse click: its behaviours get OnMouseUpAsButton.
+// Drags: the left button pressed with MouseDown(over) picks the nearest IDragHandler owner up from the object under
+// the pointer (the host names it: no raycasts); each frame, once the pointer has left the press point, that object
+// gets OnBeginDrag, then OnDrag at each move, and OnEndDrag at the release (every enabled handler component of it).
 using System;
 using System.Reflection;
 using UnityEngine.EventSystems;
@@ -12,11 +15,57 @@ namespace UnityEngine
 {
 	public static partial class EngineLoop
 	{
-		/// <summary>Taps the active object found by GameObject.Find (a name or a path "A/B").</summary>
-		public static bool Click(string objectName)
+		private static GameObject s_DragOwner;
+		private static PointerEventData s_Drag;
+		private static bool s_Dragging;
+
+		/// <summary>
+		/// Taps the active object found by GameObject.Find (a name or a path "A/B"); with a number, the number-th
+		/// of the active objects so named, in creation order.
+		/// </summary>
+		public static bool Click(string objectName, int number = 1)
 		{
-			GameObject target = GameObject.Find(objectName);
-			return target != null && Click(target);
+			foreach (GameObject target in GameObject.FindAll(objectName))
+				if (--number == 0)
+					return Click(target);
+			return false;
+		}
+
+		/// <summary>Presses the left button with the pointer over a UI object; moving the pointer then drags it.</summary>
+		public static void MouseDown(GameObject over)
+		{
+			MouseDown(0);
+			s_DragOwner = over != null && over.activeInHierarchy && ReceivesRaycasts(over) ? HandlerOwner<IDragHandler>(over) : null;
+			s_Dragging = false;
+			s_Drag = new PointerEventData
+			{
+				button = PointerEventData.InputButton.Left,
+				position = Input.s_MousePosition,
+				pressPosition = Input.s_MousePosition
+			};
+		}
+
+		/// <summary>Sends the drag events of this frame, as Unity's event system does from the mouse it reads.</summary>
+		private static void SendDragEvents()
+		{
+			if (s_DragOwner == null)
+				return;
+			GameObject owner = s_DragOwner;
+			bool moved = (Vector2)Input.mousePosition != s_Drag.position;
+			s_Drag.position = Input.mousePosition;
+			if (moved && !s_Dragging)
+			{
+				s_Dragging = true;
+				Send<IBeginDragHandler>(owner, h => h.OnBeginDrag(s_Drag));
+			}
+			if (moved)
+				Send<IDragHandler>(owner, h => h.OnDrag(s_Drag));
+			if (!Input.GetMouseButton(0))
+			{
+				s_DragOwner = null;
+				if (s_Dragging)
+					Send<IEndDragHandler>(owner, h => h.OnEndDrag(s_Drag));
+			}
 		}
 
 		/// <summary>

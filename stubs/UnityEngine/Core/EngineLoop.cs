@@ -3,8 +3,8 @@
 // live objects that Find, FindObjectsOfType, scene loads and the frame loop walk.
 //
 // Frame(dt): time advances; async operations due complete; Start for new behaviours; fixed steps of 0.02 s of scaled
-// time (FixedUpdate, then trigger overlaps); Update; coroutines; animators (their states' events and objects turned
-// on/off); LateUpdate; end-of-frame coroutines; pending destroys.
+// time (FixedUpdate, then trigger overlaps); drag events; Update; coroutines; animators (their states' events and
+// objects turned on/off); LateUpdate; end-of-frame coroutines; pending destroys.
 using System;
 using System.Collections.Generic;
 
@@ -80,6 +80,7 @@ namespace UnityEngine
 				RunStarts();
 			}
 			RunStarts();
+			SendDragEvents();
 			RunMessage(m => m.Update);
 			CoroutineScheduler.RunPhase(false);
 			RunAnimators();
@@ -290,6 +291,7 @@ namespace UnityEngine
 			s_DeadCount = 0;
 			s_FixedAccumulator = 0f;
 			CoroutineScheduler.Clear();
+			s_DragOwner = null;
 			Physics.Clear();
 			Resources.ClearCache();
 			Time.Reset();

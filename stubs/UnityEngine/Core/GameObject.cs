@@ -231,19 +231,20 @@ namespace UnityEngine
 		/// <summary>An active scene object by name, or by path "Parent/Child" ("/Root/Child" anchors at a root).</summary>
 		public static GameObject Find(string name)
 		{
+			foreach (GameObject go in FindAll(name))
+				return go;
+			return null;
+		}
+
+		/// <summary>Host use: every active scene object that Find would match, in creation order (Find takes the first).</summary>
+		internal static IEnumerable<GameObject> FindAll(string name)
+		{
 			if (string.IsNullOrEmpty(name))
-				return null;
-			if (name.IndexOf('/') < 0)
-			{
-				foreach (GameObject go in EngineLoop.s_GameObjects)
-					if (!go.m_Destroyed && !go.m_IsAsset && go.m_ActiveInHierarchy && go.m_Name == name)
-						return go;
-				return null;
-			}
+				yield break;
 			bool rooted = name[0] == '/';
 			string[] parts = name.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
 			if (parts.Length == 0)
-				return null;
+				yield break;
 			foreach (GameObject go in EngineLoop.s_GameObjects)
 			{
 				if (go.m_Destroyed || go.m_IsAsset || !go.m_ActiveInHierarchy || go.m_Name != parts[parts.Length - 1])
@@ -257,9 +258,8 @@ namespace UnityEngine
 						break;
 				}
 				if (i < 0 && (!rooted || t.m_Parent == null))
-					return go;
+					yield return go;
 			}
-			return null;
 		}
 	}
 }
