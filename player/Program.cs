@@ -70,15 +70,16 @@ static class Program
 			}
 			else if (command == "tap" || command == "click")
 			{
-				// "tap <object> <n>": the n-th active object of that name, as `screen` numbers them.
+				// "tap <object> <n>": the n-th active object of that name, as `screen` numbers them; else a GUI button's label.
+				string typed = argument;
 				string[] parts = argument.Split(' ');
 				int number;
 				if (parts.Length < 2 || !int.TryParse(parts[parts.Length - 1], NumberStyles.None, CultureInfo.InvariantCulture, out number))
 					number = 1;
 				else
 					argument = argument.Substring(0, argument.LastIndexOf(' ')).TrimEnd();
-				if (!EngineLoop.Click(argument, number))
-					Console.WriteLine("> nothing to tap named '" + argument + "'" + (number > 1 ? " (" + number + ")" : ""));
+				if (!EngineLoop.Click(argument, number) && !EngineLoop.ClickGUI(typed))
+					Console.WriteLine("> nothing to tap named '" + typed + "'");
 				RunFrames(1);
 			}
 			else if (command == "swipe")
@@ -194,6 +195,8 @@ static class Program
 			else if (!string.IsNullOrEmpty(shown))
 				Console.WriteLine(">   \"" + shown.Replace("\n", " ") + "\"");
 		}
+		foreach (string label in EngineLoop.GUIButtons)
+			Console.WriteLine("> GUI button: tap " + label);
 	}
 
 	static bool TryKey(string name, out KeyCode key)

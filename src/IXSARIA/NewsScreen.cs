@@ -258,7 +258,11 @@ namespace IXSARIA
 
     public class NewsItem : MonoBehaviour
     {
-        public static string SERVER = "http://stage.newsfeed.example";
+        const string SERVER = "http://stage.newsfeed.example";
+
+        /// <summary>The host of the thumbnails, set in the item's prefab (the local server in runs).</summary>
+        [SerializeField]
+        private string server = SERVER;
 
         private NewsItemData newsItem;
 
@@ -287,7 +291,7 @@ namespace IXSARIA
             title.text = newsItem.title;
             description.text = newsItem.description;
 
-            StartCoroutine(LoadThumbnail(SERVER + newsItem.thumbnail));
+            StartCoroutine(LoadThumbnail(server + newsItem.thumbnail));
         }
 
         private void Start()

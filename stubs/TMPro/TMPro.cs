@@ -1,8 +1,9 @@
 // Stand-in for TextMesh Pro (the TMPro package): TMP_Text/TextMeshProUGUI as text holders, TMP_Dropdown (options,
-// value with onValueChanged), the link lookup types (no text is laid out, so no point ever hits a link:
-// FindIntersectingLink returns -1 and textInfo.linkInfo stays empty) and the char[].ArrayToString extension.
+// value with onValueChanged), the links of a text (textInfo.linkInfo, read from its <link="id"> tags) and their
+// lookup (no glyphs are laid out: a point on the text's rect is on its first link) and char[].ArrayToString.
 using System;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -16,13 +17,24 @@ namespace TMPro
 
 	public class TMP_TextInfo
 	{
+		private static readonly Regex s_Link = new Regex("<link=(?:\"([^\"]*)\"|([^>]*))>");
+
 		public TMP_LinkInfo[] linkInfo = new TMP_LinkInfo[0];
+
+		internal TMP_TextInfo(string text)
+		{
+			MatchCollection links = s_Link.Matches(text ?? string.Empty);
+			linkInfo = new TMP_LinkInfo[links.Count];
+			for (int i = 0; i < links.Count; i++)
+				linkInfo[i].linkID = (links[i].Groups[1].Success ? links[i].Groups[1].Value : links[i].Groups[2].Value).ToCharArray();
+		}
 	}
 
 	public abstract class TMP_Text : MaskableGraphic
 	{
 		[SerializeField] protected string m_text = string.Empty;
 		[NonSerialized] private TMP_TextInfo m_textInfo;
+		[NonSerialized] private string m_textInfoOf;
 
 		public virtual string text
 		{
@@ -34,8 +46,11 @@ namespace TMPro
 		{
 			get
 			{
-				if (m_textInfo == null)
-					m_textInfo = new TMP_TextInfo();
+				if (m_textInfo == null || m_textInfoOf != m_text)
+				{
+					m_textInfo = new TMP_TextInfo(m_text);
+					m_textInfoOf = m_text;
+				}
 				return m_textInfo;
 			}
 		}
@@ -50,8 +65,17 @@ namespace TMPro
 
 	public static class TMP_TextUtilities
 	{
-		/// <summary>Index into text.textInfo.linkInfo of the link under the point, -1 when none (always, here).</summary>
-		public static int FindIntersectingLink(TMP_Text text, Vector3 position, Camera camera) => -1;
+		/// <summary>
+		/// Index into text.textInfo.linkInfo of the link under the point, -1 when none. No glyphs are laid out: a point
+		/// on the text's rect (around its position) is on its first link.
+		/// </summary>
+		public static int FindIntersectingLink(TMP_Text text, Vector3 position, Camera camera)
+		{
+			Vector3 local = position - text.transform.position;
+			if (text.textInfo.linkInfo.Length == 0 || !text.rectTransform.rect.Contains(new Vector2(local.x, local.y)))
+				return -1;
+			return 0;
+		}
 	}
 
 	public class TMP_Dropdown : Selectable

@@ -20,11 +20,17 @@ namespace Game.Tests.Core
 			base.Dispose();
 		}
 
-		private bool Run(IEnumerator routine)
+		/// <summary>Starts a coroutine that waits on routine, then sets the flag the answer reads.</summary>
+		private static System.Func<bool> StartWaitingOn(IEnumerator routine)
 		{
 			bool done = false;
 			new GameObject("host").AddComponent<CoroutineComponent>().StartCoroutine(Then(routine, () => done = true));
-			return WebWait.FramesUntil(() => done);
+			return () => done;
+		}
+
+		private bool Run(IEnumerator routine)
+		{
+			return WebWait.FramesUntil(StartWaitingOn(routine));
 		}
 
 		private static IEnumerator Then(IEnumerator routine, System.Action done)
@@ -49,9 +55,12 @@ namespace Game.Tests.Core
 			Assert.Equal("ab42", config.AssetBundleVersion.VersionName);
 		}
 
-		/// <summary>A fetch that finds no server ends (the boot goes on) and keeps the configured version.</summary>
+		/// <summary>
+		/// A fetch that finds no server throws: as in Unity, the coroutine waiting on it (the boot) never goes on, and
+		/// the configured version stays.
+		/// </summary>
 		[Fact]
-		public void FailedFetchKeepsTheConfiguredVersion()
+		public void FailedFetchStopsTheCoroutineWaitingOnIt()
 		{
 			string closed;
 			using (ContentServer gone = new ContentServer())
@@ -59,8 +68,13 @@ namespace Game.Tests.Core
 				closed = gone.Url;
 			}
 			AppConfig config = new AppConfig("assetbundleurl=" + closed + "\nversion=1.0.0\nabversion=ab1");
-
-			Assert.True(Run(config.FetchAssetbundleVersion()));
+			using (LogCapture log = new LogCapture())
+			{
+				System.Func<bool> done = StartWaitingOn(config.FetchAssetbundleVersion());
+				Assert.True(WebWait.FramesUntil(() => log.Text.Contains("Assetbundle version fetch at " + closed)));
+				Frames(5);
+				Assert.False(done());
+			}
 			Assert.Equal("ab1", config.AssetBundleVersion.VersionName);
 		}
 

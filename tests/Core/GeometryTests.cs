@@ -53,6 +53,22 @@ namespace Game.Tests.Core
 			Near(Quaternion.Euler(0, 30 * Mathf.Abs(bent2.y), 0) * bent2, result[2]);
 		}
 
+		/// <summary>J15: Duplicate appends Count copies at Offset x i, each copy's triangles pointing at its own vertices.</summary>
+		[Fact]
+		public void DuplicateCopiesPointAtTheirOwnVertices()
+		{
+			Duplicate duplicate = new GameObject("duplicate").AddComponent<Duplicate>();
+			duplicate.Count = 2;
+			duplicate.Offset = new Vector3(5, 0, 0);
+			ModifiableMesh mesh = new ModifiableMesh();
+			mesh.AquireMesh(Triangle());
+
+			duplicate.Modify(ref mesh);
+
+			Assert.Equal(new[] { 0, 1, 2, 3, 4, 5, 6, 7, 8 }, mesh.IndexBuffer);
+			Near(new Vector3(5, 1, 0), mesh.VertexBuffer[8]);
+		}
+
 		/// <summary>J15: children sharing a material are merged into one mesh under CombinerRoot and hidden.</summary>
 		[Fact]
 		public void MeshCombinerMergesChildrenPerMaterial()

@@ -124,16 +124,20 @@ namespace Game.Tests.Rig
 			Near(Vector3.zero, rig.transform.position);
 		}
 
-		[Fact]
-		public void AdditiveLayerAddsOnceEachFrameAndFadesOut()
+		/// <summary>A camera at (0, 0, 5) with an additive layer of (0, 1, 0) and 10 degrees, applied at once, after one frame.</summary>
+		private void CameraWithALayer()
 		{
 			CameraContext context = Rig(Vector3.zero);
 			context.positioner = At(Value(new Vector3(0, 0, 5)));
 			Wake();
-			var layer = new CameraContext { positioner = At(Value(new Vector3(0, 1, 0))), fieldOfView = Fov(10) };
-
-			behaviour.AdditiveTransition(layer, 0f);
+			behaviour.AdditiveTransition(new CameraContext { positioner = At(Value(new Vector3(0, 1, 0))), fieldOfView = Fov(10) }, 0f);
 			EngineLoop.Frame(0.1f);
+		}
+
+		[Fact]
+		public void AdditiveLayerAddsOnceEachFrameAndFadesOut()
+		{
+			CameraWithALayer();
 			Near(new Vector3(0, 1, 5), rig.transform.position);
 			Assert.Equal(70f, camera.fieldOfView, 3);
 			// The last frame's offset is taken off before it is added again: no pile-up.
@@ -145,6 +149,18 @@ namespace Game.Tests.Rig
 			Assert.Equal(65f, camera.fieldOfView, 2);
 			Near(new Vector3(0, 0.5f, 5), rig.transform.position);
 			EngineLoop.Frame(0.3f);
+			Assert.Equal(60f, camera.fieldOfView, 3);
+			Near(new Vector3(0, 0, 5), rig.transform.position);
+			Assert.Null(behaviour.AdditiveContext);
+		}
+
+		/// <summary>A removal of time 0 (the RemoveAdditive preset's default) takes the layer off at the next update.</summary>
+		[Fact]
+		public void AdditiveLayerRemovedInNoTimeGoesAtTheNextUpdate()
+		{
+			CameraWithALayer();
+			behaviour.RemoveAdditive(0f);
+			EngineLoop.Frame(0.1f);
 			Assert.Equal(60f, camera.fieldOfView, 3);
 			Near(new Vector3(0, 0, 5), rig.transform.position);
 			Assert.Null(behaviour.AdditiveContext);

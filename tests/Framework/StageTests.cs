@@ -105,6 +105,22 @@ namespace Game.Tests.Rig
 			Assert.Equal(StageClip.ClipState.Disable, second.State);
 		}
 
+		/// <summary>J12: an auto-playing stage draws its GUI button condition in OnGUI; a press on the button resolves the clip.</summary>
+		[Fact]
+		public void GUIButtonClipWaitsForItsButtonToBePressed()
+		{
+			Build();
+			Set(stage, "autoPlay", true);
+			ConditionClip wait = (ConditionClip)stage.CreateClip(typeof(GUIButtonCondition), track, 0);
+			((GUIButtonCondition)wait.condition).message.temporary = "Go";
+			Frames(3);
+			Assert.Equal(StageClip.ClipState.Playing, wait.State);
+
+			Assert.True(EngineLoop.ClickGUI("Go *"));
+			Frames(2);
+			Assert.Equal(SceneState.Resolved, stage.State);
+		}
+
 		[Fact]
 		public void ClipsSnapToNearCheckpointsAndMayNotOverlapOnATrack()
 		{

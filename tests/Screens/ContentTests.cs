@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Reflection;
 using Framework.UI;
 using Framework.Web;
@@ -24,7 +25,9 @@ namespace Game.Tests.Screens
 			FieldInfo field = typeof(WebService).GetField("server", BindingFlags.Instance | BindingFlags.NonPublic);
 			oldServer = (string)field.GetValue(WebService.Instance);
 			field.SetValue(WebService.Instance, server.Url);
-			NewsItem.SERVER = server.Url;
+			// The news items' thumbnail host is a setting of their prefabs.
+			foreach (string item in new[] { "NewsItem1", "NewsItem2" })
+				typeof(NewsItem).GetField("server", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Resources.Load<GameObject>("UI/NewsScreen/" + item).GetComponent<NewsItem>(), server.Url);
 		}
 
 		public void Dispose()
@@ -59,9 +62,18 @@ namespace Game.Tests.Screens
 			Assert.Equal(MainMenuState.NEWS, MainScreen.Instance.State);
 			Assert.Contains("/api/getcontent ", string.Join("|", server.Requests));
 
+			Assert.True(WebWait.FramesUntil(() => server.Requests.Contains("/t1.png ") && server.Requests.Contains("/t2.png ")));
+
 			Tap(panel.GetChild(1));
 			NewsDetailScreen detail = WaitFor<NewsDetailScreen>(game);
 			Assert.Equal("Read the <link=\"http://127.0.0.1/story\">full story</link>", detail.transform.Find("DetailBody").GetComponent<TextMeshProUGUI>().text);
+			using (LogCapture log = new LogCapture())
+			{
+				Tap(detail.transform.Find("DetailTitle"));
+				Assert.DoesNotContain("OpenURL", log.Text);
+				Tap(detail.transform.Find("DetailBody"));
+				Assert.Contains("OpenURL: http://127.0.0.1/story", log.Text);
+			}
 		}
 
 		[Fact]

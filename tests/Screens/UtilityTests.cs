@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Framework.Localization;
 using Framework.UI;
@@ -196,20 +195,13 @@ namespace Game.Tests.Screens
 		[Fact]
 		public void VideoPlayer_PlaysTheUrlInLandscape_ThenGoesBackToPortrait()
 		{
-			TextWriter console = Console.Out;
-			StringWriter log = new StringWriter();
-			Console.SetOut(log);
-			try
+			using (LogCapture log = new LogCapture())
 			{
 				VideoPlayer player = Show<VideoPlayer>(game, ViewLayers.Prompt, new VideoPlayerInfo("http://127.0.0.1/movie.mp4", true));
-				Assert.True(game.FramesUntil(() => Screen.orientation == ScreenOrientation.LandscapeLeft || log.ToString().Contains("movie.mp4")));
+				Assert.True(game.FramesUntil(() => Screen.orientation == ScreenOrientation.LandscapeLeft || log.Text.Contains("movie.mp4")));
 				Assert.True(game.FramesUntil(() => player == null));
-				Assert.Contains("Handheld.PlayFullScreenMovie(http://127.0.0.1/movie.mp4", log.ToString());
+				Assert.Contains("Handheld.PlayFullScreenMovie(http://127.0.0.1/movie.mp4", log.Text);
 				Assert.Equal(ScreenOrientation.Portrait, Screen.orientation);
-			}
-			finally
-			{
-				Console.SetOut(console);
 			}
 		}
 

@@ -1,6 +1,5 @@
 using System.Collections;
 using Framework.UI;
-using UnityEngine;
 
 namespace Game.Tests.UI
 {
@@ -55,38 +54,5 @@ namespace Game.Tests.UI
 
 	public class UiDerivedView : UiBaseView
 	{
-	}
-
-	/// <summary>A view that is no component: its prefab (UI/PlainProbe) is only its visual.</summary>
-	public class PlainProbe : IView
-	{
-		public IViewInfo Info;
-
-		public GameObject Visual { get; set; }
-
-		public bool Permanent
-		{
-			get { return false; }
-		}
-
-		public void Init(IViewInfo viewInfo)
-		{
-			Info = viewInfo;
-		}
-
-		public IEnumerator Intro()
-		{
-			yield break;
-		}
-
-		public IEnumerator Outro()
-		{
-			yield break;
-		}
-
-		public IEnumerator Load()
-		{
-			yield break;
-		}
 	}
 }

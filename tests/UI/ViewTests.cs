@@ -89,25 +89,6 @@ namespace Game.Tests.UI
 		}
 
 		[Fact]
-		public void ShowView_OfAnInstance_LoadsItsPrefabAsItsVisual()
-		{
-			var view = new PlainProbe();
-			var info = new ProbeInfo();
-			UIManager.ShowView(view, ViewLayers.Prompt, info);
-			game.Frames(2);
-
-			Assert.NotNull(view.Visual);
-			Assert.Same(info, view.Info);
-			Assert.Equal("Prompt", view.Visual.transform.parent.name);
-			Assert.Same(view, UIManager.GetInstance(typeof(PlainProbe)));
-
-			UIManager.CloseView(view);
-			game.Frames(2);
-			Assert.Null(view.Visual);
-			Assert.Null(UIManager.GetInstance(typeof(PlainProbe)));
-		}
-
-		[Fact]
 		public void MainViews_ReplaceEachOther_AndPreviousMainViewGoesBack()
 		{
 			Assert.True(game.FramesUntil(() => !UIManager.Transitioning));

@@ -131,8 +131,9 @@ namespace Framework.Camera
         {
             // A negative additiveTransitionTime marks a fade-out. additiveTime then counts down
             // from zero toward it. For example, RemoveAdditive(2) sets -2, and after 0.5 s the
-            // time is -0.5, giving 1 - 0.25 = 0.75 before easing.
-            additiveTransitionTime = -transitionTime;
+            // time is -0.5, giving 1 - 0.25 = 0.75 before easing. A time of 0 still marks a fade-out
+            // (-0 would read as no fade), so the layer goes at the next update.
+            additiveTransitionTime = -Mathf.Max(transitionTime, Mathf.Epsilon);
             additiveTime = 0.0f;
         }
 

@@ -279,11 +279,6 @@ namespace Framework.UI
                 return;
 
             ViewLoader loader = GetLoader(view);
-            if (loader == null)
-            {
-                loader = new FileViewLoader(view);
-                definitions.Add(loader);
-            }
             ShowView(view, null, loader, layer, viewInfo);
         }
 

@@ -3,7 +3,8 @@
 // runs them. StartCoroutine runs the routine up to its first yield at once; EngineLoop resumes it after Update
 // (null / WaitForSeconds on scaled time / a nested Coroutine or IEnumerator once it ends / AsyncOperation.isDone /
 // CustomYieldInstruction.keepWaiting) or at the end of the frame (WaitForEndOfFrame). A parent waiting on a child
-// resumes in the same phase the child ends, never inside the child's call.
+// resumes in the same phase the child ends, never inside the child's call. A coroutine that throws is stopped, and
+// one waiting on it never resumes.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -19,6 +20,7 @@ namespace UnityEngine
 		internal MonoBehaviour m_Owner;
 		internal IEnumerator m_Routine;
 		internal bool m_Done;
+		internal bool m_Failed;
 		internal bool m_Running;
 		internal CoroutineScheduler.Wait m_Wait;
 		internal object m_WaitFor;
@@ -154,6 +156,7 @@ namespace UnityEngine
 			catch (Exception e)
 			{
 				Debug.LogException(e);
+				c.m_Failed = true;
 				Stop(c);
 				return;
 			}
@@ -214,7 +217,7 @@ namespace UnityEngine
 				case Wait.EndOfFrame:
 					return endOfFrame && Time.frameCount > c.m_YieldFrame;
 				case Wait.Routine:
-					return ((Coroutine)c.m_WaitFor).m_Done;
+					return Ended((Coroutine)c.m_WaitFor);
 				case Wait.Custom:
 					if (endOfFrame)
 						return false;
@@ -231,6 +234,12 @@ namespace UnityEngine
 					return !endOfFrame && ((AsyncOperation)c.m_WaitFor).isDone;
 			}
 			return false;
+		}
+
+		/// <summary>A child that ran to its end (or was stopped) lets its parent go on; one that threw never does.</summary>
+		private static bool Ended(Coroutine child)
+		{
+			return child.m_Done && !child.m_Failed;
 		}
 
 		/// <summary>Resumes the coroutines whose wait is over: after Update (endOfFrame false) or at the frame's end.</summary>
@@ -253,7 +262,7 @@ namespace UnityEngine
 				for (int i = 0; i < count; i++)
 				{
 					Coroutine c = s_Running[i];
-					if (!c.m_Done && !c.m_Running && c.m_Wait == Wait.Routine && ((Coroutine)c.m_WaitFor).m_Done)
+					if (!c.m_Done && !c.m_Running && c.m_Wait == Wait.Routine && Ended((Coroutine)c.m_WaitFor))
 					{
 						Step(c);
 						resumed = true;

@@ -7,7 +7,9 @@
 // Drags: the left button pressed with MouseDown(over) picks the nearest IDragHandler owner up from the object under
 // the pointer (the host names it: no raycasts); each frame, once the pointer has left the press point, that object
 // gets OnBeginDrag, then OnDrag at each move, and OnEndDrag at the release (every enabled handler component of it).
+// GUI buttons (GUI.Button in OnGUI) are pressed by their label: ClickGUI.
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine.EventSystems;
 
@@ -30,6 +32,21 @@ namespace UnityEngine
 					return Click(target);
 			return false;
 		}
+
+		/// <summary>
+		/// Presses the GUI button drawn with that label (its lines joined by spaces) in the last OnGUI pass: the next
+		/// pass answers it. False when no such button was drawn.
+		/// </summary>
+		public static bool ClickGUI(string label)
+		{
+			if (!GUI.s_Buttons.Contains(label))
+				return false;
+			GUI.s_Press = label;
+			return true;
+		}
+
+		/// <summary>The labels of the GUI buttons drawn in the last OnGUI pass.</summary>
+		public static IEnumerable<string> GUIButtons => GUI.s_Buttons;
 
 		/// <summary>Presses the left button with the pointer over a UI object; moving the pointer then drags it.</summary>
 		public static void MouseDown(GameObject over)

@@ -4,7 +4,7 @@
 //
 // Frame(dt): time advances; async operations due complete; Start for new behaviours; fixed steps of 0.02 s of scaled
 // time (FixedUpdate, then trigger overlaps); drag events; Update; coroutines; animators (their states' events and
-// objects turned on/off); LateUpdate; end-of-frame coroutines; pending destroys.
+// objects turned on/off); LateUpdate; OnGUI; end-of-frame coroutines; pending destroys.
 using System;
 using System.Collections.Generic;
 
@@ -85,6 +85,9 @@ namespace UnityEngine
 			CoroutineScheduler.RunPhase(false);
 			RunAnimators();
 			RunMessage(m => m.LateUpdate);
+			GUI.s_Buttons.Clear();
+			RunMessage(m => m.OnGUI);
+			GUI.s_Press = null;
 			CoroutineScheduler.RunPhase(true);
 			ProcessDestroys(false);
 			Input.EndFrame();
@@ -292,6 +295,8 @@ namespace UnityEngine
 			s_FixedAccumulator = 0f;
 			CoroutineScheduler.Clear();
 			s_DragOwner = null;
+			GUI.s_Press = null;
+			GUI.s_Buttons.Clear();
 			Physics.Clear();
 			Resources.ClearCache();
 			Time.Reset();

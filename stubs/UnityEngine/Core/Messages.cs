@@ -10,7 +10,7 @@ namespace UnityEngine
 {
 	internal sealed class MessageTable
 	{
-		internal Func<object, object> Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate, OnDisable, OnDestroy, OnApplicationQuit;
+		internal Func<object, object> Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate, OnGUI, OnDisable, OnDestroy, OnApplicationQuit;
 		internal Action<object, object> OnTriggerEnter, OnTriggerStay, OnTriggerExit, OnApplicationPause, OnApplicationFocus;
 
 		private static readonly Dictionary<Type, MessageTable> s_Cache = new Dictionary<Type, MessageTable>();
@@ -31,6 +31,7 @@ namespace UnityEngine
 				table.FixedUpdate = Find0(type, stop, "FixedUpdate");
 				table.Update = Find0(type, stop, "Update");
 				table.LateUpdate = Find0(type, stop, "LateUpdate");
+				table.OnGUI = Find0(type, stop, "OnGUI");
 				table.OnApplicationQuit = Find0(type, stop, "OnApplicationQuit");
 				table.OnTriggerEnter = Find1(type, stop, "OnTriggerEnter", typeof(Collider));
 				table.OnTriggerStay = Find1(type, stop, "OnTriggerStay", typeof(Collider));

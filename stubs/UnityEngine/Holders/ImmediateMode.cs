@@ -1,6 +1,9 @@
 // Stand-in for UnityEngine.GUI, GUIStyle, GL and Gizmos (Unity engine): immediate-mode drawing that draws nothing.
-// GUI controls answer as if untouched: Button false, TextField its text, Toggle and HorizontalSlider their value.
+// EngineLoop sends OnGUI once a frame (one GUI event a frame) after LateUpdate. A Button answers true in the pass
+// after the host pressed its label (EngineLoop.ClickGUI; the first button drawn with it), else false; the other
+// controls answer as if untouched: TextField its text, Toggle and HorizontalSlider their value.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -22,9 +25,24 @@ namespace UnityEngine
 		{
 		}
 
-		public static bool Button(Rect position, string text) { return false; }
+		/// <summary>Host side: the label pressed for the next pass, and the button labels drawn in the last pass.</summary>
+		internal static string s_Press;
+		internal static readonly List<string> s_Buttons = new List<string>();
 
-		public static bool Button(Rect position, string text, GUIStyle style) { return false; }
+		public static bool Button(Rect position, string text) { return Answer(text); }
+
+		public static bool Button(Rect position, string text, GUIStyle style) { return Answer(text); }
+
+		private static bool Answer(string text)
+		{
+			// The label as a player types it: its lines joined by spaces.
+			string label = (text ?? "").Replace('\n', ' ');
+			s_Buttons.Add(label);
+			if (s_Press != label)
+				return false;
+			s_Press = null;
+			return true;
+		}
 
 		public static string TextField(Rect position, string text) { return text; }
 

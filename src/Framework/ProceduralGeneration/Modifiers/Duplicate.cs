@@ -31,7 +31,7 @@ namespace Framework.ProceduralGeneration.Modifiers
 
 				for (int k = 0; k < cachedIndex.Length; k++)
 				{
-					modifiableMesh.IndexBuffer.Add(cachedIndex[k] + cachedVert.Length * i);
+					modifiableMesh.IndexBuffer.Add(cachedIndex[k] + cachedVert.Length * (i + 1));
 				}
 			}
 		}
