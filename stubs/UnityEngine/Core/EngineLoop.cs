@@ -3,8 +3,8 @@
 // live objects that Find, FindObjectsOfType, scene loads and the frame loop walk.
 //
 // Frame(dt): time advances; async operations due complete; Start for new behaviours; fixed steps of 0.02 s of scaled
-// time (FixedUpdate, then trigger overlaps); Update; coroutines; animators (their states' events and objects turned
-// on/off); LateUpdate; end-of-frame coroutines; pending destroys.
+// time (FixedUpdate, then trigger overlaps); drag events; Update; coroutines; animators (their states' events and
+// objects turned on/off); LateUpdate; OnGUI; end-of-frame coroutines; pending destroys.
 using System;
 using System.Collections.Generic;
 
@@ -80,10 +80,14 @@ namespace UnityEngine
 				RunStarts();
 			}
 			RunStarts();
+			SendDragEvents();
 			RunMessage(m => m.Update);
 			CoroutineScheduler.RunPhase(false);
 			RunAnimators();
 			RunMessage(m => m.LateUpdate);
+			GUI.s_Buttons.Clear();
+			RunMessage(m => m.OnGUI);
+			GUI.s_Press = null;
 			CoroutineScheduler.RunPhase(true);
 			ProcessDestroys(false);
 			Input.EndFrame();
@@ -290,6 +294,9 @@ namespace UnityEngine
 			s_DeadCount = 0;
 			s_FixedAccumulator = 0f;
 			CoroutineScheduler.Clear();
+			s_DragOwner = null;
+			GUI.s_Press = null;
+			GUI.s_Buttons.Clear();
 			Physics.Clear();
 			Resources.ClearCache();
 			Time.Reset();
