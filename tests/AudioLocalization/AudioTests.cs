@@ -4,6 +4,9 @@ using System.Threading;
 using Framework.AssetBundle;
 using Framework.Audio;
 using Framework.UI;
+using Game.Tests.Run;
+using Game.Tests.Screens;
+using IXSARIA;
 using UnityEngine;
 using Xunit;
 
@@ -12,19 +15,16 @@ namespace Game.Tests.AudioLocalization
 	/// <summary>
 	/// J6 on the booted game's AudioManager (its statics outlive EngineLoop.Reset): the audio items of
 	/// Resources/Audio are loaded when the asset-bundle database reports an update, and tags play through
-	/// the AudioContainer of the boot prefab. A listener object stands for the scene camera's.
+	/// the AudioContainer of the boot prefab, heard by the listener of the boot prefab's main camera.
 	/// </summary>
 	[Collection(BootedGame.Name)]
 	public class AudioTests : IDisposable
 	{
 		private readonly BootedGame game;
-		private readonly GameObject listener;
 
 		public AudioTests(BootedGame game)
 		{
 			this.game = game;
-			listener = new GameObject("AudioTestListener");
-			AudioManager.SetCurrentAudioListener(listener.AddComponent<AudioListener>());
 			if (!AudioManager.GetCategory(AudioCategory.MUSIC).AudioItems.All(i => i.AudioCategory != null))
 			{
 				AssetBundleDatabase.UpdateBundles();
@@ -37,7 +37,6 @@ namespace Game.Tests.AudioLocalization
 		public void Dispose()
 		{
 			AudioManager.StopAll();
-			UnityEngine.Object.Destroy(listener);
 			game.Frames(1);
 		}
 
@@ -97,24 +96,46 @@ namespace Game.Tests.AudioLocalization
 			Assert.False(AudioManager.IsPlaying(AudioTag.SFX_FURY_LOOP));
 		}
 
-		/// <summary>J6: music by tag plays in front of the listener and loops; the same music is not restarted, another replaces it.</summary>
+		/// <summary>
+		/// J6 through the game's own main camera: the chapter screen plays the menu music in front of its listener
+		/// (the same music is not restarted), a jump in a run sounds, and the result screen's music (won or lost) replaces it.
+		/// </summary>
 		[Fact]
-		public void MusicByTag_FollowsTheListener_AndOnlyAnotherMusicReplacesIt()
+		public void TheMainCameraHearsTheMenuMusic_AJumpInARun_AndTheResultMusic()
 		{
-			AudioObject menu = AudioManager.Play(AudioTag.MUSIC_MENU, true);
-			Assert.Same(menu, AudioManager.GetCurrentMusic());
-			Assert.Same(listener.transform, menu.transform.parent);
+			ScreenDriver.Reset(game);
+			ScreenDriver.Show<ChapterSelectionScreen>(game, ViewLayers.Main);
+			AudioObject menu = AudioManager.GetCurrentMusic();
+			Assert.Equal("MUSIC_MENU", menu.AudioItem.name);
+			Assert.Same(UnityEngine.Camera.main.GetComponent<AudioListener>().transform, menu.transform.parent);
 			Assert.True(menu.GetComponent<AudioSource>().loop);
-			game.Frames(3);
 			Assert.Null(AudioManager.Play(AudioTag.MUSIC_MENU, true));
-			Assert.Same(menu, AudioManager.GetCurrentMusic());
 			Assert.True(menu.IsPlaying);
+			game.CloseAll<IView>();
 
-			AudioObject win = AudioManager.Play(AudioTag.MUSIC_RESULT_WIN, true);
-			Assert.Same(win, AudioManager.GetCurrentMusic());
-			game.Frames(2);
-			Assert.True(AudioManager.IsPlaying(AudioTag.MUSIC_RESULT_WIN));
-			Assert.False(AudioManager.IsPlaying(AudioTag.MUSIC_MENU));
+			RunDriver.StartRun(game, "Level/Missions/Travel");
+			game.Frames(5);
+			EngineLoop.PressKey(KeyCode.UpArrow);
+			Assert.True(game.FramesUntil(() => AudioManager.IsPlaying(AudioTag.SFX_JUMP), 3), "no jump sound");
+			// Unsteered, the heroes may fall before the finish: then the revive prompt is declined and the mission fails.
+			Assert.True(game.FramesUntil(() => UIManager.GetInstance<MissionOverScreen>() != null || UIManager.GetInstance<ReviveScreen>() != null, 1200), "the run never ended");
+			if (UIManager.GetInstance<ReviveScreen>() != null)
+			{
+				ScreenDriver.WaitFor<ReviveScreen>(game);
+				ScreenDriver.Tap("SkipRevive");
+			}
+			ScreenDriver.WaitFor<MissionOverScreen>(game);
+			ScreenDriver.Tap("Continue");
+			// The challenges recap comes first when challenges are running.
+			Assert.True(game.FramesUntil(() => UIManager.GetInstance<MissionResultScreen>() != null || UIManager.GetInstance<ChallengesRecapScreen>() != null));
+			if (UIManager.GetInstance<ChallengesRecapScreen>() != null)
+			{
+				ScreenDriver.WaitFor<ChallengesRecapScreen>(game);
+				ScreenDriver.Tap("RecapContinue");
+			}
+			ScreenDriver.WaitFor<MissionResultScreen>(game);
+			Assert.StartsWith("MUSIC_RESULT_", AudioManager.GetCurrentMusic().AudioItem.name);
+			RunDriver.EndRun(game);
 		}
 
 		[Theory]

@@ -27,24 +27,15 @@ namespace Game.Tests.UI
 	public class WidgetTests : System.IDisposable
 	{
 		private readonly BootedGame game;
-		private readonly GameObject camera;
 
-		/// <summary>A text field reads the main camera's aspect when it wakes.</summary>
+		/// <summary>A text field reads the aspect of the game's main camera when it wakes.</summary>
 		public WidgetTests(BootedGame game)
 		{
 			this.game = game;
-			if (UnityEngine.Camera.main == null)
-			{
-				camera = new GameObject("Main Camera");
-				camera.tag = "MainCamera";
-				camera.AddComponent<UnityEngine.Camera>();
-			}
 		}
 
 		public void Dispose()
 		{
-			if (camera != null)
-				Object.Destroy(camera);
 			game.Frames(1);
 		}
 
