@@ -360,7 +360,9 @@ namespace IXSARIA
             tokensText.text = string.Empty;
             Hero hero = Manager<DataManager>.Instance.GetHeroByName(awardedEmblem);
             int emblems = Manager<UserManager>.Instance.GetEmblemAmount(hero);
-            Costume costume = hero.GetNextLockedCostume();
+            // The costume these emblems work toward: the one they have just completed (shown
+            // "Unlocked" below) or else the next one still locked.
+            Costume costume = hero.Costumes.Find(c => c.RequiredEmblems >= emblems);
 
             costumeGO = Instantiate(costume.BlindBagPrefab, Vector3.zero, Quaternion.identity) as GameObject;
             costumeGO.transform.SetParent(costumeContainer.transform);

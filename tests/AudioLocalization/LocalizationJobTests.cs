@@ -17,7 +17,7 @@ namespace Game.Tests.AudioLocalization
 			this.game = game;
 		}
 
-		/// <summary>J5: the boot loads the device language; loading another one changes the texts and is saved.</summary>
+		/// <summary>J5: the boot loads the device language; loading another one changes the texts (the mission cards' too) and is saved.</summary>
 		[Fact]
 		public void BootLoadsTheDeviceLanguage_AndLoadingAnotherChangesTheTexts()
 		{
@@ -34,6 +34,7 @@ namespace Game.Tests.AudioLocalization
 
 				Assert.Equal("Chapitre 2", TextManager.Instance.GetChapterText(2));
 				Assert.Equal("Confirmer", label.GetComponent<Text>().text);
+				Assert.Equal("Course", Resources.Load<GridBasedRunner.Mission>("Level/Missions/Travel").Name);
 				Assert.Equal("fr", Preference.ActiveProfile.GetValue<string>("LOCALE"));
 			}
 			finally

@@ -111,7 +111,8 @@ namespace Game.Tests.Screens
 			GameManager.Instance.CurrentMission = boss;
 
 			GameManager.Instance.MissionFailed();
-			WaitFor<NewspaperScreen>(game);
+			NewspaperScreen newspaper = WaitFor<NewspaperScreen>(game);
+			Assert.Equal("The villain got away!", newspaper.transform.Find("NewspaperTitle").GetComponent<TMPro.TextMeshProUGUI>().text);
 			Tap("NewspaperClose");
 
 			WaitFor<MissionResultScreen>(game);

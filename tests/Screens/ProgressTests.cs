@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Framework.UI;
 using GridBasedRunner;
 using IXSARIA;
@@ -35,7 +36,7 @@ namespace Game.Tests.Screens
 				RewardManager.Instance.GiveLevelUpReward(reward);
 				LevelUpScreen screen = WaitFor<LevelUpScreen>(game);
 				Assert.False(ability.IsLocked);
-				Assert.Equal((string)ability.SkillName, screen.transform.Find("RewardText").GetComponent<TextMeshProUGUI>().text);
+				Assert.Equal("Batarang", screen.transform.Find("RewardText").GetComponent<TextMeshProUGUI>().text);
 
 				Assert.Same(ability.Icon.Object, screen.transform.Find("AbilityIcon").GetComponentInChildren<UnityEngine.UI.RawImage>().texture);
 
@@ -53,17 +54,42 @@ namespace Game.Tests.Screens
 			}
 		}
 
+		/// <summary>
+		/// The game's bags reveal their items tap by tap and grant them; the emblem that pays for a hero's
+		/// last costume shows it unlocked, the next bag says how many are left, and no bag stays pending.
+		/// </summary>
 		[Fact]
-		public void BlindBag_RevealsItsItemsTapByTap_AndGrantsThem()
+		public void BlindBag_RevealsItsItemsTapByTap_AndItsEmblemUnlocksTheLastCostume()
 		{
-			BlindBagReward bag = Resources.Load<BlindBagReward>("Screens/TokenBoosterBag");
+			Hero batman = DataManager.Instance.GetHeroByName("Batman");
+			Costume last = batman.Costumes[batman.Costumes.Count - 1];
+			// Emblems picked up in runs, one short of the last costume.
+			while (UserManager.Instance.GetEmblemAmount(batman) < last.RequiredEmblems - 1)
+			{
+				GameManager.Instance.EmblemCollected(batman);
+			}
+			Assert.True(last.IsLocked);
+			List<BlindBagReward> bags = new List<string> { "GROUP_I_1", "GROUP_I_2", "GROUP_J_1" }.ConvertAll(b => Resources.Load<BlindBagReward>("Progress/BlindBags/" + b));
 			int shields = BoosterInventoryManager.Instance.GetTotalBoosterType(BoostersType.SHIELD);
+			int xp = UserManager.Instance.Xp;
 
-			RewardManager.Instance.GiveBlindBags(new List<BlindBagReward> { bag, bag });
-			int xp = OpenBlindBags(game);
+			RewardManager.Instance.GiveBlindBags(bags);
+			BlindBag view = WaitFor<BlindBag>(game);
+			TextMeshProUGUI needMore = view.transform.Find("NeedMore").GetComponent<TextMeshProUGUI>();
+			TextMeshProUGUI remaining = view.transform.Find("RemainingBags").GetComponent<TextMeshProUGUI>();
+			for (int taps = 0; taps < 20 && remaining.text == ""; taps++)
+			{
+				Tap("Tap");
+				game.Frames(40);
+			}
+			Assert.Equal("Unlocked!", needMore.text);
+			Assert.Matches("^<color=#[0-9a-f]{8}>1</color> bags left$", remaining.text);
+			OpenBlindBags(game);
 
-			Assert.Equal(2 * 30, xp);
-			Assert.Equal(shields + 2 * 2, BoosterInventoryManager.Instance.GetTotalBoosterType(BoostersType.SHIELD));
+			Assert.False(last.IsLocked);
+			Assert.Equal(xp + bags.Sum(b => b.tokensNumber), UserManager.Instance.Xp);
+			Assert.Equal(shields + 1, BoosterInventoryManager.Instance.GetTotalBoosterType(BoostersType.SHIELD));
+			Assert.Empty(global::Framework.Core.Preference.ActiveProfile.GetValue<List<string>>("PendingBlindBags"));
 		}
 
 		[Fact]
@@ -76,6 +102,7 @@ namespace Game.Tests.Screens
 			{
 				HeroCustomizationScreen screen = Show<HeroCustomizationScreen>(game, ViewLayers.Prompt, new HeroCustomizationInfo(team));
 				Assert.Equal((string)batman.HeroNameTextID, screen.transform.Find("HeroName").GetComponent<TextMeshProUGUI>().text);
+				Assert.Equal("Batcycle", screen.transform.Find("HeroPowerDesc").GetComponent<TextMeshProUGUI>().text);
 
 				Tap("CostumesTab");
 				Carousel carousel = screen.GetComponentInChildren<Carousel>();
@@ -117,6 +144,7 @@ namespace Game.Tests.Screens
 				DailyTryoutScreen daily = Show<DailyTryoutScreen>(game, ViewLayers.Prompt, info);
 				string countdown = daily.transform.Find("TryoutPanel/Countdown").GetComponent<TextMeshProUGUI>().text;
 				Assert.Matches("^0[34]:[0-5][0-9]:[0-5][0-9]$", countdown);
+				Assert.Equal("The classic Cyborg armour.", daily.transform.Find("TryoutPanel/TryoutDescription").GetComponent<TextMeshProUGUI>().text);
 
 				Tap("ApplyTryout");
 				SwapHeroTryOutScreen swap = WaitFor<SwapHeroTryOutScreen>(game);

@@ -95,8 +95,7 @@ namespace Game.Tests.Screens
 		public void CheatKey_RunsTheMethodMarkedWithIt()
 		{
 			EngineLoop.PressKey(KeyCode.Z);
-			WaitFor<BlindBag>(game);
-			game.CloseAll<BlindBag>();
+			OpenBlindBags(game);
 		}
 
 		[Fact]

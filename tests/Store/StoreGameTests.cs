@@ -29,7 +29,7 @@ namespace Game.Tests.Store
 			return Preference.ActiveProfile.HasKey("PendingBlindBags") ? Preference.ActiveProfile.GetValue<List<string>>("PendingBlindBags").Count : 0;
 		}
 
-		/// <summary>J36: a booster item adds revives and says so; a blind bag pack queues its bags from the group and opens them.</summary>
+		/// <summary>J36: the game's store items: a booster item adds revives and says so; a blind bag pack queues its bags from the group, which open and are given.</summary>
 		[Fact]
 		public void StoreItemsGrantTheirContent()
 		{
@@ -43,8 +43,8 @@ namespace Game.Tests.Store
 			int pending = PendingBlindBags();
 			Resources.Load<StoreItem>("Store/BlindBagPack").Award();
 			Assert.Equal(pending + 2, PendingBlindBags());
-			Assert.True(game.FramesUntil(() => UIManager.GetInstance<BlindBag>() != null), "no blind bag");
-			game.CloseAll<BlindBag>();
+			Screens.ScreenDriver.OpenBlindBags(game);
+			Assert.Equal(pending, PendingBlindBags());
 		}
 
 		/// <summary>J37: the boot objects start Swrve and Adjust; the game's events and a tagged button reach the SDKs.</summary>
