@@ -156,6 +156,14 @@ namespace Game.Tests.Screens
 			});
 		}
 
+		/// <summary>The Z cheat opens a blind bag of the prefab's own bags, tap by tap to its end.</summary>
+		[Fact]
+		public void BlindBagCheat_OpensABagThatPlaysToItsEnd()
+		{
+			EngineLoop.PressKey(KeyCode.Z);
+			OpenBlindBags(game);
+		}
+
 		[Fact]
 		public void Settings_OpenTheCredits_AndBackClosesTheCreditsBeforeTheSettings()
 		{
