@@ -27,14 +27,10 @@ namespace Game.Tests.Progress
 			Settle(game);
 		}
 
-		/// <summary>Lets the boot's splash and transitions end, then closes every view.</summary>
+		/// <summary>Brings the game past its tutorial (played once per test run), then closes every view.</summary>
 		internal static void Settle(BootedGame game)
 		{
-			game.Frames(3);
-			Assert.True(game.FramesUntil(() => UIManager.GetInstance<SplashScreen>() == null && UIManager.GetInstance<LoadingScreen>() == null && !UIManager.Transitioning));
-			game.CloseAll<IView>();
-			game.Frames(2);
-			game.CloseAll<IView>();
+			Reset(game);
 		}
 
 		private static UserManager User { get { return Manager<UserManager>.Instance; } }
@@ -52,15 +48,25 @@ namespace Game.Tests.Progress
 			Assert.False(User.MaxedUp);
 			int events = SwrveComponent.Instance.SDK.NamedEvents.Count;
 
-			User.GetXp(User.XpLevels[level].XpRequired - User.Xp - 1);
-			Assert.Equal(level, User.CurrentLevel);
-			User.GetXp(1);
+			int xp = User.Xp;
+			try
+			{
+				User.GetXp(User.XpLevels[level].XpRequired - User.Xp - 1);
+				Assert.Equal(level, User.CurrentLevel);
+				User.GetXp(1);
 
-			Assert.Equal(level + 1, User.CurrentLevel);
-			Assert.True(game.FramesUntil(() => UIManager.GetInstance<LevelUpScreen>() != null), "no level-up screen");
-			var sent = SwrveComponent.Instance.SDK.NamedEvents.Skip(events).Single(e => e.Name == "level_up");
-			Assert.Equal((level + 1).ToString(), sent.Payload["level"]);
-			game.CloseAll<LevelUpScreen>();
+				Assert.Equal(level + 1, User.CurrentLevel);
+				Assert.True(game.FramesUntil(() => UIManager.GetInstance<LevelUpScreen>() != null), "no level-up screen");
+				var sent = SwrveComponent.Instance.SDK.NamedEvents.Skip(events).Single(e => e.Name == "level_up");
+				Assert.Equal((level + 1).ToString(), sent.Payload["level"]);
+				game.CloseAll<LevelUpScreen>();
+			}
+			finally
+			{
+				// Back to the level play left, for the other tests' level-ups.
+				User.CurrentLevel = level;
+				User.Xp = xp;
+			}
 		}
 
 		/// <summary>J32: every pending reward is given at the next chance, one after the other; each waits until its blind bags are closed.</summary>
@@ -68,7 +74,7 @@ namespace Game.Tests.Progress
 		public void PendingRewardsAreAllGivenAtTheNextChance()
 		{
 			Reward mission = Manager<RewardManager>.Instance.rewardList.OfType<MissionReward>().First();
-			Reward level = Resources.Load<LevelReward>("Progress/Rewards/Level4");
+			Reward level = Resources.Load<LevelReward>("Progress/Rewards/Level2");
 			User.AddPendingReward(mission);
 			User.AddPendingReward(level);
 			Preference.Save();
@@ -107,36 +113,37 @@ namespace Game.Tests.Progress
 			done();
 		}
 
-		/// <summary>J34: a run counts the challenge's events; reaching the objective completes it, and the end of the run gives its blind bag and starts the next challenge.</summary>
+		/// <summary>J34: a run counts the challenge's events (the obstacles the batarang destroys, a challenge the tutorial left open); reaching the objective completes it, and the end of the run gives its blind bag and fills its slot.</summary>
 		[Fact]
 		public void ChallengeProgressesInARunAndCompletesWithABlindBag()
 		{
-			if (!FtueManager.Instance.IsNavTutoShowed)
-			{
-				FtueManager.Instance.IsNavTutoShowed = true;
-			}
 			ChallengeManager challenges = Manager<ChallengeManager>.Instance;
-			GamePlayChalenge collect = challenges.CurrentActiveChallenges.OfType<GamePlayChalenge>().Single(c => c.challengeType == Challenge.ChallengeType.Collect);
-			collect.SetProgress(collect.Objective - 2);
+			GamePlayChalenge destroy = challenges.CurrentActiveChallenges.OfType<GamePlayChalenge>().Single(c => c.challengeType == Challenge.ChallengeType.Target);
+			destroy.SetProgress(destroy.Objective - 2);
 			int pendingBags = Saved("PendingBlindBags").Count;
 			try
 			{
 				RunDriver.StartRun(game, "Run/Plain");
+				Hero batman = Resources.Load<Hero>("Heroes/Batman");
+				batman.Activate();
 				RunDriver.RunPastStart(game);
-				RunDriver.PlaceAhead<Token>("Level/Items/Token", 3);
-				RunDriver.PlaceAhead<Token>("Level/Items/Token", 6);
-				Assert.True(game.FramesUntil(() => collect.Progress == collect.Objective - 1, 100));
-				Assert.False(collect.IsComplete);
-				Assert.True(game.FramesUntil(() => collect.IsComplete, 100));
+				for (int left = 1; left >= 0; left--)
+				{
+					Assert.True(game.FramesUntil(() => batman.CurrentAbility.Cooldown.PercentReady >= 1f, 400), "the batarang never recharged");
+					RunDriver.PlaceAhead<Obstacle>("Run/Items/Wall", 6);
+					EngineLoop.PressKey(KeyCode.Space);
+					Assert.True(game.FramesUntil(() => destroy.Progress == destroy.Objective - left, 60), "the obstacle destroyed was not counted");
+					Assert.Equal(left == 0, destroy.IsComplete);
+				}
 			}
 			finally
 			{
 				RunDriver.EndRun(game);
 			}
-			Assert.DoesNotContain(collect, challenges.CurrentActiveChallenges);
-			Assert.Equal(2, challenges.CurrentActiveChallenges.Count);
+			Assert.DoesNotContain(destroy, challenges.CurrentActiveChallenges);
+			Assert.All(challenges.CurrentActiveChallenges, c => Assert.False(c.IsComplete));
 			Assert.Equal(pendingBags + 1, Saved("PendingBlindBags").Count);
-			Assert.Contains(collect.guid, Preference.ActiveProfile.GetValue<List<SerializableGuid>>("ChallengesComplete"));
+			Assert.Contains(destroy.guid, Preference.ActiveProfile.GetValue<List<SerializableGuid>>("ChallengesComplete"));
 		}
 	}
 }

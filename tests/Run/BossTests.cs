@@ -88,19 +88,23 @@ namespace Game.Tests.Run
 		[Fact]
 		public void ALockedBossCardOffersNoPlayUntilTheMissionBeforeIsDone()
 		{
-			Chapter chapter = UserManager.Instance.GetChapterAtIndex(0);
-			// As in a save where the mission before the boss is not done yet.
-			chapter.Missions[chapter.Missions.Count - 1].IsLocked = true;
+			// The boss of the chapter made after the tutorial's; its progress is the generated mission reached.
+			UserManager user = UserManager.Instance;
+			Chapter chapter = user.GetChapterAtIndex(user.GeneratedChapter);
+			int boss = chapter.Missions.FindIndex(m => m.Mission_Type == Mission.MissionType.Boss);
+			int reached = user.GeneratedMission;
 
 			for (int done = 0; done < 2; done++)
 			{
+				// As in a save where the mission before the boss is not done yet, then done.
+				user.GeneratedMission = boss - 1 + done;
 				MissionSelectionScreen missions = Show<MissionSelectionScreen>(game, ViewLayers.Main, new MissionSelectionInfo(chapter));
 				BossMissionCard card = missions.GetComponentInChildren<BossMissionCard>();
 				Assert.Equal(done == 0, card.lockedButton.activeSelf);
 				Assert.Equal(done == 1, card.playButton.gameObject.activeInHierarchy);
 				game.CloseAll<IView>();
-				chapter.Missions[chapter.Missions.Count - 2].IsCompleted = true;
 			}
+			user.GeneratedMission = reached;
 			Reset(game);
 		}
 	}

@@ -101,6 +101,9 @@ namespace Game.Tests.Run
 			StartWith("Cyborg");
 			Runner runner = Runner.Instance;
 			Hero cyborg = runner.CurrentHero;
+			// Play may have unlocked it: for good by a level reward, or for the day as the tryout.
+			bool unlocked = UserManager.Instance.UnlockedAbilities.Remove(cyborg.CurrentAbility.Id);
+			bool tryout = UserManager.Instance.TemporaryUnlockedObjects.Remove(cyborg.CurrentAbility);
 			WaitForAbility(cyborg);
 			EngineLoop.PressKey(KeyCode.Space);
 			game.Frames(2);
@@ -112,6 +115,10 @@ namespace Game.Tests.Run
 			Assert.True(game.FramesUntil(() => !laser.LaserOn, 30), "the laser stayed on");
 			RunDriver.RunCells(game, 10);
 			UserManager.Instance.TemporaryUnlockedObjects.Remove(cyborg.CurrentAbility);
+			if (unlocked)
+				UserManager.Instance.UnlockedAbilities.Add(cyborg.CurrentAbility.Id);
+			if (tryout)
+				UserManager.Instance.AddTemporaryUnlocked(cyborg.CurrentAbility);
 
 			Assert.True(cyborg.IsAlive);
 			Assert.False(laser.LaserVisual.activeSelf);

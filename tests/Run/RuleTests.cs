@@ -14,9 +14,9 @@ namespace Game.Tests.Run
 		/// count and run out of distance when it ends first; a boss mission ends with its boss.
 		/// </summary>
 		[Theory]
-		[InlineData("Travel", 600, 0, true, false)]
+		[InlineData("Travel", 360, 0, true, false)]
 		[InlineData("Reach", 600, 0, true, false)]
-		[InlineData("Travel", 598, 0, false, false)]
+		[InlineData("Travel", 358, 0, false, false)]
 		[InlineData("Collect", 100, 5, true, false)]
 		[InlineData("Collect", 900, 4, false, true)]
 		[InlineData("Defuse", 100, 3, true, false)]

@@ -17,11 +17,8 @@ namespace Game.Tests.Run
 	{
 		public static GameManager StartRun(BootedGame game, string mission, bool running = true)
 		{
-			Assert.True(game.FramesUntil(() => GameManager.Instance != null && FtueManager.Instance != null), "the game never booted");
-			FtueManager.Instance.forceTutoStep = true;
-			FtueManager.Instance.forcedStep = EFtueStep.DONE;
-			FtueManager.Instance.Init();
-			FtueManager.Instance.forceTutoStep = false;
+			Start.TutorialPlayer.PlayOnce(game);
+			game.CloseAll<IView>();
 
 			GameManager gm = GameManager.Instance;
 			gm.CurrentChapter = Resources.Load<Chapter>("Level/Chapter1");

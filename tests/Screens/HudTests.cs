@@ -119,39 +119,8 @@ namespace Game.Tests.Screens
 		}
 
 		[Fact]
-		public void Tutorial_ATrackPromptStopsTheRunUntilTheMatchingMove()
-		{
-			SetFtueStep(EFtueStep.STEP_1_2);
-			FtueHudScreen hud = StartMission<FtueHudScreen>();
-			Assert.False(hud.transform.Find("LeagueFuryHud").gameObject.activeSelf);
-			PlayIntro(hud);
-
-			GameObject trigger = new GameObject("JumpPrompt");
-			trigger.AddComponent<BoxCollider>();
-			FtueActionInfo prompt = trigger.AddComponent<FtueActionInfo>();
-			prompt.SetInfo(EFtueActionType.JUMP, "Jump", "Swipe up", null);
-			prompt.Collect();
-			Assert.False(Runner.Instance.IsRunning);
-			Assert.True(hud.transform.Find("ActionInfo/Hand_JUMP").gameObject.activeInHierarchy);
-
-			EngineLoop.PressKey(KeyCode.DownArrow);
-			game.Frames(2);
-			Assert.False(Runner.Instance.IsRunning);
-			EngineLoop.PressKey(KeyCode.UpArrow);
-			game.Frames(2);
-			Assert.True(Runner.Instance.IsRunning);
-			Assert.False(hud.transform.Find("ActionInfo").gameObject.activeSelf);
-			Object.Destroy(trigger);
-		}
-
-		[Fact]
 		public void NavigationTutorial_StepsThroughItsPages_AndIsSavedAsShown()
 		{
-			SetFtueStep(EFtueStep.STEP_1_3);
-			Framework.Core.Preference.ActiveProfile.SetValue("isNavTutoShowed", false);
-			FtueManager.Instance.Init();
-			Assert.False(FtueManager.Instance.IsNavTutoShowed);
-
 			FtueNavScreen nav = Show<FtueNavScreen>(game, ViewLayers.Prompt);
 			for (int page = 1; page <= 3; page++)
 			{

@@ -37,12 +37,13 @@ namespace Game.Tests.Screens
 			Assert.True(game.FramesUntil(() => UIManager.GetInstance<AgeGateScreen>() == null));
 			Assert.True(UserManager.Instance.AgeGateSawOnBoot);
 
-			Tap("JokerChapterButton");
+			// Past the tutorial's chapters, the chapter offered is the one made after them.
+			Tap("DarkseidChapterButton");
 			MissionSelectionScreen missions = WaitFor<MissionSelectionScreen>(game);
-			Chapter first = UserManager.Instance.GetChapterAtIndex(0);
-			Assert.Same(first, GameManager.Instance.CurrentChapter);
+			Chapter chapter = GameManager.Instance.CurrentChapter;
+			Assert.Equal(UserManager.Instance.GeneratedChapter, chapter.Index);
 			Assert.Null(UIManager.GetInstance<MainScreen>());
-			Assert.Equal(first.Missions.Count, missions.transform.Find("MissionsCarousel/MissionsContainer").childCount);
+			Assert.Equal(chapter.Missions.Count, missions.transform.Find("MissionsCarousel/MissionsContainer").childCount);
 		}
 
 		[Theory]
@@ -51,6 +52,7 @@ namespace Game.Tests.Screens
 		public void ChapterSelection_FillsTheXpBarWithinTheLevel(int level, float fill)
 		{
 			UserManager user = UserManager.Instance;
+			int played = user.CurrentLevel, xp = user.Xp;
 			int from = user.XpLevels[0].XpRequired, to = user.XpLevels[1].XpRequired;
 			user.CurrentLevel = 1;
 			user.Xp = from + (to - from) / 2;
@@ -65,29 +67,31 @@ namespace Game.Tests.Screens
 			Assert.Equal(fill, chapters.transform.Find("Level/LevelBarFill").GetComponent<Image>().fillAmount, 3);
 			string collectMore = Text(chapters, "Level/CollectMore");
 			Assert.Equal(level == 0 ? "Collect " + (to - user.Xp) + " more" : string.Empty, collectMore);
-			user.CurrentLevel = 1;
+			user.CurrentLevel = played;
+			user.Xp = xp;
 		}
 
 		[Fact]
 		public void MissionSelection_DotsMoveTheCarousel_AndPlayOpensTheTeam()
 		{
-			Chapter chapter = UserManager.Instance.GetChapterAtIndex(0);
-			chapter.Missions[0].IsCompleted = false;
+			int current = UserManager.Instance.GeneratedMission;
+			Chapter chapter = UserManager.Instance.GetChapterAtIndex(UserManager.Instance.GeneratedChapter);
 			MissionSelectionScreen missions = Show<MissionSelectionScreen>(game, ViewLayers.Main, new MissionSelectionInfo(chapter));
 			SingleMoveCarousel carousel = missions.GetComponentInChildren<SingleMoveCarousel>();
 			Transform dots = missions.transform.Find("Dots");
 			Assert.Equal(chapter.Missions.Count, dots.childCount);
 
-			Tap(dots.GetChild(1));
-			Assert.Equal(1, carousel.CurrentIndex);
-			Assert.True(dots.GetChild(1).Find("Selected").gameObject.activeSelf);
-			Assert.False(dots.GetChild(0).Find("Selected").gameObject.activeSelf);
+			int other = (current + 1) % dots.childCount;
+			Tap(dots.GetChild(other));
+			Assert.Equal(other, carousel.CurrentIndex);
+			Assert.True(dots.GetChild(other).Find("Selected").gameObject.activeSelf);
+			Assert.False(dots.GetChild(current).Find("Selected").gameObject.activeSelf);
 
-			MissionCard card = carousel.GetComponent<MissionCard>(0);
-			Assert.Equal(chapter.Missions[0].Name, card.title.text);
+			MissionCard card = carousel.GetComponent<MissionCard>(current);
+			Assert.Equal("Mission " + (current + 1), card.title.text);
 			Tap(card.playButton);
 			WaitFor<TeamSelectionScreen>(game);
-			Assert.Same(chapter.Missions[0], GameManager.Instance.CurrentMission);
+			Assert.Same(chapter.Missions[current], GameManager.Instance.CurrentMission);
 		}
 
 		[Fact]

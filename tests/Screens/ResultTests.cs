@@ -9,23 +9,36 @@ using static Game.Tests.Screens.ScreenDriver;
 namespace Game.Tests.Screens
 {
 	[Collection(BootedGame.Name)]
-	public class ResultTests
+	public class ResultTests : System.IDisposable
 	{
 		private readonly BootedGame game;
+		private readonly int level;
+		private readonly int xp;
 
 		public ResultTests(BootedGame game)
 		{
 			this.game = game;
 			Reset(game);
+			level = UserManager.Instance.CurrentLevel;
+			xp = UserManager.Instance.Xp;
 		}
 
-		/// <summary>The chapter's first mission (Travel: 50 bonus, 20 first-try), won on the first try.</summary>
-		private Mission WinFirstMission(int tokens, int level, int xpBelowNextLevel)
+		/// <summary>Back to the level and XP that play left, for the next test's level-up.</summary>
+		public void Dispose()
+		{
+			UserManager.Instance.CurrentLevel = level;
+			UserManager.Instance.Xp = xp;
+		}
+
+		/// <summary>
+		/// The first mission of the chapter made after the tutorial's (its missions give 50 bonus, 20 first-try),
+		/// won on the first try, at the level play left with the XP a little below the next one.
+		/// </summary>
+		private Mission WinFirstMission(int tokens, int xpBelowNextLevel)
 		{
 			UserManager user = UserManager.Instance;
-			user.CurrentLevel = level;
 			user.Xp = user.XpLevels[level].XpRequired - xpBelowNextLevel;
-			Chapter chapter = user.GetChapterAtIndex(0);
+			Chapter chapter = user.GetChapterAtIndex(user.GeneratedChapter);
 			Mission mission = chapter.Missions[0];
 			GameManager.Instance.CurrentChapter = chapter;
 			GameManager.Instance.CurrentMission = mission;
@@ -61,7 +74,7 @@ namespace Game.Tests.Screens
 		[Fact]
 		public void Result_CountsTheTokensIntoXp_AndPlayGoesBackToTheMissions()
 		{
-			WinFirstMission(10, 1, 100);
+			WinFirstMission(10, 100);
 			int start = UserManager.Instance.Xp;
 			MissionResultScreen result = ShowResult();
 			Assert.True(game.FramesUntil(() => Ended(result), 600));
@@ -79,7 +92,7 @@ namespace Game.Tests.Screens
 		[Fact]
 		public void Result_StopsTheBarAtTheNextLevel_ForTheLevelUpReward()
 		{
-			WinFirstMission(0, 1, 10);
+			WinFirstMission(0, 10);
 			int start = UserManager.Instance.Xp;
 			MissionResultScreen result = ShowResult();
 
@@ -87,15 +100,15 @@ namespace Game.Tests.Screens
 			Assert.True(game.FramesUntil(() => Ended(result), 600));
 
 			Assert.Equal(start + 70 + bagTokens, UserManager.Instance.Xp);
-			Assert.Equal(2, UserManager.Instance.CurrentLevel);
-			Assert.Equal("2", Text(result, "Level/LevelText"));
+			Assert.Equal(level + 1, UserManager.Instance.CurrentLevel);
+			Assert.Equal((level + 1).ToString(), Text(result, "Level/LevelText"));
 			Assert.Equal((start + 70 + bagTokens).ToString(), Text(result, "Level/CurrentXP"));
 		}
 
 		[Fact]
 		public void Result_SkipGivesOnlyTheXpNotGivenYet()
 		{
-			WinFirstMission(0, 1, 10);
+			WinFirstMission(0, 10);
 			int start = UserManager.Instance.Xp;
 			MissionResultScreen result = ShowResult();
 			WaitFor<LevelUpScreen>(game);

@@ -37,9 +37,10 @@ namespace Game.Tests.Screens
 			Assert.True(EngineLoop.Click(component.gameObject), "no tap reached " + component.name);
 		}
 
-		/// <summary>Closes every view and leaves the tutorial over, as after the first chapter.</summary>
+		/// <summary>Closes every view, the tutorial played to its end first (once per test run, see TutorialPlayer).</summary>
 		public static void Reset(BootedGame game)
 		{
+			Start.TutorialPlayer.PlayOnce(game);
 			game.Frames(2);
 			if (Runner() != null)
 			{
@@ -47,15 +48,6 @@ namespace Game.Tests.Screens
 			}
 			game.CloseAll<IView>();
 			game.Frames(2);
-			SetFtueStep(EFtueStep.DONE);
-			// Skipping the tutorial completes its chapter, the only one authored; the tests play
-			// on in it as in a chapter still open.
-			GridBasedRunner.Chapter first = UserManager.Instance.GetChapterAtIndex(0);
-			first.Complete = false;
-			foreach (GridBasedRunner.Mission mission in first.Missions)
-			{
-				mission.IsCompleted = false;
-			}
 			// Rewards left pending by an earlier test would pop up on the next chapter screen, and
 			// emblems won earlier would change what a blind bag's emblem unlocks.
 			foreach (string pending in new[] { "pendingRewardsId", "pendingBlindBagsId", "userEmblems" })
@@ -94,15 +86,6 @@ namespace Game.Tests.Screens
 			}
 			Assert.Null(UIManager.GetInstance<BlindBag>());
 			return UserManager.Instance.Xp - xp;
-		}
-
-		/// <summary>Sets the tutorial step with the FTUE manager's own debug switch.</summary>
-		public static void SetFtueStep(EFtueStep step)
-		{
-			FtueManager.Instance.forceTutoStep = true;
-			FtueManager.Instance.forcedStep = step;
-			FtueManager.Instance.Init();
-			FtueManager.Instance.forceTutoStep = false;
 		}
 	}
 }

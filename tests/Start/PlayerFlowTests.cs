@@ -11,14 +11,20 @@ namespace Game.Tests.Start
 	/// beside the tests): typed commands on its standard input, the log and the `screen` listings
 	/// on its output.
 	/// </summary>
+	[Xunit.Collection(BootedGame.Name)]
 	public class PlayerFlowTests : IDisposable
 	{
+		private readonly BootedGame game;
 		private readonly string dataPath = Path.Combine(Path.GetTempPath(), "game-tests", "player-" + Guid.NewGuid().ToString("N"));
 
+		public PlayerFlowTests(BootedGame game)
+		{
+			this.game = game;
+		}
+
 		// The first start: the boot, the age gate, the tutorial's first mission (moves, a pause
-		// by the back key), its result; the second mission through the team, its result with a
-		// level-up, the level reward's blind bag; back to the chapters, where the back key asks
-		// before leaving.
+		// by the back key), its result; the second mission through the team and its result; back
+		// to the chapters and the navigation tutorial, where the back key asks before leaving.
 		private const string FirstStart = @"frames 10
 screen
 frames 1090
@@ -64,20 +70,6 @@ tap Continue
 frames 30
 tap RecapContinue
 frames 220
-tap Claim
-frames 60
-tap Tap
-frames 40
-tap Tap
-frames 40
-tap Tap
-frames 40
-tap Tap
-frames 40
-tap Tap
-frames 40
-tap Tap
-frames 240
 tap Play
 frames 1000
 tap NavTapToContinue
@@ -114,18 +106,56 @@ quit
 				"> view MissionSelectionScreen", "mission_name=Run",
 				"> view PauseScreen", "> view MissionOverScreen", "mission.joker.win", "ftue.STEP_1_2",
 				"> view MissionResultScreen", "\"Completed!\"", "tap Play",
-				"> view TeamSelectionScreen", "mission_name=Catch up", "mission.joker.win", "level_up {level=2}",
+				"> view TeamSelectionScreen", "mission_name=Catch up", "mission.joker.win", "ftue.STEP_1_3",
 				"> view ChapterSelectionScreen", "> view GenericAlertScreen", "\"Leaving the game\"");
 			Assert.DoesNotContain("> nothing to tap", first);
 			Assert.DoesNotContain("Exception", first);
 			string[] progress = LevelAndXp(first, first.LastIndexOf("> view ChapterSelectionScreen", StringComparison.Ordinal));
-			Assert.Equal("\"2\"", progress[0]);
+			Assert.Equal("\"1\"", progress[0]);
 
 			string second = Play(SecondStart);
 			Assert.Equal(progress, LevelAndXp(second, second.IndexOf("> view ChapterSelectionScreen", StringComparison.Ordinal)));
 			Assert.DoesNotContain("AgeGateScreen", second);
 			Assert.DoesNotContain("ftue.start", second);
 			InOrder(second, "> view ChapterSelectionScreen", "> view MissionSelectionScreen", "> view ChapterSelectionScreen");
+		}
+
+		// A start on the save that the tutorial's play made (TutorialPlayer, in the booted game): the chapter made
+		// after the tutorial's (its button is its villain's), one of its missions through the team to a run.
+		private const string AfterTheTutorial = @"frames 1100
+screen
+tap {0}ChapterButton
+frames 100
+screen
+tap Play
+frames 60
+tap StartButton
+frames 400
+tap TapToContinue
+frames 300
+screen
+quit
+";
+
+		[Fact]
+		public void AStartAfterThePlayedTutorial_KeepsItDone_AndRunsTheGeneratedChaptersMissionWithTheNormalHud()
+		{
+			Screens.ScreenDriver.Reset(game);
+			IXSARIA.UserManager user = IXSARIA.UserManager.Instance;
+			GridBasedRunner.Chapter generated = user.GetChapterAtIndex(user.GeneratedChapter);
+			string villain = new[] { "Joker", "Lex", "Darkseid" }[(int)generated.VillainType - 1];
+			Directory.CreateDirectory(dataPath);
+			foreach (string file in Directory.GetFiles(game.DataPath))
+			{
+				File.Copy(file, Path.Combine(dataPath, Path.GetFileName(file)));
+			}
+
+			string output = Play(string.Format(AfterTheTutorial, villain));
+			InOrder(output, "> view ChapterSelectionScreen", "tap " + villain + "ChapterButton", "> view MissionSelectionScreen",
+				"\"Chapter " + (user.GeneratedChapter + 1) + "\"", "mission." + generated.VillainType.ToString().ToLower() + ".start", "> view IngameHudScreen");
+			Assert.DoesNotContain("ftue.", output);
+			Assert.DoesNotContain("FtueHudScreen", output);
+			Assert.DoesNotContain("Exception", output);
 		}
 
 		/// <summary>Runs the player on the test's save folder with the commands; its output.</summary>
