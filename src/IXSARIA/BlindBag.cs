@@ -360,9 +360,10 @@ namespace IXSARIA
             tokensText.text = string.Empty;
             Hero hero = Manager<DataManager>.Instance.GetHeroByName(awardedEmblem);
             int emblems = Manager<UserManager>.Instance.GetEmblemAmount(hero);
-            // The costume these emblems work toward: the one they have just completed (shown
-            // "Unlocked" below) or else the next one still locked.
-            Costume costume = hero.Costumes.Find(c => c.RequiredEmblems >= emblems);
+            // The costume the emblems worked toward before this award: the one they have just
+            // completed (shown "Unlocked" below, even when they go past it) or else the next one
+            // still locked.
+            Costume costume = hero.Costumes.Find(c => c.RequiredEmblems > emblems - emblem.emblemQty);
 
             costumeGO = Instantiate(costume.BlindBagPrefab, Vector3.zero, Quaternion.identity) as GameObject;
             costumeGO.transform.SetParent(costumeContainer.transform);
@@ -397,7 +398,7 @@ namespace IXSARIA
                 }
             }
 
-            if (costume.AccumulatedEmblems == costume.TargetEmblems)
+            if (costume.AccumulatedEmblems >= costume.TargetEmblems)
             {
                 needMore.text = LocalizationManager.GetText(BLIND_BAGS_BUNDLE, "Unlocked");
             }
