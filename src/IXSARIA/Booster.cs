@@ -8,8 +8,7 @@ namespace IXSARIA
 {
 	/// <summary>
 	/// Booster toggle of the team screen, on a UToggleButton: each toggle reports the booster and
-	/// its sound through OnBoosterSelected. A booster the inventory holds none of cannot be
-	/// toggled.
+	/// its sound through OnBoosterSelected, and the count the inventory holds is shown beside it.
 	/// </summary>
 	[RequireComponent(typeof(UToggleButton))]
 	public class Booster : MonoBehaviour
@@ -34,12 +33,10 @@ namespace IXSARIA
 
 		public void Start()
 		{
-			int count = Manager<BoosterInventoryManager>.Instance.GetTotalBoosterType(type);
 			if (countText != null)
 			{
-				countText.text = count.ToString();
+				countText.text = Manager<BoosterInventoryManager>.Instance.GetTotalBoosterType(type).ToString();
 			}
-			toggle.Interactable = count > 0;
 		}
 
 		private void OnToggled(bool isSelected)

@@ -1,4 +1,5 @@
 using Framework;
+using Framework.Core;
 using Framework.UI;
 using TMPro;
 using UnityEngine;
@@ -8,6 +9,8 @@ namespace IXSARIA
 	/// <summary>
 	/// Pause prompt of a run, shown with the mission's MissionResultInfo. Resume (also the back
 	/// button), retry and quit each report to the HUD with this screen as sender, then close it.
+	/// Retry and quit leave the run, so they give time back its normal scale first; resume leaves
+	/// it to the HUD's countdown.
 	/// </summary>
 	public class PauseScreen : View
 	{
@@ -48,11 +51,13 @@ namespace IXSARIA
 
 		public void RetryPressed()
 		{
+			TimeManager.SetTarget(1f, 0f);
 			Close(OnRetry);
 		}
 
 		public void QuitPressed()
 		{
+			TimeManager.SetTarget(1f, 0f);
 			Close(OnQuit);
 		}
 

@@ -1,20 +1,18 @@
-using Framework.UI;
 using UnityEngine;
 using UnityEngine.UI;
 
 namespace IXSARIA
 {
 	/// <summary>
-	/// The hero power gauge of the HUD: the fill follows the bar's eased percentage, and the power
-	/// button is usable only while the gauge is full.
+	/// The hero power gauge of the HUD: the fill follows the bar's eased percentage. The power
+	/// button is left to the HUD (UsePower refuses while the gauge is not full; the tutorial HUD
+	/// turns it on at its step).
 	/// </summary>
 	[RequireComponent(typeof(Animator))]
 	public class PowerProgressBar : ProgressBar
 	{
 		[SerializeField]
 		private Image fillImage = null;
-		[SerializeField]
-		private UButton powerButton = null;
 
 		public void Awake()
 		{
@@ -27,10 +25,6 @@ namespace IXSARIA
 			if (fillImage != null)
 			{
 				fillImage.fillAmount = value;
-			}
-			if (powerButton != null)
-			{
-				powerButton.interactable = value >= 1f;
 			}
 		}
 	}

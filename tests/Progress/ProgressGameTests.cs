@@ -44,11 +44,14 @@ namespace Game.Tests.Progress
 		[Fact]
 		public void XpReachingTheLevelRequirementLevelsUpAndShowsTheReward()
 		{
-			int level = User.CurrentLevel;
+			// The level before the last, whose reward is a bag drawn only on claim: this level-up hands out nothing.
+			int played = User.CurrentLevel, xp = User.Xp;
+			int level = User.XpLevels.Count - 1;
+			User.CurrentLevel = level;
+			User.Xp = User.XpLevels[level - 1].XpRequired;
 			Assert.False(User.MaxedUp);
 			int events = SwrveComponent.Instance.SDK.NamedEvents.Count;
 
-			int xp = User.Xp;
 			try
 			{
 				User.GetXp(User.XpLevels[level].XpRequired - User.Xp - 1);
@@ -63,8 +66,8 @@ namespace Game.Tests.Progress
 			}
 			finally
 			{
-				// Back to the level play left, for the other tests' level-ups.
-				User.CurrentLevel = level;
+				// Back to the level play left.
+				User.CurrentLevel = played;
 				User.Xp = xp;
 			}
 		}

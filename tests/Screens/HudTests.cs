@@ -28,12 +28,11 @@ namespace Game.Tests.Screens
 			game.Frames(2);
 		}
 
-		/// <summary>Starts the chapter's first mission from the team screen's start button.</summary>
+		/// <summary>Starts a mission of the chapters after the tutorial from the team screen's start button.</summary>
 		private T StartMission<T>(string mission = "Level/Missions/Travel") where T : IngameHudScreen
 		{
-			GameManager.Instance.CurrentChapter = Resources.Load<Chapter>("Level/Chapter1");
 			GameManager.Instance.CurrentMission = Resources.Load<Mission>(mission);
-			FtueManager.Instance.IsCustoTutoShowed = true;
+			GameManager.Instance.CurrentChapter = GameManager.Instance.CurrentMission.Chapter;
 			GameManager.Instance.UseGodMode = true;
 			Show<TeamSelectionScreen>(game, ViewLayers.Main);
 			Tap("StartButton");
@@ -67,22 +66,59 @@ namespace Game.Tests.Screens
 			Assert.True(Runner.Instance.IsRunning);
 		}
 
-		[Fact]
-		public void Hud_AFullPowerBarEnablesThePowerButton_AndASideButtonSwapsTheHero()
+		/// <summary>Pause, then Retry or Quit: time runs again, and a new run starts (the same mission from the team screen, or one from the chapters).</summary>
+		[Theory]
+		[InlineData("PauseRetry")]
+		[InlineData("PauseQuit")]
+		public void Hud_PauseThenRetryOrQuitLeavesTheRun_AndANewRunStarts(string choice)
 		{
 			IngameHudScreen hud = StartMission<IngameHudScreen>();
 			PlayIntro(hud);
-			UButton power = hud.transform.Find("Bottom/HeroPower").GetComponent<UButton>();
+			Mission mission = GameManager.Instance.CurrentMission;
+
+			Tap("Pause");
+			WaitFor<PauseScreen>(game);
+			Tap(choice);
+			Assert.Equal(1f, Time.timeScale);
+			if (choice == "PauseQuit")
+			{
+				WaitFor<ChapterSelectionScreen>(game);
+				Tap(System.Array.Find(new[] { "JokerChapterButton", "LexChapterButton", "DarkseidChapterButton" }, b => GameObject.Find(b) != null));
+				WaitFor<MissionSelectionScreen>(game);
+				Tap("Play");
+			}
+			WaitFor<TeamSelectionScreen>(game);
+			if (choice == "PauseRetry")
+			{
+				Assert.Same(mission, GameManager.Instance.CurrentMission);
+			}
+			Tap("StartButton");
+			hud = WaitFor<IngameHudScreen>(game);
+			Assert.True(game.FramesUntil(() => GameObject.Find("TapToContinue/TapPrompt") != null, 600), "no objective intro");
+			Tap("TapToContinue");
+			float start = Runner.Instance.transform.position.z;
+			Assert.True(game.FramesUntil(() => Runner.Instance.transform.position.z > start + 30, 300), "the new run did not go on");
+		}
+
+		[Fact]
+		public void Hud_ThePowerButtonUsesThePowerOnlyWithAFullGauge_AndASideButtonSwapsTheHero()
+		{
+			IngameHudScreen hud = StartMission<IngameHudScreen>();
+			PlayIntro(hud);
 			Hero first = Runner.Instance.CurrentHero;
 			Hero left = GameManager.Instance.Team[1];
-
-			Assert.False(power.interactable);
-			GameManager.Instance.CurrentPower = GameManager.Instance.MaxPower;
-			Assert.True(game.FramesUntil(() => power.interactable, 200));
 
 			Tap("LeftHeroButton");
 			Assert.Same(left, Runner.Instance.CurrentHero);
 			Assert.Same(first, hud.transform.Find("Left/LeftHeroButton").GetComponent<HeroButton>().DisplayedHero);
+
+			GameManager.Instance.CurrentPower = GameManager.Instance.MaxPower - 1;
+			Tap("HeroPower");
+			Assert.False(left.CurrentPower.IsInUse);
+			GameManager.Instance.CurrentPower = GameManager.Instance.MaxPower;
+			Tap("HeroPower");
+			Assert.True(left.CurrentPower.IsInUse);
+			Assert.Equal(0, GameManager.Instance.CurrentPower);
 		}
 
 		[Fact]
@@ -105,9 +141,9 @@ namespace Game.Tests.Screens
 		[Fact]
 		public void Hud_ALostBossMissionShowsTheNewspaperThenTheResults()
 		{
-			GameManager.Instance.CurrentChapter = Resources.Load<Chapter>("Level/Chapter1");
 			Mission boss = Resources.Load<Mission>("Level/Missions/Boss");
 			boss.IsCompleted = false;
+			GameManager.Instance.CurrentChapter = boss.Chapter;
 			GameManager.Instance.CurrentMission = boss;
 
 			GameManager.Instance.MissionFailed();

@@ -94,20 +94,23 @@ namespace Game.Tests.Screens
 			Assert.Same(chapter.Missions[current], GameManager.Instance.CurrentMission);
 		}
 
+		/// <summary>A booster toggles on and off and shows its stock; one with none in stock toggles too, as the tutorial's booster steps do.</summary>
 		[Fact]
-		public void TeamSelection_BoostersToggleOnlyWhenOwned()
+		public void TeamSelection_BoostersToggleOnAndOff_WhateverTheStock()
 		{
 			PickFirstMission();
 			BoosterInventoryManager inventory = BoosterInventoryManager.Instance;
-			inventory.AddBooster(BoostersType.DOUBLE_JUMP, 1);
 			inventory.RemoveBooster(BoostersType.LEAGUE_FURY, inventory.GetTotalBoosterType(BoostersType.LEAGUE_FURY));
-			Show<TeamSelectionScreen>(game, ViewLayers.Main);
+			TeamSelectionScreen team = Show<TeamSelectionScreen>(game, ViewLayers.Main);
 			game.Frames(2);
 
 			Tap("DoubleJumpBooster");
 			Assert.True(GameManager.Instance.HaveDoubleJump());
 			Tap("DoubleJumpBooster");
 			Assert.False(GameManager.Instance.HaveDoubleJump());
+			Assert.Equal("0", team.transform.Find("Boosters/FuryBooster/FuryBoosterCount").GetComponent<TextMeshProUGUI>().text);
+			Tap("FuryBooster");
+			Assert.True(GameManager.Instance.HaveLeagueFury());
 			Tap("FuryBooster");
 			Assert.False(GameManager.Instance.HaveLeagueFury());
 		}

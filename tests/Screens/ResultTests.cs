@@ -12,31 +12,35 @@ namespace Game.Tests.Screens
 	public class ResultTests : System.IDisposable
 	{
 		private readonly BootedGame game;
-		private readonly int level;
+		private readonly int played;
 		private readonly int xp;
+		/// <summary>The level before the last: its level-up gives a bag (group K), which no play before the tests draws.</summary>
+		private readonly int level;
 
 		public ResultTests(BootedGame game)
 		{
 			this.game = game;
 			Reset(game);
-			level = UserManager.Instance.CurrentLevel;
+			played = UserManager.Instance.CurrentLevel;
 			xp = UserManager.Instance.Xp;
+			level = UserManager.Instance.XpLevels.Count - 1;
 		}
 
-		/// <summary>Back to the level and XP that play left, for the next test's level-up.</summary>
+		/// <summary>Back to the level and XP that play left.</summary>
 		public void Dispose()
 		{
-			UserManager.Instance.CurrentLevel = level;
+			UserManager.Instance.CurrentLevel = played;
 			UserManager.Instance.Xp = xp;
 		}
 
 		/// <summary>
 		/// The first mission of the chapter made after the tutorial's (its missions give 50 bonus, 20 first-try),
-		/// won on the first try, at the level play left with the XP a little below the next one.
+		/// won on the first try, with the XP a little below the next level.
 		/// </summary>
 		private Mission WinFirstMission(int tokens, int xpBelowNextLevel)
 		{
 			UserManager user = UserManager.Instance;
+			user.CurrentLevel = level;
 			user.Xp = user.XpLevels[level].XpRequired - xpBelowNextLevel;
 			Chapter chapter = user.GetChapterAtIndex(user.GeneratedChapter);
 			Mission mission = chapter.Missions[0];

@@ -37,11 +37,14 @@ namespace Game.Tests.Screens
 			Assert.True(EngineLoop.Click(component.gameObject), "no tap reached " + component.name);
 		}
 
-		/// <summary>Closes every view, the tutorial played to its end first (once per test run, see TutorialPlayer).</summary>
+		/// <summary>
+		/// Closes every view once the views coming and going are in place, the tutorial played to its end first
+		/// (once per test run, see TutorialPlayer).
+		/// </summary>
 		public static void Reset(BootedGame game)
 		{
 			Start.TutorialPlayer.PlayOnce(game);
-			game.Frames(2);
+			game.FramesUntil(() => !UIManager.Transitioning, 120);
 			if (Runner() != null)
 			{
 				GameManager.Instance.StopGame();

@@ -91,21 +91,28 @@ namespace Game.Tests.Screens
 			Assert.NotNull(UIManager.GetInstance<ChapterSelectionScreen>());
 		}
 
-		/// <summary>Shows the first chapter's missions as a fresh save holds them (all locked after the first), then puts the locks back.</summary>
+		/// <summary>Shows the first chapter's missions as a fresh save holds them (none done, all locked after the first), then puts back what play made.</summary>
 		private void OnFreshMissions(Action<MissionSelectionScreen> play)
 		{
 			List<GridBasedRunner.Mission> missions = UserManager.Instance.GetChapterAtIndex(0).Missions;
 			bool[] locked = missions.Select(m => m.IsLocked).ToArray();
+			bool[] completed = missions.Select(m => m.IsCompleted).ToArray();
 			try
 			{
-				for (int i = 1; i < missions.Count; i++)
-					missions[i].IsLocked = true;
+				for (int i = 0; i < missions.Count; i++)
+				{
+					missions[i].IsLocked = i > 0;
+					missions[i].IsCompleted = false;
+				}
 				play(Show<MissionSelectionScreen>(game, ViewLayers.Main, new MissionSelectionInfo(UserManager.Instance.GetChapterAtIndex(0))));
 			}
 			finally
 			{
 				for (int i = 0; i < missions.Count; i++)
+				{
 					missions[i].IsLocked = locked[i];
+					missions[i].IsCompleted = completed[i];
+				}
 			}
 		}
 
@@ -117,11 +124,11 @@ namespace Game.Tests.Screens
 			{
 				Transform cards = screen.transform.Find("MissionsCarousel/MissionsContainer");
 				Func<int> playable = () => cards.Cast<Transform>().Count(card => card.Find("Play") != null);
-				Assert.Equal(2, playable());
+				Assert.Equal(1, playable());
 
 				EngineLoop.PressKey(KeyCode.M);
 				game.Frames(2);
-				Assert.Equal(2, playable());
+				Assert.Equal(1, playable());
 				EngineLoop.PressKey(KeyCode.LeftControl);
 				EngineLoop.PressKey(KeyCode.M);
 				game.Frames(2);
@@ -130,7 +137,7 @@ namespace Game.Tests.Screens
 				EngineLoop.PressKey(KeyCode.LeftControl);
 				EngineLoop.PressKey(KeyCode.M);
 				game.Frames(2);
-				Assert.Equal(2, playable());
+				Assert.Equal(1, playable());
 			});
 		}
 

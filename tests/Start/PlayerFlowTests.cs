@@ -22,9 +22,10 @@ namespace Game.Tests.Start
 			this.game = game;
 		}
 
-		// The first start: the boot, the age gate, the tutorial's first mission (moves, a pause
-		// by the back key), its result; the second mission through the team and its result; back
-		// to the chapters and the navigation tutorial, where the back key asks before leaving.
+		// The first start: the boot, the age gate, the tutorial's first mission (its prompts answered
+		// by the moves they ask, a pause by the back key), its result; the second mission through the
+		// team (its power prompt answered), its result; back to the chapters and the navigation
+		// tutorial, where the back key asks before leaving.
 		private const string FirstStart = @"frames 10
 screen
 frames 1090
@@ -37,18 +38,19 @@ screen
 tap Hitbox
 frames 330
 tap TapToContinue
-frames 30
+frames 250
+screen
 left
-frames 20
+frames 60
 up
-frames 20
-right
+frames 60
+down
 frames 20
 escape
 frames 5
 screen
 tap Resume
-frames 750
+frames 400
 screen
 tap Continue
 frames 400
@@ -65,7 +67,11 @@ screen
 tap Hitbox
 frames 400
 tap TapToContinue
+frames 300
+screen
+tap HeroPower
 frames 700
+screen
 tap Continue
 frames 30
 tap RecapContinue
@@ -103,10 +109,10 @@ quit
 			string first = Play(FirstStart);
 			InOrder(first,
 				"> view SplashScreen", "> view ChapterSelectionScreen", "> view AgeGateScreen",
-				"> view MissionSelectionScreen", "mission_name=Run",
+				"> view MissionSelectionScreen", "mission_name=Run", "\"Change lane\"",
 				"> view PauseScreen", "> view MissionOverScreen", "mission.joker.win", "ftue.STEP_1_2",
 				"> view MissionResultScreen", "\"Completed!\"", "tap Play",
-				"> view TeamSelectionScreen", "mission_name=Catch up", "mission.joker.win", "ftue.STEP_1_3",
+				"> view TeamSelectionScreen", "mission_name=Catch up", "\"Hero power\"", "mission.joker.win", "ftue.STEP_1_3",
 				"> view ChapterSelectionScreen", "> view GenericAlertScreen", "\"Leaving the game\"");
 			Assert.DoesNotContain("> nothing to tap", first);
 			Assert.DoesNotContain("Exception", first);

@@ -11,9 +11,10 @@ namespace Game.Tests.Start
 {
 	/// <summary>
 	/// Plays the shared booted game through its tutorial as a player does: it looks at the views on screen and taps
-	/// what they offer (the tutorial's hand, the team's start, the results' Play ...), and in a run it uses the
-	/// ability when the mission asks for targets. It plays once per test run, from the booted game's fresh save,
-	/// until the tutorial is done and the chapters are back; each won mission is noted with what its result saved.
+	/// what they offer (the tutorial's hand, the team's start, the results' Play ...); in a run it makes the move a
+	/// track prompt asks for, and throws the ability at a target close ahead. It plays once per test run, from the
+	/// booted game's fresh save, until the tutorial is done and the chapters are back. It notes each won mission
+	/// with what its result saved, each prompt with how it held the run, and each run's start.
 	/// </summary>
 	internal static class TutorialPlayer
 	{
@@ -26,7 +27,32 @@ namespace Game.Tests.Start
 			public bool Saved;
 		}
 
+		/// <summary>A track prompt: whether the run stayed held while it asked, and went on after the move asked.</summary>
+		public struct Prompt
+		{
+			public EFtueStep Step;
+			public EFtueActionType Action;
+			public bool Held;
+			public bool WentOn;
+		}
+
+		/// <summary>A run: whether it started with a shield, and whether the power button was on with the gauge full while no prompt asked for it.</summary>
+		public class Run
+		{
+			public EFtueStep Step;
+			public bool Shield;
+			public bool GaugeFull;
+			public bool PowerButtonOn;
+		}
+
 		public static readonly List<Win> Wins = new List<Win>();
+		public static readonly List<Prompt> Prompts = new List<Prompt>();
+		public static readonly List<Run> Runs = new List<Run>();
+
+		/// <summary>The shields in stock when the team screen showed its shield step.</summary>
+		public static int ShieldsAtTheShieldStep = -1;
+
+		private static IngameHudScreen runHud;
 
 		private static readonly string[] ChapterButtons = { "JokerChapterButton", "LexChapterButton", "DarkseidChapterButton" };
 
@@ -36,7 +62,7 @@ namespace Game.Tests.Start
 			Assert.True(game.FramesUntil(() => FtueManager.Instance != null && UserManager.Instance != null), "the game never booted");
 			if (FtueManager.Instance.CurrentStep == EFtueStep.DONE)
 				return;
-			Assert.True(game.FramesUntil(() => !Shown<SplashScreen>() && !Shown<LoadingScreen>() && !UIManager.Transitioning, 2000), "the boot never ended");
+			Assert.True(game.FramesUntil(() => !Shown<SplashScreen>() && !Shown<LoadingScreen>(), 2000), "the boot never ended");
 			if (!Shown<ChapterSelectionScreen>())
 			{
 				// Another test left a run or other views: back to the chapters as the game's Quit buttons go.
@@ -65,9 +91,9 @@ namespace Game.Tests.Start
 		/// <summary>One look at the screen and what a player does about it.</summary>
 		private static void Act(BootedGame game)
 		{
-			if (UIManager.Transitioning)
-				game.Frames(10);
-			else if (Shown<BlindBag>())
+			if (Shown<TeamSelectionScreen>() && FtueManager.Instance.CurrentStep == EFtueStep.STEP_1_3 && ShieldsAtTheShieldStep < 0)
+				ShieldsAtTheShieldStep = BoosterInventoryManager.Instance.GetTotalBoosterType(BoostersType.SHIELD);
+			if (Shown<BlindBag>())
 				TapOrWait(game, "Tap", 40);
 			else if (Shown<LevelUpScreen>())
 				TapOrWait(game, "Claim", 60);
@@ -90,7 +116,7 @@ namespace Game.Tests.Start
 			else if (Shown<MissionResultScreen>())
 				Result(game);
 			else if (IngameHudScreen.Instance != null)
-				Run(game);
+				PlayRun(game);
 			else if (Shown<TeamSelectionScreen>())
 				TapOrWait(game, "StartButton", 60);
 			else if (Shown<MissionSelectionScreen>())
@@ -127,14 +153,67 @@ namespace Game.Tests.Start
 			TapOrWait(game, "Play", 60);
 		}
 
-		/// <summary>The intro's tap, then the run; a player uses the ability when targets are to be hit.</summary>
-		private static void Run(BootedGame game)
+		/// <summary>The intro's tap, then the run: the move a prompt asks for, the ability at a target close ahead.</summary>
+		private static void PlayRun(BootedGame game)
 		{
+			if (runHud != IngameHudScreen.Instance && Runner.Instance != null)
+			{
+				runHud = IngameHudScreen.Instance;
+				Runs.Add(new Run { Step = FtueManager.Instance.CurrentStep, Shield = Runner.Instance.HaveShield });
+			}
+			Run run = Runs[Runs.Count - 1];
+			GameObject power = GameObject.Find("Bottom/HeroPower");
+			if (GameManager.Instance.CurrentPower >= GameManager.Instance.MaxPower)
+			{
+				run.GaugeFull = true;
+				run.PowerButtonOn |= power != null && power.GetComponent<UButton>().interactable && GameObject.Find("ActionInfo") == null;
+			}
+
 			if (GameObject.Find("TapToContinue/TapPrompt") != null)
 				EngineLoop.Click("TapToContinue");
-			else if (GameManager.Instance.CurrentMission.Mission_Type == Mission.MissionType.Target)
+			else if (GameObject.Find("ActionInfo") != null)
+				Answer(game);
+			else if (TargetAhead())
 				EngineLoop.PressKey(KeyCode.Space);
+			game.Frames(10);
+		}
+
+		/// <summary>Reads the prompt's move from its hand animation, waits a while, then makes the move.</summary>
+		private static void Answer(BootedGame game)
+		{
+			EFtueActionType action = (EFtueActionType)System.Array.FindIndex((EFtueActionType[])System.Enum.GetValues(typeof(EFtueActionType)), a => GameObject.Find("ActionInfo/Hand_" + a) != null);
 			game.Frames(30);
+			bool held = !Runner.Instance.IsRunning;
+			switch (action)
+			{
+				case EFtueActionType.CHANGE_LANE:
+					EngineLoop.PressKey(KeyCode.LeftArrow);
+					break;
+				case EFtueActionType.JUMP:
+					EngineLoop.PressKey(KeyCode.UpArrow);
+					break;
+				case EFtueActionType.SLIDE:
+					EngineLoop.PressKey(KeyCode.DownArrow);
+					break;
+				case EFtueActionType.ABILITY:
+					EngineLoop.PressKey(KeyCode.Space);
+					break;
+				case EFtueActionType.SWAP:
+					EngineLoop.Click("FtueLeftHeroButton");
+					break;
+				case EFtueActionType.POWER:
+					EngineLoop.Click("HeroPower");
+					break;
+			}
+			Prompts.Add(new Prompt { Step = FtueManager.Instance.CurrentStep, Action = action, Held = held, WentOn = game.FramesUntil(() => Runner.Instance.IsRunning, 10) });
+		}
+
+		/// <summary>A target that only the ability collects, a few cells ahead in the runner's lane.</summary>
+		private static bool TargetAhead()
+		{
+			Vector3 runner = Runner.Instance.transform.position;
+			return System.Array.Exists(Object.FindObjectsOfType<MissionToken>(), t => t.CanOnlyUseAbilityToCollect
+				&& Mathf.Abs(t.transform.position.x - runner.x) < 1f && t.transform.position.z - runner.z > 0 && t.transform.position.z - runner.z < 12f);
 		}
 
 		/// <summary>Whether the profile file on disk has the mission as completed.</summary>

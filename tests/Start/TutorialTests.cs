@@ -33,6 +33,30 @@ namespace Game.Tests.Start
 			Assert.True(Framework.Core.Preference.ActiveProfile.GetValue<bool>("isNavTutoShowed"));
 		}
 
+		/// <summary>
+		/// The prompts on the tutorial's track hold the run until their move (the lane change, jump and slide of the
+		/// first mission, the power of the second, the hero swap of the third, the ability of the second chapter's
+		/// targets); the shield step gives its shield though none is in stock; the power button stays off in the first
+		/// mission even with the gauge full.
+		/// </summary>
+		[Fact]
+		public void TheTutorialsPromptsHoldTheRunUntilTheirMove_AndItsBoostersAndPowerButtonFollowItsSteps()
+		{
+			Assert.Equal(new[]
+			{
+				(EFtueStep.STEP_1_1, EFtueActionType.CHANGE_LANE), (EFtueStep.STEP_1_1, EFtueActionType.JUMP), (EFtueStep.STEP_1_1, EFtueActionType.SLIDE),
+				(EFtueStep.STEP_1_2, EFtueActionType.POWER), (EFtueStep.STEP_1_3, EFtueActionType.SWAP), (EFtueStep.STEP_2_2, EFtueActionType.ABILITY)
+			}, TutorialPlayer.Prompts.Select(p => (p.Step, p.Action)));
+			Assert.All(TutorialPlayer.Prompts, p => Assert.True(p.Held && p.WentOn, p.Action + " did not hold the run until its move"));
+
+			Assert.Equal(0, TutorialPlayer.ShieldsAtTheShieldStep);
+			Assert.True(TutorialPlayer.Runs.Single(r => r.Step == EFtueStep.STEP_1_3).Shield);
+			TutorialPlayer.Run first = TutorialPlayer.Runs.First();
+			Assert.Equal(EFtueStep.STEP_1_1, first.Step);
+			Assert.True(first.GaugeFull);
+			Assert.False(first.PowerButtonOn);
+		}
+
 		[Fact]
 		public void AfterTheTutorial_TheChapterScreenOffersTheGeneratedChapter_WhoseMissionRunsWithTheNormalHud()
 		{
