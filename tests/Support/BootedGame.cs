@@ -24,6 +24,8 @@ namespace Game.Tests
 	/// Such a class does not derive from EngineTest (its EngineLoop.Reset would drop the booted
 	/// game). Every test that boots the game or creates a UIManager belongs in this collection.
 	/// A test leaves the views it opened closed (CloseAll) and runs frames with game.Frames.
+	/// As the player does, it serves the game's servers on the address its settings name
+	/// (127.0.0.1:8080), so the boot goes through its config fetch to the splash and the chapters.
 	/// </summary>
 	public sealed class BootedGame : IDisposable
 	{
@@ -32,6 +34,7 @@ namespace Game.Tests
 
 		public readonly string DataPath;
 		public readonly GameObject Boot;
+		private readonly Servers.ContentServer server;
 
 		public BootedGame()
 		{
@@ -40,6 +43,7 @@ namespace Game.Tests
 			Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", DataPath);
 			EngineLoop.Reset();
 			UnityEngine.Random.InitState(1234);
+			server = new Servers.ContentServer(Path.Combine(AppContext.BaseDirectory, "content"), 8080);
 
 			GameObject prefab = Resources.Load<GameObject>("GameManager");
 			Boot = UnityEngine.Object.Instantiate(prefab);
@@ -81,6 +85,7 @@ namespace Game.Tests
 		public void Dispose()
 		{
 			EngineLoop.Reset();
+			server.Dispose();
 			try { Directory.Delete(DataPath, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
 		}
 	}
