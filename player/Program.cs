@@ -191,12 +191,22 @@ static class Program
 			Text text = go.GetComponent<Text>();
 			string shown = tmp != null ? tmp.text : text != null ? text.text : null;
 			if (tappable)
-				Console.WriteLine(">   tap " + go.name + (named[go.name] > 1 ? " " + seen[go.name] : ""));
+				Console.WriteLine(">   tap " + go.name + (named[go.name] > 1 ? " " + seen[go.name] : "") + Looks(go));
 			else if (!string.IsNullOrEmpty(shown))
 				Console.WriteLine(">   \"" + shown.Replace("\n", " ") + "\"");
 		}
 		foreach (string label in EngineLoop.GUIButtons)
 			Console.WriteLine("> GUI button: tap " + label);
+	}
+
+	/// <summary>The images shown inside a tappable object (a target's look tells good from bad), as " (Ring, Good)".</summary>
+	static string Looks(GameObject tappable)
+	{
+		List<string> images = new List<string>();
+		foreach (Graphic graphic in tappable.GetComponentsInChildren<Graphic>())
+			if (graphic.gameObject != tappable && !(graphic is TMP_Text) && !(graphic is Text))
+				images.Add(graphic.name);
+		return images.Count > 0 ? " (" + string.Join(", ", images) + ")" : "";
 	}
 
 	static bool TryKey(string name, out KeyCode key)
