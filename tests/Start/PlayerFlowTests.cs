@@ -176,6 +176,8 @@ quit
 			};
 			start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Player.dll"));
 			start.Environment["PERSISTENT_DATA_PATH"] = dataPath;
+			// The player's system language is the machine's; the flow reads the English texts.
+			start.Environment["LC_ALL"] = "C";
 			using (Process player = Process.Start(start))
 			{
 				player.StandardInput.Write(commands);

@@ -27,8 +27,18 @@ namespace UnityEngine
 		/// <summary>Set by Application.Quit (and Quit()); the host stops running frames when it sees it.</summary>
 		public static bool QuitRequested { get; private set; }
 
-		/// <summary>What Application.systemLanguage reports (English unless a test sets it).</summary>
-		public static SystemLanguage SystemLanguage { get; set; } = SystemLanguage.English;
+		/// <summary>What Application.systemLanguage reports: the machine's language (French under LANG=fr_FR.UTF-8),
+		/// Unknown when it names none; Reset sets English, so tests do not depend on the machine.</summary>
+		public static SystemLanguage SystemLanguage { get; set; } = MachineLanguage();
+
+		private static SystemLanguage MachineLanguage()
+		{
+			System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentUICulture;
+			if (!culture.IsNeutralCulture)
+				culture = culture.Parent;
+			SystemLanguage language;
+			return Enum.TryParse(culture.EnglishName, out language) ? language : SystemLanguage.Unknown;
+		}
 
 		/// <summary>What Application.internetReachability reports.</summary>
 		public static NetworkReachability InternetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
