@@ -93,6 +93,24 @@ namespace Game.Tests.Screens
 			WaitFor<MissionSelectionScreen>(game);
 		}
 
+		/// <summary>A lost mission of a generated chapter leaves the chapter's progress: Retry plays it again.</summary>
+		[Fact]
+		public void Result_OfALostGeneratedMission_KeepsTheChapterProgress()
+		{
+			UserManager user = UserManager.Instance;
+			int progress = user.GeneratedMission;
+			Chapter chapter = user.GetChapterAtIndex(user.GeneratedChapter);
+			GameManager.Instance.CurrentChapter = chapter;
+			GameManager.Instance.CurrentMission = chapter.Missions[0];
+			chapter.Missions[0].ResetMission();
+			MissionResultScreen result = ShowResult();
+			Assert.True(game.FramesUntil(() => Ended(result), 600));
+
+			Assert.Equal(progress, user.GeneratedMission);
+			Tap("Retry");
+			WaitFor<TeamSelectionScreen>(game);
+		}
+
 		[Fact]
 		public void Result_StopsTheBarAtTheNextLevel_ForTheLevelUpReward()
 		{
