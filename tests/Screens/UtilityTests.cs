@@ -91,76 +91,53 @@ namespace Game.Tests.Screens
 			Assert.NotNull(UIManager.GetInstance<ChapterSelectionScreen>());
 		}
 
-		/// <summary>Shows the first chapter's missions as a fresh save holds them (none done, all locked after the first), then puts back what play made.</summary>
-		private void OnFreshMissions(Action<MissionSelectionScreen> play)
+		/// <summary>The first chapter's missions as the played tutorial left them: all won, so no card offers Play.</summary>
+		private MissionSelectionScreen ShowFirstChapter()
 		{
-			List<GridBasedRunner.Mission> missions = UserManager.Instance.GetChapterAtIndex(0).Missions;
-			bool[] locked = missions.Select(m => m.IsLocked).ToArray();
-			bool[] completed = missions.Select(m => m.IsCompleted).ToArray();
-			try
-			{
-				for (int i = 0; i < missions.Count; i++)
-				{
-					missions[i].IsLocked = i > 0;
-					missions[i].IsCompleted = false;
-				}
-				play(Show<MissionSelectionScreen>(game, ViewLayers.Main, new MissionSelectionInfo(UserManager.Instance.GetChapterAtIndex(0))));
-			}
-			finally
-			{
-				for (int i = 0; i < missions.Count; i++)
-				{
-					missions[i].IsLocked = locked[i];
-					missions[i].IsCompleted = completed[i];
-				}
-			}
+			return Show<MissionSelectionScreen>(game, ViewLayers.Main, new MissionSelectionInfo(UserManager.Instance.GetChapterAtIndex(0)));
 		}
 
-		/// <summary>J4: Ctrl+M runs "Unlock All Missions": M alone does not, and the cards come back all playable.</summary>
+		/// <summary>J4: Ctrl+M runs "Unlock All Missions": M alone does not, and the won missions' cards offer Play again.</summary>
 		[Fact]
 		public void CheatKey_RunsTheMethodMarkedWithIt_OnlyWithItsModifierHeld()
 		{
-			OnFreshMissions(screen =>
-			{
-				Transform cards = screen.transform.Find("MissionsCarousel/MissionsContainer");
-				Func<int> playable = () => cards.Cast<Transform>().Count(card => card.Find("Play") != null);
-				Assert.Equal(1, playable());
+			Transform cards = ShowFirstChapter().transform.Find("MissionsCarousel/MissionsContainer");
+			Func<int> playable = () => cards.Cast<Transform>().Count(card => card.Find("Play").gameObject.activeSelf);
+			Assert.Equal(0, playable());
 
-				EngineLoop.PressKey(KeyCode.M);
-				game.Frames(2);
-				Assert.Equal(1, playable());
-				EngineLoop.PressKey(KeyCode.LeftControl);
-				EngineLoop.PressKey(KeyCode.M);
-				game.Frames(2);
-				Assert.Equal(cards.childCount, playable());
+			EngineLoop.PressKey(KeyCode.M);
+			game.Frames(2);
+			Assert.Equal(0, playable());
+			EngineLoop.PressKey(KeyCode.LeftControl);
+			EngineLoop.PressKey(KeyCode.M);
+			game.Frames(2);
+			Assert.Equal(cards.childCount, playable());
 
-				EngineLoop.PressKey(KeyCode.LeftControl);
-				EngineLoop.PressKey(KeyCode.M);
-				game.Frames(2);
-				Assert.Equal(1, playable());
-			});
+			EngineLoop.PressKey(KeyCode.LeftControl);
+			EngineLoop.PressKey(KeyCode.M);
+			game.Frames(2);
+			Assert.Equal(0, playable());
 		}
 
 		/// <summary>J40: a mouse drag over a mission card reaches the carousel as Unity's drag events and moves it one card.</summary>
 		[Fact]
-		public void MissionCarousel_ADragToTheLeftMovesToTheNextCard_AndItsDot()
+		public void MissionCarousel_ADragToTheRightMovesToThePreviousCard_AndItsDot()
 		{
-			OnFreshMissions(screen =>
-			{
-				SingleMoveCarousel carousel = screen.GetComponentInChildren<SingleMoveCarousel>();
-				Assert.Equal(0, carousel.CurrentIndex);
+			MissionSelectionScreen screen = ShowFirstChapter();
+			SingleMoveCarousel carousel = screen.GetComponentInChildren<SingleMoveCarousel>();
+			int shown = carousel.CurrentIndex;
+			Assert.True(shown > 0, "the chapter opens on its first card");
 
-				EngineLoop.MousePosition(new Vector3(640, 360, 0));
-				EngineLoop.MouseDown(carousel.GetComponent<MissionCard>(0).title.gameObject);
-				game.Frames(1);
-				EngineLoop.MousePosition(new Vector3(400, 370, 0));
-				game.Frames(1);
-				EngineLoop.MouseUp(0);
-				game.Frames(1);
+			EngineLoop.MousePosition(new Vector3(400, 360, 0));
+			EngineLoop.MouseDown(carousel.GetComponent<MissionCard>(shown).title.gameObject);
+			game.Frames(1);
+			EngineLoop.MousePosition(new Vector3(640, 370, 0));
+			game.Frames(1);
+			EngineLoop.MouseUp(0);
+			game.Frames(1);
 
-				Assert.Equal(1, carousel.CurrentIndex);
-				Assert.True(screen.transform.Find("Dots").GetChild(1).Find("Selected").gameObject.activeSelf);
-			});
+			Assert.Equal(shown - 1, carousel.CurrentIndex);
+			Assert.True(screen.transform.Find("Dots").GetChild(shown - 1).Find("Selected").gameObject.activeSelf);
 		}
 
 		/// <summary>The Z cheat opens a blind bag of the prefab's own bags, tap by tap to its end.</summary>
