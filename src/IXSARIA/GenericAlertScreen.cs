@@ -26,7 +26,8 @@ namespace IXSARIA
 
 	/// <summary>
 	/// Alert on the Modal layer. Confirm or cancel reports the choice once through onSelection,
-	/// whose handlers are then dropped, and closes the alert.
+	/// whose handlers are then dropped, and closes the alert. While it is up it listens to the
+	/// Android back button, which cancels it, as the other pop-ups do.
 	/// </summary>
 	public class GenericAlertScreen : View
 	{
@@ -84,6 +85,23 @@ namespace IXSARIA
 
 			confirmButton.onClick.AddListener(() => { Select(true); });
 			cancelButton.onClick.AddListener(() => { Select(false); });
+		}
+
+		public override void Start()
+		{
+			base.Start();
+			GameManager.Instance.AndroidBackButtonPressed += Cancel;
+		}
+
+		public override void OnDestroy()
+		{
+			GameManager.Instance.AndroidBackButtonPressed -= Cancel;
+			base.OnDestroy();
+		}
+
+		private void Cancel()
+		{
+			Select(false);
 		}
 
 		private void Select(bool hasConfirmed)

@@ -1,3 +1,4 @@
+using Framework;
 using UnityEngine;
 
 namespace IXSARIA
@@ -14,11 +15,15 @@ namespace IXSARIA
 
 		/// <summary>
 		/// Called by UserManager when the player levels past this entry; hands out its reward.
+		/// The reward stays pending until it is claimed, so a quit before that gives it at the
+		/// next start; a mission's result has made it pending already, and it is pending once.
 		/// </summary>
 		public void Unlock()
 		{
 			if (Reward != null)
 			{
+				Manager<UserManager>.Instance.PendingRewardGiven(Reward);
+				Manager<UserManager>.Instance.AddPendingReward(Reward);
 				Reward.GetReward();
 			}
 		}
