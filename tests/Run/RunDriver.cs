@@ -17,7 +17,6 @@ namespace Game.Tests.Run
 	{
 		public static GameManager StartRun(BootedGame game, string mission, bool running = true)
 		{
-			Start.TutorialPlayer.PlayOnce(game);
 			game.CloseAll<IView>();
 
 			GameManager gm = GameManager.Instance;

@@ -1,4 +1,3 @@
-using System.Reflection;
 using Framework.UI;
 using IXSARIA;
 using UnityEngine;
@@ -38,27 +37,44 @@ namespace Game.Tests.Screens
 		}
 
 		/// <summary>
-		/// Closes every view once the views coming and going are in place, the tutorial played to its end first
-		/// (once per test run, see TutorialPlayer).
+		/// Closes every view once the views coming and going are in place. A level-up or blind bag that an earlier
+		/// test left on screen is claimed and opened first, and rewards and bags left pending are given where the
+		/// game gives them, on the chapter screen, and claimed and opened there, as a player does.
 		/// </summary>
 		public static void Reset(BootedGame game)
 		{
-			Start.TutorialPlayer.PlayOnce(game);
 			game.FramesUntil(() => !UIManager.Transitioning, 120);
 			if (Runner() != null)
 			{
 				GameManager.Instance.StopGame();
 			}
+			ClaimRewards(game, false);
 			game.CloseAll<IView>();
 			game.Frames(2);
-			// Rewards left pending by an earlier test would pop up on the next chapter screen, and
-			// emblems won earlier would change what a blind bag's emblem unlocks.
-			foreach (string pending in new[] { "pendingRewardsId", "pendingBlindBagsId", "userEmblems" })
+			if (Pending("PendingRewards") + Pending("PendingBlindBags") > 0)
 			{
-				FieldInfo field = typeof(UserManager).GetField(pending, BindingFlags.Instance | BindingFlags.NonPublic);
-				object list = field.GetValue(UserManager.Instance);
-				list.GetType().GetMethod("Clear", System.Type.EmptyTypes).Invoke(list, null);
+				UIManager.ShowView<ChapterSelectionScreen>(ViewLayers.Main);
+				ClaimRewards(game, true);
+				Assert.True(Pending("PendingRewards") + Pending("PendingBlindBags") == 0, "the pending rewards were not given; views: " + string.Join(", ", System.Array.ConvertAll(UIManager.GetInstances<IView>(), v => v.GetType().Name)));
+				game.CloseAll<IView>();
+				game.Frames(2);
 			}
+		}
+
+		/// <summary>Taps through the level-ups and blind bags on screen (and, with pending, until none is pending).</summary>
+		private static void ClaimRewards(BootedGame game, bool pending)
+		{
+			for (int i = 0; i < 100 && ((pending && Pending("PendingRewards") + Pending("PendingBlindBags") > 0) || UIManager.GetInstance<BlindBag>() != null || UIManager.GetInstance<LevelUpScreen>() != null); i++)
+			{
+				EngineLoop.Click(UIManager.GetInstance<LevelUpScreen>() != null ? "Claim" : UIManager.GetInstance<AgeGateScreen>() != null ? "AgeGateConfirm" : "Tap");
+				game.Frames(40);
+			}
+		}
+
+		/// <summary>The number of rewards or blind bags the save holds as pending.</summary>
+		private static int Pending(string key)
+		{
+			return Framework.Core.Preference.ActiveProfile.HasKey(key) ? Framework.Core.Preference.ActiveProfile.GetValue<System.Collections.Generic.List<string>>(key).Count : 0;
 		}
 
 		/// <summary>Makes the first mission of the first chapter the current one, as its mission card does.</summary>

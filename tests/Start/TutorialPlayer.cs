@@ -56,21 +56,11 @@ namespace Game.Tests.Start
 
 		private static readonly string[] ChapterButtons = { "JokerChapterButton", "LexChapterButton", "DarkseidChapterButton" };
 
-		/// <summary>Plays the tutorial unless it is done already; then the chapter screen is up.</summary>
-		public static void PlayOnce(BootedGame game)
+		/// <summary>Plays the booted game's fresh save through the tutorial; then the chapter screen is up.</summary>
+		public static void Play(BootedGame game)
 		{
 			Assert.True(game.FramesUntil(() => FtueManager.Instance != null && UserManager.Instance != null), "the game never booted");
-			if (FtueManager.Instance.CurrentStep == EFtueStep.DONE)
-				return;
 			Assert.True(game.FramesUntil(() => !Shown<SplashScreen>() && !Shown<LoadingScreen>(), 2000), "the boot never ended");
-			if (!Shown<ChapterSelectionScreen>())
-			{
-				// Another test left a run or other views: back to the chapters as the game's Quit buttons go.
-				if (Runner.Instance != null)
-					GameManager.Instance.StopGame();
-				game.CloseAll<IView>();
-				LoadingScreen.TransitionTo("EmptyScene", typeof(ChapterSelectionScreen), ViewLayers.Main);
-			}
 			for (int i = 0; i < 3000 && !Done(); i++)
 			{
 				Act(game);

@@ -26,6 +26,8 @@ namespace Game.Tests
 	/// A test leaves the views it opened closed (CloseAll) and runs frames with game.Frames.
 	/// As the player does, it serves the game's servers on the address its settings name
 	/// (127.0.0.1:8080), so the boot goes through its config fetch to the splash and the chapters.
+	/// The tutorial is played first, once, from the fresh save (TutorialPlayer); every test starts
+	/// from the state that this play, and the tests before it, left.
 	/// </summary>
 	public sealed class BootedGame : IDisposable
 	{
@@ -56,6 +58,8 @@ namespace Game.Tests
 			{
 				throw new InvalidOperationException("the boot prefab brought up no UIManager");
 			}
+			// Before any test: the tutorial, played from the fresh save through to the chapters.
+			Start.TutorialPlayer.Play(this);
 		}
 
 		public void Frames(int n)
