@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Framework;
-using Framework.Cheat;
 using Framework.Core;
 using UnityEngine;
 using Xunit;
@@ -50,23 +49,6 @@ namespace Game.Tests.Core
 			Drag(new Vector3(x0, y0, 0), new Vector3(x1, y1, 0));
 
 			Assert.Equal(expected, string.Join(" ", events));
-		}
-
-		/// <summary>J4: a cheat key whose method fails logs the cheat's own error (E, "Force Mission Complete", with no game).</summary>
-		[Fact]
-		public void CheatThatFailsLogsItsOwnError()
-		{
-			new GameObject("cheats").AddComponent<CheatManager>();
-			Frames(1);
-			using (LogCapture log = new LogCapture())
-			{
-				EngineLoop.PressKey(KeyCode.E);
-				Frames(2);
-				Assert.Contains("Cheat: Force Mission Complete", log.Text);
-				Assert.Contains("NullReferenceException", log.Text);
-				Assert.Contains("ForceMissionComplete", log.Text);
-				Assert.DoesNotContain("TargetInvocationException", log.Text);
-			}
 		}
 	}
 }

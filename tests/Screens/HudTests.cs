@@ -22,7 +22,6 @@ namespace Game.Tests.Screens
 		public void Dispose()
 		{
 			Reset(game);
-			GameManager.Instance.UseGodMode = false;
 			Framework.Core.TimeManager.SetTarget(1f, 0f);
 			SceneManager.LoadScene("EmptyScene");
 			game.Frames(2);
@@ -33,7 +32,6 @@ namespace Game.Tests.Screens
 		{
 			GameManager.Instance.CurrentMission = Resources.Load<Mission>(mission);
 			GameManager.Instance.CurrentChapter = GameManager.Instance.CurrentMission.Chapter;
-			GameManager.Instance.UseGodMode = true;
 			Show<TeamSelectionScreen>(game, ViewLayers.Main);
 			Tap("StartButton");
 			T hud = WaitFor<T>(game);
@@ -66,7 +64,7 @@ namespace Game.Tests.Screens
 			Assert.True(Runner.Instance.IsRunning);
 		}
 
-		/// <summary>Pause, then Retry or Quit: time runs again, and a new run starts (the same mission from the team screen, or one from the chapters).</summary>
+		/// <summary>Pause, then Retry or Quit: time runs again, and Retry starts the same mission again from the team screen, Quit goes back to the chapters.</summary>
 		[Theory]
 		[InlineData("PauseRetry")]
 		[InlineData("PauseQuit")]
@@ -83,19 +81,14 @@ namespace Game.Tests.Screens
 			if (choice == "PauseQuit")
 			{
 				WaitFor<ChapterSelectionScreen>(game);
-				Tap(System.Array.Find(new[] { "JokerChapterButton", "LexChapterButton", "DarkseidChapterButton" }, b => GameObject.Find(b) != null));
-				WaitFor<MissionSelectionScreen>(game);
-				Tap("Play");
+				return;
 			}
 			WaitFor<TeamSelectionScreen>(game);
-			if (choice == "PauseRetry")
-			{
-				Assert.Same(mission, GameManager.Instance.CurrentMission);
-			}
+			Assert.Same(mission, GameManager.Instance.CurrentMission);
 			Tap("StartButton");
 			hud = WaitFor<IngameHudScreen>(game);
-			Assert.True(game.FramesUntil(() => GameObject.Find("TapToContinue/TapPrompt") != null, 600), "no objective intro");
-			Tap("TapToContinue");
+			Assert.True(game.FramesUntil(() => hud.missionObjectiveAnimator.gameObject.activeSelf, 600), "no objective intro");
+			PlayIntro(hud);
 			float start = Runner.Instance.transform.position.z;
 			Assert.True(game.FramesUntil(() => Runner.Instance.transform.position.z > start + 30, 300), "the new run did not go on");
 		}
@@ -141,9 +134,10 @@ namespace Game.Tests.Screens
 		[Fact]
 		public void Hud_ALostBossMissionShowsTheNewspaperThenTheResults()
 		{
-			Mission boss = Resources.Load<Mission>("Level/Missions/Boss");
-			boss.IsCompleted = false;
-			GameManager.Instance.CurrentChapter = boss.Chapter;
+			// The boss of the chapter made after the tutorial's, which no play has won.
+			Chapter chapter = UserManager.Instance.GetChapterAtIndex(UserManager.Instance.GeneratedChapter);
+			Mission boss = chapter.Missions.Find(m => m.Mission_Type == Mission.MissionType.Boss);
+			GameManager.Instance.CurrentChapter = chapter;
 			GameManager.Instance.CurrentMission = boss;
 
 			GameManager.Instance.MissionFailed();

@@ -89,6 +89,13 @@ namespace Game.Tests.Screens
 			Assert.False(EngineLoop.QuitRequested);
 			Assert.True(game.FramesUntil(() => UIManager.GetInstance<GenericAlertScreen>() == null));
 			Assert.NotNull(UIManager.GetInstance<ChapterSelectionScreen>());
+
+			// The alert listens to the back key as the other pop-ups do: a second back key cancels it, no alert stacks.
+			EngineLoop.PressKey(KeyCode.Escape);
+			WaitFor<GenericAlertScreen>(game);
+			EngineLoop.PressKey(KeyCode.Escape);
+			Assert.True(game.FramesUntil(() => UIManager.GetInstance<GenericAlertScreen>() == null));
+			Assert.False(EngineLoop.QuitRequested);
 		}
 
 		/// <summary>The first chapter's missions as the played tutorial left them: all won, so no card offers Play.</summary>
@@ -222,6 +229,27 @@ namespace Game.Tests.Screens
 
 				Tap("StartGame");
 				WaitFor<SplashScreen>(game);
+			}
+		}
+	}
+
+	/// <summary>J4's cheat keys where no game runs (a fresh engine): a cheat whose method fails logs the cheat's own error.</summary>
+	public class CheatErrorTests : EngineTest
+	{
+		/// <summary>E, "Force Mission Complete", with no game: its NullReferenceException is logged, not the invocation's wrapper.</summary>
+		[Fact]
+		public void CheatThatFailsLogsItsOwnError()
+		{
+			new GameObject("cheats").AddComponent<Framework.Cheat.CheatManager>();
+			Frames(1);
+			using (LogCapture log = new LogCapture())
+			{
+				EngineLoop.PressKey(KeyCode.E);
+				Frames(2);
+				Assert.Contains("Cheat: Force Mission Complete", log.Text);
+				Assert.Contains("NullReferenceException", log.Text);
+				Assert.Contains("ForceMissionComplete", log.Text);
+				Assert.DoesNotContain("TargetInvocationException", log.Text);
 			}
 		}
 	}

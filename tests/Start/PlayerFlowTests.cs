@@ -25,7 +25,8 @@ namespace Game.Tests.Start
 		// The first start: the boot, the age gate, the tutorial's first mission (its prompts answered
 		// by the moves they ask, a pause by the back key), its result; the second mission through the
 		// team (its power prompt answered), its result; back to the chapters and the navigation
-		// tutorial, where the back key asks before leaving.
+		// tutorial, where the back key asks before leaving; a second back key cancels that alert, and the alert's
+		// Confirm quits (no command runs after it).
 		private const string FirstStart = @"frames 10
 screen
 frames 1090
@@ -88,6 +89,14 @@ screen
 escape
 frames 10
 screen
+escape
+frames 10
+screen
+escape
+frames 10
+tap AlertConfirm
+frames 10
+screen
 quit
 ";
 
@@ -113,7 +122,10 @@ quit
 				"> view PauseScreen", "> view MissionOverScreen", "mission.joker.win", "ftue.STEP_1_2",
 				"> view MissionResultScreen", "\"Completed!\"", "tap Play",
 				"> view TeamSelectionScreen", "mission_name=Catch up", "\"Hero power\"", "mission.joker.win", "ftue.STEP_1_3",
-				"> view ChapterSelectionScreen", "> view GenericAlertScreen", "\"Leaving the game\"");
+				"> view ChapterSelectionScreen", "> view GenericAlertScreen", "\"Leaving the game\"", "> view ChapterSelectionScreen");
+			string afterTheAlert = first.Substring(first.IndexOf("\"Leaving the game\"", StringComparison.Ordinal));
+			Assert.DoesNotContain("GenericAlertScreen", afterTheAlert);
+			Assert.Equal(2, afterTheAlert.Split("> view ChapterSelectionScreen").Length);
 			Assert.DoesNotContain("> nothing to tap", first);
 			Assert.DoesNotContain("Exception", first);
 			string[] progress = LevelAndXp(first, first.LastIndexOf("> view ChapterSelectionScreen", StringComparison.Ordinal));
@@ -130,7 +142,7 @@ quit
 		// after the tutorial's (its button is its villain's), one of its missions through the team to a run.
 		private const string AfterTheTutorial = @"frames 1100
 screen
-tap {0}ChapterButton
+tap {0}
 frames 100
 screen
 tap Play
@@ -143,22 +155,25 @@ screen
 quit
 ";
 
+		/// <summary>The villains' names as the mission screen shows them, in the order of TutorialPlayer.ChapterButtons.</summary>
+		private static readonly string[] VillainNames = { "Joker", "Lex Luthor", "Darkseid" };
+
 		[Fact]
 		public void AStartAfterThePlayedTutorial_KeepsItDone_AndRunsTheGeneratedChaptersMissionWithTheNormalHud()
 		{
 			Screens.ScreenDriver.Reset(game);
 			IXSARIA.UserManager user = IXSARIA.UserManager.Instance;
 			GridBasedRunner.Chapter generated = user.GetChapterAtIndex(user.GeneratedChapter);
-			string villain = new[] { "Joker", "Lex", "Darkseid" }[(int)generated.VillainType - 1];
+			string button = TutorialPlayer.ChapterButtons[(int)generated.VillainType - 1];
 			Directory.CreateDirectory(dataPath);
 			foreach (string file in Directory.GetFiles(game.DataPath))
 			{
 				File.Copy(file, Path.Combine(dataPath, Path.GetFileName(file)));
 			}
 
-			string output = Play(string.Format(AfterTheTutorial, villain));
-			InOrder(output, "> view ChapterSelectionScreen", "tap " + villain + "ChapterButton", "> view MissionSelectionScreen",
-				"\"Chapter " + (user.GeneratedChapter + 1) + "\"", "mission." + generated.VillainType.ToString().ToLower() + ".start", "> view IngameHudScreen");
+			string output = Play(string.Format(AfterTheTutorial, button));
+			InOrder(output, "> view ChapterSelectionScreen", "tap " + button, "> view MissionSelectionScreen",
+				"\"" + VillainNames[(int)generated.VillainType - 1] + "\"", "\"Chapter " + (user.GeneratedChapter + 1) + "\"", "mission." + generated.VillainType.ToString().ToLower() + ".start", "> view IngameHudScreen");
 			Assert.DoesNotContain("ftue.", output);
 			Assert.DoesNotContain("FtueHudScreen", output);
 			Assert.DoesNotContain("Exception", output);

@@ -36,13 +36,14 @@ namespace Game.Tests.Start
 			public bool WentOn;
 		}
 
-		/// <summary>A run: whether it started with a shield, and whether the power button was on with the gauge full while no prompt asked for it.</summary>
+		/// <summary>A run: whether it started with a shield, whether the power button was on with the gauge full while no prompt asked for it, and whether a hero button could be tapped.</summary>
 		public class Run
 		{
 			public EFtueStep Step;
 			public bool Shield;
 			public bool GaugeFull;
 			public bool PowerButtonOn;
+			public bool HeroButtonShown;
 		}
 
 		public static readonly List<Win> Wins = new List<Win>();
@@ -54,7 +55,8 @@ namespace Game.Tests.Start
 
 		private static IngameHudScreen runHud;
 
-		private static readonly string[] ChapterButtons = { "JokerChapterButton", "LexChapterButton", "DarkseidChapterButton" };
+		/// <summary>The chapter screen's button of each villain's chapter, in the order of EVillain after NONE.</summary>
+		public static readonly string[] ChapterButtons = { "JokerChapterButton", "LexChapterButton", "DarkseidChapterButton" };
 
 		/// <summary>Plays the booted game's fresh save through the tutorial; then the chapter screen is up.</summary>
 		public static void Play(BootedGame game)
@@ -158,6 +160,7 @@ namespace Game.Tests.Start
 				run.GaugeFull = true;
 				run.PowerButtonOn |= power != null && power.GetComponent<UButton>().interactable && GameObject.Find("ActionInfo") == null;
 			}
+			run.HeroButtonShown |= GameObject.Find("LeftHeroButton") != null || GameObject.Find("FtueLeftHeroButton") != null;
 
 			if (GameObject.Find("TapToContinue/TapPrompt") != null)
 				EngineLoop.Click("TapToContinue");
