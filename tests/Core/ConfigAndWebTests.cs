@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Reflection;
 using Framework;
 using Framework.AssetBundle;
 using Framework.Web;
@@ -10,9 +9,13 @@ using Xunit;
 
 namespace Game.Tests.Core
 {
+	/// <summary>
+	/// The configuration and the web calls, against a local server on the address that the WebService's setting
+	/// names (Core/WebService, as the boot prefab sets it): 127.0.0.1:8080, free outside the booted game's collection.
+	/// </summary>
 	public class ConfigAndWebTests : EngineTest
 	{
-		private readonly ContentServer server = new ContentServer();
+		private readonly ContentServer server = new ContentServer(null, 8080);
 
 		public override void Dispose()
 		{
@@ -78,10 +81,9 @@ namespace Game.Tests.Core
 			Assert.Equal("ab1", config.AssetBundleVersion.VersionName);
 		}
 
-		private void AddWebService()
+		private static void AddWebService()
 		{
-			WebService service = new GameObject("web").AddComponent<WebService>();
-			typeof(WebService).GetField("server", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(service, server.Url);
+			Object.Instantiate(Resources.Load<GameObject>("Core/WebService"));
 		}
 
 		/// <summary>J8: a relative call goes to the configured server with JSON headers and hands the answer to its callback with its tag.</summary>

@@ -1,4 +1,3 @@
-using System.Reflection;
 using Framework.Logic;
 using Framework.Stage;
 using UnityEngine;
@@ -11,19 +10,17 @@ namespace Game.Tests.Rig
 		private Stage stage;
 		private StageTrack track;
 
-		private void Build()
+		/// <summary>A new stage as the editor makes one (from a stage asset whose settings the inspector set, when given).</summary>
+		private void Build(string asset = null)
 		{
-			stage = new GameObject("Cutscene").AddComponent<Stage>();
+			stage = asset == null ? new GameObject("Cutscene").AddComponent<Stage>() : Object.Instantiate(Resources.Load<GameObject>(asset)).GetComponent<Stage>();
 			stage.CheckIntegrity();
 			track = stage.Actors[0].tracks[0];
 		}
 
-		/// <summary>
-		/// Sets a serialized field as the inspector does.
-		/// </summary>
-		private static void Set(object target, string field, object value)
+		private ActionClip ClipOf(string name)
 		{
-			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+			return stage.transform.Find(name).GetComponent<ActionClip>();
 		}
 
 		private ActionClip Clip<T>(float position) where T : LogicAction
@@ -31,21 +28,16 @@ namespace Game.Tests.Rig
 			return (ActionClip)stage.CreateClip(typeof(T), track, position);
 		}
 
+		/// <summary>The stage asset (Framework/MoverStage): a spawned actor's track moves it 6 m in 2 s, then unspawns it.</summary>
 		[Fact]
 		public void ActorSpawnsMovesAlongItsTrackAndIsUnspawnedWhenTheNextClipRuns()
 		{
-			Build();
-			var template = new GameObject("Crate");
-			var actor = stage.gameObject.AddComponent<SpawnActor>();
-			actor.Template = template;
-			stage.Actors[0].actor = actor;
-			ActionClip move = Clip<MoverAction>(0);
-			Set(move.action, "target", new LogicReference { type = ReferenceType.Actor, actor = actor });
-			Set(move.action, "translation", new Vector3(0, 0, 6));
-			Set(move.action, "motionTime", 2f);
-			move.delay = 0.3f;
-			ActionClip unspawn = Clip<UnspawnAction>(StageClip.DEFAULT_SIZE);
-			unspawn.delay = 0.3f;
+			Build("Framework/MoverStage");
+			// The spawn template is no serialized field: the game gives it in code.
+			var actor = (SpawnActor)stage.Actors[0].actor;
+			actor.Template = new GameObject("Crate");
+			ActionClip move = ClipOf("Move");
+			ActionClip unspawn = ClipOf("Unspawn");
 			bool resolved = false;
 			stage.OnResolve += sender => resolved = true;
 
@@ -109,8 +101,7 @@ namespace Game.Tests.Rig
 		[Fact]
 		public void GUIButtonClipWaitsForItsButtonToBePressed()
 		{
-			Build();
-			Set(stage, "autoPlay", true);
+			Build("Framework/AutoPlayStage");
 			ConditionClip wait = (ConditionClip)stage.CreateClip(typeof(GUIButtonCondition), track, 0);
 			((GUIButtonCondition)wait.condition).message.temporary = "Go";
 			Frames(3);

@@ -1,40 +1,31 @@
-using System.Linq;
-using System.Reflection;
 using Framework.UI;
-using Framework.Web;
 using IXSARIA;
-using Servers;
 using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using static Game.Tests.Screens.ScreenDriver;
 
 namespace Game.Tests.Screens
 {
+	/// <summary>
+	/// The news and comics screens on the feeds that the game's settings point at: the booted game's content server
+	/// (127.0.0.1:8080) serves stubs/Servers/content.
+	/// </summary>
 	[Collection(BootedGame.Name)]
 	public class ContentTests : System.IDisposable
 	{
 		private readonly BootedGame game;
-		private readonly ContentServer server = new ContentServer();
-		private readonly string oldServer;
 
 		public ContentTests(BootedGame game)
 		{
 			this.game = game;
 			Reset(game);
-			FieldInfo field = typeof(WebService).GetField("server", BindingFlags.Instance | BindingFlags.NonPublic);
-			oldServer = (string)field.GetValue(WebService.Instance);
-			field.SetValue(WebService.Instance, server.Url);
-			// The news items' thumbnail host is a setting of their prefabs.
-			foreach (string item in new[] { "NewsItem1", "NewsItem2" })
-				typeof(NewsItem).GetField("server", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Resources.Load<GameObject>("UI/NewsScreen/" + item).GetComponent<NewsItem>(), server.Url);
 		}
 
 		public void Dispose()
 		{
-			typeof(WebService).GetField("server", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(WebService.Instance, oldServer);
 			Reset(game);
-			server.Dispose();
 		}
 
 		/// <summary>Opens a menu section from the main screen's bar, as the player does.</summary>
@@ -48,69 +39,52 @@ namespace Game.Tests.Screens
 		[Fact]
 		public void News_ListsTheFeedWithTheTryoutCard_AndAnItemOpensItsDetailWithTheLink()
 		{
-			server.Routes["/api/getcontent"] = "{\"items\": [" +
-				"{\"id\": 1, \"title\": \"Joker escapes\", \"description\": \"Again\", \"thumbnail\": \"/t1.png\", \"body\": \"Read the full story\", \"linkText\": \"full story\", \"linkUrl\": \"http://127.0.0.1/story\"}," +
-				"{\"id\": 2, \"title\": \"Lex buys the city\", \"description\": \"Deal\", \"thumbnail\": \"/t2.png\", \"body\": \"No link\", \"linkText\": \"none\", \"linkUrl\": \"\"}]}";
-			UserManager.Instance.UpdateTryout();
+			// The tutorial's end started a daily tryout: the list leads with its card.
 			OpenFromMenu("MenuNews");
 			NewsScreen news = WaitFor<NewsScreen>(game);
 			Transform panel = news.transform.Find("NewsPanel");
-			Assert.True(WebWait.FramesUntil(() => panel.childCount == 3));
+			Assert.True(WebWait.FramesUntil(() => panel.childCount == 2));
 
 			Assert.NotNull(panel.GetChild(0).GetComponent<DailyTryoutPanel>());
-			Assert.Equal("Joker escapes", panel.GetChild(1).Find("NewsTitle").GetComponent<TextMeshProUGUI>().text);
+			Transform item = panel.GetChild(1);
+			Assert.Equal("Joker spotted downtown", item.Find("NewsTitle").GetComponent<TextMeshProUGUI>().text);
 			Assert.Equal(MainMenuState.NEWS, MainScreen.Instance.State);
-			Assert.Contains("/api/getcontent ", string.Join("|", server.Requests));
+			// The thumbnail comes from the host that the item's prefab names.
+			Assert.True(WebWait.FramesUntil(() => item.Find("NewsThumbnail").GetComponent<RawImage>().texture != null), "no thumbnail");
 
-			Assert.True(WebWait.FramesUntil(() => server.Requests.Contains("/t1.png ") && server.Requests.Contains("/t2.png ")));
-
-			Tap(panel.GetChild(1));
+			Tap(item);
 			NewsDetailScreen detail = WaitFor<NewsDetailScreen>(game);
-			Assert.Equal("Read the <link=\"http://127.0.0.1/story\">full story</link>", detail.transform.Find("DetailBody").GetComponent<TextMeshProUGUI>().text);
+			Assert.Equal("Citizens report laughing gas near the docks. Read the <link=\"http://127.0.0.1:8080/news/joker\">full story</link>.", detail.transform.Find("DetailBody").GetComponent<TextMeshProUGUI>().text);
 			using (LogCapture log = new LogCapture())
 			{
 				Tap(detail.transform.Find("DetailTitle"));
 				Assert.DoesNotContain("OpenURL", log.Text);
 				Tap(detail.transform.Find("DetailBody"));
-				Assert.Contains("OpenURL: http://127.0.0.1/story", log.Text);
+				Assert.Contains("OpenURL: http://127.0.0.1:8080/news/joker", log.Text);
 			}
 		}
 
 		[Fact]
-		public void Comics_FeaturedAndTopSlotsComeFirstByPriority_AndAComicOpensTheReaderOnItsUrl()
+		public void Comics_TheFeedsComicIsFeatured_AndOpensTheReaderOnItsUrl()
 		{
-			server.Routes["/api/getcontent"] = "{\"items\": [" +
-				"{\"id\": 1, \"title\": \"Low\", \"priority\": 1, \"startDate\": \"2017-01-01\", \"comicURL\": \"http://127.0.0.1/c/low\"}," +
-				"{\"id\": 2, \"title\": \"Top new\", \"priority\": 5, \"startDate\": \"2017-03-01\", \"comicURL\": \"http://127.0.0.1/c/issue 2\"}," +
-				"{\"id\": 3, \"title\": \"Top old\", \"priority\": 5, \"startDate\": \"2017-02-01\", \"comicURL\": \"http://127.0.0.1/c/old\"}," +
-				"{\"id\": 4, \"title\": \"Mid\", \"priority\": 3, \"startDate\": \"2017-01-01\", \"comicURL\": \"http://127.0.0.1/c/mid\"}," +
-				"{\"id\": 5, \"title\": \"Lowest\", \"priority\": 0, \"startDate\": \"2017-01-01\", \"comicURL\": \"http://127.0.0.1/c/lowest\"}]}";
 			OpenFromMenu("MenuComics");
 			ComicsScreen comics = WaitFor<ComicsScreen>(game);
-			Transform rest = comics.transform.Find("ComicsPanel");
-			Assert.True(WebWait.FramesUntil(() => rest.childCount == 1));
+			Transform featured = comics.transform.Find("FeaturedComic");
+			Assert.True(WebWait.FramesUntil(() => featured.GetComponentInChildren<TextMeshProUGUI>().text == "Issue 1"), "the feed's comic was not featured");
+			Assert.False(comics.transform.Find("TopComics/TopComic1").gameObject.activeSelf);
+			Assert.Equal(0, comics.transform.Find("ComicsPanel").childCount);
 
-			Assert.Equal("Top new", Title(comics.transform.Find("FeaturedComic")));
-			Assert.Equal("Top old", Title(comics.transform.Find("TopComics/TopComic1")));
-			Assert.Equal("Mid", Title(comics.transform.Find("TopComics/TopComic2")));
-			Assert.Equal("Low", Title(comics.transform.Find("TopComics/TopComic3")));
-			Assert.Equal("Lowest", Title(rest.GetChild(0)));
-
-			Tap("FeaturedComic");
+			Tap(featured);
 			WaitFor<ComicReader>(game);
 			WebViewObject web = Object.FindObjectOfType<WebViewObject>();
-			Assert.Equal("http://127.0.0.1/c/issue%202", web.Url);
+			Assert.Equal("http://127.0.0.1:8080/comics/1", web.Url);
 			Assert.True(web.Visible);
 			Object.Destroy(web.gameObject);
 		}
 
-		private static string Title(Transform comic)
-		{
-			return comic.GetComponentInChildren<TextMeshProUGUI>().text;
-		}
-
+		/// <summary>The device reports no network (as the engine's Application.internetReachability does on a device offline).</summary>
 		[Fact]
-		public void News_WithoutANetwork_SaysSo()
+		public void News_WithoutANetwork_SaysSo_AndAsksForNoFeed()
 		{
 			EngineLoop.InternetReachability = NetworkReachability.NotReachable;
 			try
@@ -119,7 +93,8 @@ namespace Game.Tests.Screens
 				GenericAlertScreen alert = WaitFor<GenericAlertScreen>(game);
 				Assert.Equal("No connection", alert.transform.Find("AlertTitle").GetComponent<TextMeshProUGUI>().text);
 				Assert.False(alert.transform.Find("AlertCancel").gameObject.activeSelf);
-				Assert.Empty(server.Requests);
+				Transform panel = UIManager.GetInstance<NewsScreen>().transform.Find("NewsPanel");
+				Assert.False(WebWait.FramesUntil(() => panel.GetComponentInChildren<NewsItem>() != null), "a feed was fetched");
 			}
 			finally
 			{

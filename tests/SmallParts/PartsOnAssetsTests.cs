@@ -1,9 +1,6 @@
 using System;
 using Framework;
-using Framework.Audio;
-using Framework.UI;
 using Game.Tests.Run;
-using Game.Tests.Screens;
 using GridBasedRunner;
 using IXSARIA;
 using UnityEngine;
@@ -14,7 +11,7 @@ namespace Game.Tests.SmallParts
 	/// <summary>
 	/// The parts that live on the game's assets, found running there in the booted game: the hero animator
 	/// (Heroes/HeroController), the chapter cinematic (Cinematics/ChapterCinematic), the shield (Prefab/Runner), the
-	/// sky box and the track decor (Prefab/SkyBox, Level/Modules/Straight).
+	/// sky box and the track decor (Prefab/SkyBox, Level/Modules/Straight); the cinematic as the tutorial met it.
 	/// </summary>
 	[Xunit.Collection(BootedGame.Name)]
 	public class PartsOnAssetsTests : IDisposable
@@ -59,35 +56,26 @@ namespace Game.Tests.SmallParts
 			Assert.True(InState(hero.CurrentCostume, "Death_BodyBlock"));
 		}
 
+		/// <summary>The first chapter's cinematic, as the tutorial's play met it over the chapter's missions (seen once per session).</summary>
 		[Fact]
-		public void TheFirstChaptersCinematicPlaysOverItsMissions_ATapSkipsIt_AndItTearsItselfDown()
+		public void TheFirstChaptersCinematicPlayedOverItsMissions_ATapSkippedIt_AndItToreItselfDown()
 		{
-			ScreenDriver.Reset(game);
-			Chapter chapter = UserManager.Instance.GetChapterAtIndex(0);
-			// The list of cinematics seen lasts as long as the app: this is a new session's first visit.
-			Chapter.CinematicSeenIndex.Remove(chapter.Id);
-			ScreenDriver.Show<MissionSelectionScreen>(game, ViewLayers.Main, new MissionSelectionInfo(chapter));
-
-			AudioTagRef cinematic = UnityEngine.Object.FindObjectOfType<AudioTagRef>();
-			Assert.NotNull(cinematic);
-			Animator cinematicAnimator = cinematic.GetComponentInChildren<Animator>();
-			Assert.True(cinematicAnimator.GetCurrentAnimatorStateInfo(0).IsName("Start"));
-			Assert.True(cinematicAnimator.transform.Find("Shot").gameObject.activeSelf);
-
-			EngineLoop.MouseDown(0);
-			game.Frames(2);
-			EngineLoop.MouseUp(0);
-			Assert.True(cinematic == null);
-			game.CloseAll<IView>();
+			Start.TutorialPlayer.Cinematic cinematic = Assert.Single(Start.TutorialPlayer.Cinematics);
+			Assert.Equal(0, cinematic.Chapter);
+			Assert.True(cinematic.StartedOnItsShot);
+			Assert.True(cinematic.GoneAfterATap);
 		}
 
+		/// <summary>J33 too: the run takes the shield toggled on from the stock, which never goes below 0.</summary>
 		[Fact]
 		public void AShieldBoosterShowsTheShield_AndTheSkyBoxShadowAndDecorFollowTheRun()
 		{
 			Assert.True(game.FramesUntil(() => GameManager.Instance != null));
+			int shields = BoosterInventoryManager.Instance.GetTotalBoosterType(BoostersType.SHIELD);
 			// As the team screen's shield toggle does.
 			GameManager.Instance.AddBooster(BoostersType.SHIELD);
 			RunDriver.StartRun(game, "Run/Plain");
+			Assert.Equal(System.Math.Max(0, shields - 1), BoosterInventoryManager.Instance.GetTotalBoosterType(BoostersType.SHIELD));
 			Runner runner = Runner.Instance;
 			MeshRenderer shield = runner.transform.Find("Visual/Shield").GetComponent<MeshRenderer>();
 			Assert.True(runner.HaveShield);

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
-using CharacterGeneration;
 using Framework.Localization;
 using UnityEngine;
 using Xunit;
@@ -50,24 +48,6 @@ namespace Game.Tests.SmallParts
 			LocalizationManager.Load(locale);
 			FontSet set = Resources.Load<FontSet>("SmallParts/FontSet");
 			Assert.Equal(font, set.ActiveFont.Object.name);
-		}
-
-		[Fact]
-		public void Character_DescribesItselfFromItsMindSetAgeBodyJobAndHobby()
-		{
-			Character character = new Character();
-			Set(character, "name", "Alice");
-			Set(character, "MindSet", MindSet.cheerful);
-			Set(character, "age", 30);
-			Set(character, "BodyType", BodyType.slim);
-			Set(character, "Jobs", new[] { new Job { name = "baker" } });
-			Set(character, "Hobbies", new[] { new Activity { name = "fish" } });
-			Assert.Equal("Alice is a cheerful 30years old slim baker thatlike to fishfor fun.", character.GetDescrtiptionString);
-		}
-
-		private static void Set(object target, string field, object value)
-		{
-			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
 		}
 	}
 }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Framework.Serialization.JSon;
 using Framework.Web;
 using IXSARIA;
@@ -11,11 +10,12 @@ using Xunit;
 namespace Game.Tests.Store
 {
 	/// <summary>
-	/// The content feeds and the YouTube calls, served by a local server.
+	/// The content feeds and the YouTube calls, served by a local server on the address that the WebService's setting
+	/// names (Core/WebService, as the boot prefab sets it).
 	/// </summary>
 	public class FeedTests : EngineTest
 	{
-		private readonly ContentServer server = new ContentServer();
+		private readonly ContentServer server = new ContentServer(null, 8080);
 
 		public override void Dispose()
 		{
@@ -40,8 +40,7 @@ namespace Game.Tests.Store
 		[Fact]
 		public void NewsAndComicsFeedsAreParsed()
 		{
-			WebService service = new GameObject("web").AddComponent<WebService>();
-			typeof(WebService).GetField("server", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(service, server.Url);
+			Object.Instantiate(Resources.Load<GameObject>("Core/WebService"));
 
 			server.Routes["/api/getcontent"] = News;
 			NewsData news = JSonManager.ToObject<NewsData>(Fetch(NewsScreen.NEWS_FEED));

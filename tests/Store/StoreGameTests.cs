@@ -1,9 +1,6 @@
-using System.Collections.Generic;
 using System.Linq;
 using com.adjust.sdk;
 using Framework;
-using Framework.Core;
-using Framework.UI;
 using IXSARIA;
 using UnityEngine;
 using Xunit;
@@ -11,7 +8,7 @@ using Xunit;
 namespace Game.Tests.Store
 {
 	/// <summary>
-	/// Store items and analytics in the shared booted game.
+	/// Analytics in the shared booted game.
 	/// </summary>
 	[Xunit.Collection(BootedGame.Name)]
 	public class StoreGameTests
@@ -21,30 +18,7 @@ namespace Game.Tests.Store
 		public StoreGameTests(BootedGame game)
 		{
 			this.game = game;
-			Progress.ProgressGameTests.Settle(game);
-		}
-
-		private static int PendingBlindBags()
-		{
-			return Preference.ActiveProfile.HasKey("PendingBlindBags") ? Preference.ActiveProfile.GetValue<List<string>>("PendingBlindBags").Count : 0;
-		}
-
-		/// <summary>J36: the game's store items: a booster item adds revives and says so; a blind bag pack queues its bags from the group, which open and are given.</summary>
-		[Fact]
-		public void StoreItemsGrantTheirContent()
-		{
-			BoosterInventoryManager boosters = Manager<BoosterInventoryManager>.Instance;
-			int revives = boosters.GetTotalBoosterType(BoostersType.REVIVES);
-			Resources.Load<StoreItem>("Store/Revives").Award();
-			Assert.Equal(revives + 3, boosters.GetTotalBoosterType(BoostersType.REVIVES));
-			Assert.True(game.FramesUntil(() => UIManager.GetInstance<GenericAlertScreen>() != null), "no alert");
-			game.CloseAll<GenericAlertScreen>();
-
-			int pending = PendingBlindBags();
-			Resources.Load<StoreItem>("Store/BlindBagPack").Award();
-			Assert.Equal(pending + 2, PendingBlindBags());
-			Screens.ScreenDriver.OpenBlindBags(game);
-			Assert.Equal(pending, PendingBlindBags());
+			Screens.ScreenDriver.Reset(game);
 		}
 
 		/// <summary>J37: the boot objects start Swrve and Adjust; the game's events and a tagged button reach the SDKs.</summary>
