@@ -46,6 +46,16 @@ namespace Game.Tests.Start
 			public bool HeroButtonShown;
 		}
 
+		/// <summary>A chapter's cinematic met over its missions: whether it started on its shot, and went at a tap.</summary>
+		public class Cinematic
+		{
+			public int Chapter;
+			public bool StartedOnItsShot;
+			public bool GoneAfterATap;
+		}
+
+		public static readonly List<Cinematic> Cinematics = new List<Cinematic>();
+
 		public static readonly List<Win> Wins = new List<Win>();
 		public static readonly List<Prompt> Prompts = new List<Prompt>();
 		public static readonly List<Run> Runs = new List<Run>();
@@ -85,7 +95,10 @@ namespace Game.Tests.Start
 		{
 			if (Shown<TeamSelectionScreen>() && FtueManager.Instance.CurrentStep == EFtueStep.STEP_1_3 && ShieldsAtTheShieldStep < 0)
 				ShieldsAtTheShieldStep = BoosterInventoryManager.Instance.GetTotalBoosterType(BoostersType.SHIELD);
-			if (Shown<BlindBag>())
+			Framework.Audio.AudioTagRef cinematic = Object.FindObjectOfType<Framework.Audio.AudioTagRef>();
+			if (cinematic != null && Shown<MissionSelectionScreen>())
+				SkipCinematic(game, cinematic);
+			else if (Shown<BlindBag>())
 				TapOrWait(game, "Tap", 40);
 			else if (Shown<LevelUpScreen>())
 				TapOrWait(game, "Claim", 60);
@@ -117,6 +130,19 @@ namespace Game.Tests.Start
 				TapOrWait(game, System.Array.Find(ChapterButtons, b => GameObject.Find(b) != null), 100);
 			else
 				game.Frames(30);
+		}
+
+		/// <summary>Notes the cinematic over a chapter's missions, then taps the screen to skip it.</summary>
+		private static void SkipCinematic(BootedGame game, Framework.Audio.AudioTagRef cinematic)
+		{
+			Animator animator = cinematic.GetComponentInChildren<Animator>();
+			Cinematic seen = new Cinematic { Chapter = GameManager.Instance.CurrentChapter.Index };
+			seen.StartedOnItsShot = animator.GetCurrentAnimatorStateInfo(0).IsName("Start") && animator.transform.Find("Shot").gameObject.activeSelf;
+			EngineLoop.MouseDown(0);
+			game.Frames(2);
+			EngineLoop.MouseUp(0);
+			seen.GoneAfterATap = cinematic == null;
+			Cinematics.Add(seen);
 		}
 
 		private static void TapOrWait(BootedGame game, string name, int frames)
