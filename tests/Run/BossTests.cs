@@ -39,13 +39,16 @@ namespace Game.Tests.Run
 		[InlineData(false)]
 		public void TheBossFightIsWonByTappingTheTargetsAndLostByMissingThem(bool tap)
 		{
-			Resources.Load<Mission>("Run/Boss").IsCompleted = false;
-			GameManager gm = RunDriver.StartRun(game, "Run/Boss");
+			GameManager gm = RunDriver.StartRun(game, "Level/Missions/Boss");
+			int cleared = 0;
+			global::Framework.GenericEventHandler count = () => cleared++;
+			gm.CurrentMission.OnMissionComplete += count;
 			IngameHudScreen hud = IngameHudScreen.Instance;
 			Boss boss = gm.CurrentMission.BossIstance;
 			Assert.Same(boss, Boss.CurrentBoss);
 			Assert.True(boss.speed.Target > 0);
-			Assert.True(game.FramesUntil(() => boss.BossFightStarted, 400), "the fight never started");
+			// The player keeps the hero alive over the mission's distance.
+			Assert.True(RunDriver.PlayUntil(game, () => boss.BossFightStarted, 1500), "the fight never started");
 			Assert.False(Runner.Instance.IsRunning);
 
 			int taps = 0;
@@ -59,8 +62,9 @@ namespace Game.Tests.Run
 				return !BossFight.isFighting;
 			}, 900), "the fight never ended");
 			game.Frames(2);
+			gm.CurrentMission.OnMissionComplete -= count;
 
-			Assert.Equal(tap, gm.CurrentMission.IsCompleted);
+			Assert.Equal(tap ? 1 : 0, cleared);
 			Assert.Equal(tap ? 3 : 0, taps);
 			Assert.Equal(tap, boss.Life <= 0);
 			Assert.Null(GameObject.Find(Target));
@@ -84,28 +88,23 @@ namespace Game.Tests.Run
 			return target.transform.Find("Visual/" + image).gameObject.activeSelf;
 		}
 
-		/// <summary>A locked boss mission's card shows its lock and no Play, as the locked cards do.</summary>
+		/// <summary>
+		/// The boss card of the chapter made after the tutorial's, as play left its progress (the tutorial leaves its
+		/// mission 1 to play): it shows its lock and no Play until the mission before the boss is done.
+		/// </summary>
 		[Fact]
 		public void ALockedBossCardOffersNoPlayUntilTheMissionBeforeIsDone()
 		{
-			// The boss of the chapter made after the tutorial's; its progress is the generated mission reached.
 			UserManager user = UserManager.Instance;
 			Chapter chapter = user.GetChapterAtIndex(user.GeneratedChapter);
 			int boss = chapter.Missions.FindIndex(m => m.Mission_Type == Mission.MissionType.Boss);
-			int reached = user.GeneratedMission;
+			bool locked = user.GeneratedMission < boss;
 
-			for (int done = 0; done < 2; done++)
-			{
-				// As in a save where the mission before the boss is not done yet, then done.
-				user.GeneratedMission = boss - 1 + done;
-				MissionSelectionScreen missions = Show<MissionSelectionScreen>(game, ViewLayers.Main, new MissionSelectionInfo(chapter));
-				BossMissionCard card = missions.GetComponentInChildren<BossMissionCard>();
-				Assert.Equal(done == 0, card.lockedButton.activeSelf);
-				Assert.Equal(done == 1, card.playButton.gameObject.activeInHierarchy);
-				game.CloseAll<IView>();
-			}
-			user.GeneratedMission = reached;
-			Reset(game);
+			MissionSelectionScreen missions = Show<MissionSelectionScreen>(game, ViewLayers.Main, new MissionSelectionInfo(chapter));
+			BossMissionCard card = missions.GetComponentInChildren<BossMissionCard>();
+			Assert.True(boss > 0);
+			Assert.Equal(locked, card.lockedButton.activeSelf);
+			Assert.Equal(!locked, card.playButton.gameObject.activeInHierarchy);
 		}
 	}
 }

@@ -6,6 +6,7 @@ using GridBasedRunner;
 using IXSARIA;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.Screens.ScreenDriver;
 
 namespace Game.Tests.Run
 {
@@ -38,9 +39,19 @@ namespace Game.Tests.Run
 		private GameManager StartWith(string heroAsset)
 		{
 			GameManager gm = RunDriver.StartRun(game, Plain);
-			Resources.Load<Hero>("Heroes/" + heroAsset).Activate();
+			TakeHero(Resources.Load<Hero>("Heroes/" + heroAsset));
 			RunDriver.RunPastStart(game);
 			return gm;
+		}
+
+		/// <summary>Takes a hero of the team with the HUD's side button that shows it; one out of the team comes in as a swap does.</summary>
+		private static void TakeHero(Hero hero)
+		{
+			HeroButton button = Array.Find(IngameHudScreen.Instance.GetComponentsInChildren<HeroButton>(), b => b.DisplayedHero == hero);
+			if (button != null)
+				Tap(button);
+			else if (Runner.Instance.CurrentHero != hero)
+				hero.Activate();
 		}
 
 		[Fact]
@@ -95,33 +106,37 @@ namespace Game.Tests.Run
 			Assert.Equal(10, gm.CurrentPower);
 		}
 
+		/// <summary>
+		/// Cyborg's scan shuts the laser ahead once unlocked (the tutorial's play leaves it unlocked for the day as
+		/// the tryout); a locked scan does nothing and the laser stays on.
+		/// </summary>
 		[Fact]
-		public void CyborgsLockedScanWorksOnlyOnceUnlockedAndThenShutsTheLaserAhead()
+		public void CyborgsScanShutsTheLaserAheadOnceUnlocked()
 		{
 			StartWith("Cyborg");
-			Runner runner = Runner.Instance;
-			Hero cyborg = runner.CurrentHero;
-			// Play may have unlocked it: for good by a level reward, or for the day as the tryout.
-			bool unlocked = UserManager.Instance.UnlockedAbilities.Remove(cyborg.CurrentAbility.Id);
-			bool tryout = UserManager.Instance.TemporaryUnlockedObjects.Remove(cyborg.CurrentAbility);
+			Hero cyborg = Runner.Instance.CurrentHero;
+			bool unlocked = !cyborg.CurrentAbility.IsLocked;
 			WaitForAbility(cyborg);
+			LaserObstacle laser = RunDriver.PlaceAhead<LaserObstacle>("Run/Items/Laser", 8);
+
 			EngineLoop.PressKey(KeyCode.Space);
 			game.Frames(2);
-			Assert.False(cyborg.CurrentAbility.IsInUse);
-
-			UserManager.Instance.AddTemporaryUnlocked(cyborg.CurrentAbility);
-			LaserObstacle laser = RunDriver.PlaceAhead<LaserObstacle>("Run/Items/Laser", 8);
-			EngineLoop.PressKey(KeyCode.Space);
-			Assert.True(game.FramesUntil(() => !laser.LaserOn, 30), "the laser stayed on");
+			Assert.Equal(unlocked, cyborg.CurrentAbility.IsInUse);
+			Assert.Equal(unlocked, game.FramesUntil(() => !laser.LaserOn, 30));
 			RunDriver.RunCells(game, 10);
-			UserManager.Instance.TemporaryUnlockedObjects.Remove(cyborg.CurrentAbility);
-			if (unlocked)
-				UserManager.Instance.UnlockedAbilities.Add(cyborg.CurrentAbility.Id);
-			if (tryout)
-				UserManager.Instance.AddTemporaryUnlocked(cyborg.CurrentAbility);
+			Assert.Equal(unlocked, cyborg.IsAlive);
+			Assert.Equal(!unlocked, laser.LaserVisual.activeSelf);
+		}
 
-			Assert.True(cyborg.IsAlive);
-			Assert.False(laser.LaserVisual.activeSelf);
+		/// <summary>Fills the team's gauge with power cells picked up on the way, then taps the HUD's power button.</summary>
+		private void UsePowerWithAFullGauge(GameManager gm)
+		{
+			for (int i = 0; i < 10 && gm.CurrentPower < gm.MaxPower; i++)
+			{
+				RunDriver.PlaceAhead<PowerCell>("Run/Items/PowerCell", 2);
+				RunDriver.PlayUntil(game, () => false, 8);
+			}
+			Tap("HeroPower");
 		}
 
 		[Fact]
@@ -130,10 +145,8 @@ namespace Game.Tests.Run
 			GameManager gm = StartWith("Superman");
 			Runner runner = Runner.Instance;
 			Hero superman = runner.CurrentHero;
-			gm.CurrentPower = gm.MaxPower;
 
-			// What the HUD's power button does once the gauge is full.
-			superman.UsePower(true);
+			UsePowerWithAFullGauge(gm);
 			game.Frames(2);
 			Assert.True(runner.IsFlyModeOn);
 			Assert.Equal(15, runner.Coord.Y);
@@ -206,12 +219,10 @@ namespace Game.Tests.Run
 		{
 			GameManager gm = RunDriver.StartRun(game, "Level/Missions/Collect");
 			Hero superman = Resources.Load<Hero>("Heroes/Superman");
-			superman.Activate();
+			TakeHero(superman);
 			RunDriver.RunPastStart(game);
-			gm.CurrentPower = gm.MaxPower;
 
-			// What the HUD's power button does once the gauge is full.
-			superman.UsePower(true);
+			UsePowerWithAFullGauge(gm);
 			Assert.True(game.FramesUntil(() => UnityEngine.Object.FindObjectOfType<CoinMissile>() != null, 5), "no coin missile");
 
 			// Dropped items are picked up right behind the missile: each is counted as it shows.

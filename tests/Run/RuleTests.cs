@@ -25,8 +25,8 @@ namespace Game.Tests.Run
 		[InlineData("Boss", 600, 0, false, false)]
 		public void AMissionEndsOnceByItsGoal(string type, float distance, int collected, bool won, bool ranOut)
 		{
+			// A fresh engine loads the game's mission afresh: not completed.
 			Mission mission = Resources.Load<Mission>("Level/Missions/" + type);
-			mission.IsCompleted = false;
 			mission.ResetMission();
 			int completes = 0;
 			int runOuts = 0;

@@ -53,13 +53,8 @@ namespace Game.Tests.Run
 		public static T PlaceAhead<T>(string item, int cells, int lane = -1, int height = 0) where T : Component
 		{
 			Runner runner = Runner.Instance;
-			Pattern pattern = runner.CurrentModule.Pattern;
-			int distance = runner.Coord.Z + cells;
-			if (distance >= pattern.Length)
-			{
-				distance -= pattern.Length;
-				pattern = runner.CurrentModule.Next.Pattern;
-			}
+			int distance;
+			Pattern pattern = Ahead(cells, out distance);
 			GameObject go = Object.Instantiate(Resources.Load<GameObject>(item));
 			SplineCoordinate cell = go.AddComponent<SplineCoordinate>();
 			cell.pattern = pattern;
@@ -69,6 +64,70 @@ namespace Game.Tests.Run
 			go.transform.parent = pattern.transform;
 			pattern.MoveToSplineCoordinates();
 			return go.GetComponent<T>();
+		}
+
+		/// <summary>The pattern that holds the cell the given number of cells ahead of the runner, and that cell's distance in it.</summary>
+		private static Pattern Ahead(int cells, out int distance)
+		{
+			Runner runner = Runner.Instance;
+			Pattern pattern = runner.CurrentModule.Pattern;
+			distance = runner.Coord.Z + cells;
+			if (distance >= pattern.Length && runner.CurrentModule.Next != null)
+			{
+				distance -= pattern.Length;
+				pattern = runner.CurrentModule.Next.Pattern;
+			}
+			return pattern;
+		}
+
+		/// <summary>What is in a lane's ground cell the given number of cells ahead, or null.</summary>
+		private static RunnerGPI At(int lane, int cells)
+		{
+			int distance;
+			Pattern pattern = Ahead(cells, out distance);
+			return lane < 0 || lane > 2 ? null : pattern.GetGpiAtCoord(new IntVector3(lane, 0, distance));
+		}
+
+		/// <summary>
+		/// Runs frames until done() holds (at most max), playing the track as a player who keeps the hero alive: an
+		/// obstacle a few cells ahead in the lane is jumped or slid under as it allows, else the hero takes a free
+		/// lane; so is anything else the player means to keep away from (avoid).
+		/// </summary>
+		public static bool PlayUntil(BootedGame game, System.Func<bool> done, int max, System.Func<RunnerGPI, bool> avoid = null)
+		{
+			return game.FramesUntil(() =>
+			{
+				Runner runner = Runner.Instance;
+				// One move at a time: the runner takes a key a frame after it is pressed.
+				if (runner != null && runner.IsRunning && runner.CurrentModule != null && runner.InputBuffer.Count == 0)
+				{
+					int x = runner.Coord.X;
+					RunnerGPI ahead = Blocking(x, avoid);
+					Obstacle obstacle = ahead as Obstacle;
+					if (obstacle != null && obstacle.canJumpOver)
+					{
+						if (runner.IsOnGround)
+							EngineLoop.PressKey(KeyCode.UpArrow);
+					}
+					else if (obstacle != null && obstacle.canSlideUnder)
+						EngineLoop.PressKey(KeyCode.DownArrow);
+					else if (ahead != null)
+						EngineLoop.PressKey(x == 2 || (x == 1 && Blocking(0, avoid) == null) ? KeyCode.LeftArrow : KeyCode.RightArrow);
+				}
+				return done();
+			}, max);
+		}
+
+		/// <summary>The first thing in a lane's next cells that the player keeps away from, or null.</summary>
+		private static RunnerGPI Blocking(int lane, System.Func<RunnerGPI, bool> avoid)
+		{
+			for (int cell = 1; cell <= 3; cell++)
+			{
+				RunnerGPI gpi = At(lane, cell);
+				if (gpi != null && (gpi is Obstacle || gpi is MovingObstacle || (avoid != null && avoid(gpi))))
+					return gpi;
+			}
+			return null;
 		}
 
 		/// <summary>

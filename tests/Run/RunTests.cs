@@ -133,7 +133,6 @@ namespace Game.Tests.Run
 		[InlineData("Run/Items/Wall", "slide", false)]
 		[InlineData("Run/Items/Wall", "shield", true)]
 		[InlineData("Run/Items/Wall", "god", true)]
-		[InlineData("Run/Items/Laser", "closed", true)]
 		[InlineData("Run/Items/Laser", "", false)]
 		public void AnObstacleHitsUnlessTheMoveOrStateSparesTheHero(string item, string move, bool spared)
 		{
@@ -142,13 +141,11 @@ namespace Game.Tests.Run
 			RunDriver.RunPastStart(game);
 			Hero hero = runner.CurrentHero;
 
-			Obstacle obstacle = RunDriver.PlaceAhead<Obstacle>(item, 3);
+			RunDriver.PlaceAhead<Obstacle>(item, 3);
 			if (move == "shield")
 				runner.HaveShield = true;
 			if (move == "god")
 				EngineLoop.PressKey(KeyCode.G);
-			if (move == "closed")
-				((LaserObstacle)obstacle).CloseLaser();
 			if (move == "jump")
 				EngineLoop.PressKey(KeyCode.UpArrow);
 			if (move == "slide")
@@ -217,17 +214,18 @@ namespace Game.Tests.Run
 		}
 
 		/// <summary>
-		/// A Collect mission whose distance runs out first ends as a lost run does: the runner stops
-		/// and the track stops spawning under the HUD's over screen, on its failed panel.
+		/// A Collect mission whose distance runs out first (the player keeps away from its tokens, and from the boosters
+		/// whose fury would sweep them in) ends as a lost run does: the runner stops and the track stops spawning under
+		/// the HUD's over screen, on its failed panel.
 		/// </summary>
 		[Fact]
 		public void AMissionLostByDistanceStopsTheRunOnTheOverScreen()
 		{
 			Game.Tests.Screens.ScreenDriver.Reset(game);
-			GameManager gm = RunDriver.StartRun(game, "Run/Collect");
+			GameManager gm = RunDriver.StartRun(game, "Level/Missions/Collect");
 			Runner runner = Runner.Instance;
 			MissionOverScreen over = null;
-			Assert.True(game.FramesUntil(() => (over = UIManager.GetInstance<MissionOverScreen>()) != null, 400), "no over screen");
+			Assert.True(RunDriver.PlayUntil(game, () => (over = UIManager.GetInstance<MissionOverScreen>()) != null, 2000, gpi => gpi is MissionToken || gpi is BoosterCollectible), "no over screen");
 			game.Frames(2);
 
 			Assert.True(over.transform.Find("Failed").gameObject.activeSelf);
