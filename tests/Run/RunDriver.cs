@@ -22,7 +22,6 @@ namespace Game.Tests.Run
 			GameManager gm = GameManager.Instance;
 			gm.CurrentChapter = Resources.Load<Chapter>("Level/Chapter1");
 			gm.CurrentMission = Resources.Load<Mission>(mission);
-			gm.UseGodMode = false;
 			gm.LoadGame();
 			Assert.True(game.FramesUntil(() => GameManager.gameIsReady && Runner.Instance != null), "the run never started");
 			game.Frames(2);

@@ -151,16 +151,17 @@ namespace Game.Tests.Run
 			if (move == "slide")
 				EngineLoop.PressKey(KeyCode.DownArrow);
 			RunDriver.RunCells(game, 4);
-
-			Assert.Equal(spared, hero.IsAlive);
-			Assert.Equal(spared, runner.CurrentHero == hero);
-			if (move == "shield")
-				Assert.False(runner.HaveShield);
+			// The cheat is turned off again before anything can fail.
 			if (move == "god")
 			{
 				EngineLoop.PressKey(KeyCode.G);
 				game.Frames(2);
 			}
+
+			Assert.Equal(spared, hero.IsAlive);
+			Assert.Equal(spared, runner.CurrentHero == hero);
+			if (move == "shield")
+				Assert.False(runner.HaveShield);
 		}
 
 		[Theory]
