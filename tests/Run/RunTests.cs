@@ -131,7 +131,6 @@ namespace Game.Tests.Run
 		[InlineData("Run/Items/HighBar", "slide", true)]
 		[InlineData("Run/Items/Drone", "slide", true)]
 		[InlineData("Run/Items/Wall", "slide", false)]
-		[InlineData("Run/Items/Wall", "shield", true)]
 		[InlineData("Run/Items/Wall", "god", true)]
 		[InlineData("Run/Items/Laser", "", false)]
 		public void AnObstacleHitsUnlessTheMoveOrStateSparesTheHero(string item, string move, bool spared)
@@ -142,8 +141,6 @@ namespace Game.Tests.Run
 			Hero hero = runner.CurrentHero;
 
 			RunDriver.PlaceAhead<Obstacle>(item, 3);
-			if (move == "shield")
-				runner.HaveShield = true;
 			if (move == "god")
 				EngineLoop.PressKey(KeyCode.G);
 			if (move == "jump")
@@ -160,8 +157,6 @@ namespace Game.Tests.Run
 
 			Assert.Equal(spared, hero.IsAlive);
 			Assert.Equal(spared, runner.CurrentHero == hero);
-			if (move == "shield")
-				Assert.False(runner.HaveShield);
 		}
 
 		[Theory]

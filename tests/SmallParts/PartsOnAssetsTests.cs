@@ -66,7 +66,7 @@ namespace Game.Tests.SmallParts
 			Assert.True(cinematic.GoneAfterATap);
 		}
 
-		/// <summary>J33 too: the run takes the shield toggled on from the stock, which never goes below 0.</summary>
+		/// <summary>J33 and J21 too: the run takes the shield toggled on from the stock, which never goes below 0; the shield spares the hero from a wall once.</summary>
 		[Fact]
 		public void AShieldBoosterShowsTheShield_AndTheSkyBoxShadowAndDecorFollowTheRun()
 		{
@@ -82,10 +82,14 @@ namespace Game.Tests.SmallParts
 			Assert.True(shield.enabled);
 
 			RunDriver.RunPastStart(game);
+			Hero hero = runner.CurrentHero;
 			RunDriver.PlaceAhead<Obstacle>("Run/Items/Wall", 3);
 			RunDriver.RunCells(game, 4);
 			game.Frames(1);
 			Assert.False(shield.enabled);
+			Assert.False(runner.HaveShield);
+			Assert.True(hero.IsAlive);
+			Assert.Same(hero, runner.CurrentHero);
 
 			Camera gameCamera = OverridableCamera.Instance.Camera;
 			SkyBoxCamera sky = runner.GetComponentInChildren<SkyBoxCamera>();
