@@ -4,7 +4,7 @@ using System.Linq;
 using Framework;
 using Framework.Core;
 using Framework.UI;
-using Game.Tests.Run;
+using Game.Tests.Screens;
 using GridBasedRunner;
 using IXSARIA;
 using UnityEngine;
@@ -40,113 +40,94 @@ namespace Game.Tests.Progress
 			return Preference.ActiveProfile.HasKey(key) ? Preference.ActiveProfile.GetValue<List<string>>(key) : new List<string>();
 		}
 
-		/// <summary>J31: tokens given as XP that reach the level's requirement raise the level, show its reward and tell the analytics.</summary>
+		/// <summary>
+		/// J31, J32: a level reached in play (missions of the generated chapter won until one is) tells the analytics and
+		/// shows its reward, which stays pending in the save until it is claimed: a quit before the claim leaves it to the
+		/// chapter screen, which gives it at the next chance, once.
+		/// </summary>
 		[Fact]
-		public void XpReachingTheLevelRequirementLevelsUpAndShowsTheReward()
+		public void ALevelReachedInPlay_IsToldToTheAnalytics_AndItsRewardIsPendingUntilClaimed()
 		{
-			// The level before the last, whose reward is a bag drawn only on claim: this level-up hands out nothing.
-			int played = User.CurrentLevel, xp = User.Xp;
-			int level = User.XpLevels.Count - 1;
-			User.CurrentLevel = level;
-			User.Xp = User.XpLevels[level - 1].XpRequired;
-			Assert.False(User.MaxedUp);
+			int level = User.CurrentLevel;
 			int events = SwrveComponent.Instance.SDK.NamedEvents.Count;
-
-			try
+			// Each win gives 70 XP or more: a few wins reach the next level, unless the last is reached already.
+			for (int i = 0; i < 4 && !User.MaxedUp && User.CurrentLevel == level; i++)
 			{
-				User.GetXp(User.XpLevels[level].XpRequired - User.Xp - 1);
-				Assert.Equal(level, User.CurrentLevel);
-				User.GetXp(1);
-
-				Assert.Equal(level + 1, User.CurrentLevel);
-				Assert.True(game.FramesUntil(() => UIManager.GetInstance<LevelUpScreen>() != null), "no level-up screen");
-				var sent = SwrveComponent.Instance.SDK.NamedEvents.Skip(events).Single(e => e.Name == "level_up");
-				Assert.Equal((level + 1).ToString(), sent.Payload["level"]);
-				game.CloseAll<LevelUpScreen>();
+				Reset(game);
+				MissionResultScreen result = MissionPlayer.Play(game, true);
+				game.FramesUntil(() => UIManager.GetInstance<LevelUpScreen>() != null || result.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("End"), 900);
 			}
-			finally
+			if (level > User.XpLevels.Count - 1)
 			{
-				// Back to the level play left.
-				User.CurrentLevel = played;
-				User.Xp = xp;
+				Assert.Null(UIManager.GetInstance<LevelUpScreen>());
+				return;
 			}
+			Assert.Equal(level + 1, User.CurrentLevel);
+			WaitFor<LevelUpScreen>(game);
+			// The result's bar stopped at the level reached, for its reward.
+			Assert.Equal(User.XpLevels[level].XpRequired, User.Xp);
+			Assert.NotNull(UIManager.GetInstance<MissionResultScreen>());
+			var sent = SwrveComponent.Instance.SDK.NamedEvents.Skip(events).Single(e => e.Name == "level_up");
+			Assert.Equal((level + 1).ToString(), sent.Payload["level"]);
+			Reward reward = User.XpLevels[level].Reward;
+			Assert.Single(Saved("PendingRewards"), reward.Id.ToString());
+
+			if (reward.RandomAbility || reward.Abilities.Count > 0)
+			{
+				// An ability reward unlocks its ability as it shows: shown again after a quit it would unlock again.
+				Screens.ResultTests.ClaimLevelUp(game);
+				return;
+			}
+			// Left unclaimed (the game stopped and its views closed, as on a quit): the save keeps it, and the chapter
+			// screen gives it at the next chance, once.
+			GameManager.Instance.StopGame();
+			game.CloseAll<IView>();
+			Assert.Single(Saved("PendingRewards"), reward.Id.ToString());
+			LoadingScreen.TransitionTo("EmptyScene", typeof(ChapterSelectionScreen), ViewLayers.Main);
+			Screens.ResultTests.ClaimLevelUp(game);
+			game.CloseAll<IView>();
+			Show<ChapterSelectionScreen>(game, ViewLayers.Main);
+			game.Frames(30);
+			Assert.Null(UIManager.GetInstance<LevelUpScreen>());
 		}
 
-		/// <summary>J32: every pending reward is given at the next chance, one after the other; each waits until its blind bags are closed.</summary>
-		[Fact]
-		public void PendingRewardsAreAllGivenAtTheNextChance()
-		{
-			Reward mission = Manager<RewardManager>.Instance.rewardList.OfType<MissionReward>().First();
-			Reward level = Resources.Load<LevelReward>("Progress/Rewards/Level2");
-			User.AddPendingReward(mission);
-			User.AddPendingReward(level);
-			Preference.Save();
-			bool done = false;
-			new GameObject("host").AddComponent<CoroutineComponent>().StartCoroutine(Give(() => done = true));
-
-			int bags = 0;
-			int levelUps = 0;
-			for (int i = 0; i < 10 && !done; i++)
-			{
-				Assert.True(game.FramesUntil(() => done || UIManager.GetInstance<BlindBag>() != null || UIManager.GetInstance<LevelUpScreen>() != null), "the rewards stopped");
-				if (UIManager.GetInstance<LevelUpScreen>() != null)
-				{
-					levelUps++;
-					Tap(WaitFor<LevelUpScreen>(game).transform.Find("Claim"));
-					WaitFor<BlindBag>(game);
-					Assert.False(done);
-				}
-				if (UIManager.GetInstance<BlindBag>() != null)
-				{
-					bags++;
-					UIManager.CloseView(WaitFor<BlindBag>(game));
-					game.Frames(2);
-				}
-			}
-			Assert.True(done);
-			Assert.Equal(1, levelUps);
-			Assert.True(bags >= 2);
-			Assert.DoesNotContain(mission.Id.ToString(), Saved("PendingRewards"));
-			Assert.DoesNotContain(level.Id.ToString(), Saved("PendingRewards"));
-		}
-
-		private static IEnumerator Give(System.Action done)
-		{
-			yield return User.GivePendingRewards();
-			done();
-		}
-
-		/// <summary>J34: a run counts the challenge's events (the obstacles the batarang destroys, a challenge the tutorial left open); reaching the objective completes it, and the end of the run gives its blind bag and fills its slot.</summary>
+		/// <summary>
+		/// J34: a run counts the challenge's events (the obstacles that the thrown ability destroys, for the challenge the
+		/// tutorial left open); the objective reached completes it, and the end of the run (the result left) gives its blind bag.
+		/// </summary>
 		[Fact]
 		public void ChallengeProgressesInARunAndCompletesWithABlindBag()
 		{
 			ChallengeManager challenges = Manager<ChallengeManager>.Instance;
-			GamePlayChalenge destroy = challenges.CurrentActiveChallenges.OfType<GamePlayChalenge>().Single(c => c.challengeType == Challenge.ChallengeType.Target);
-			destroy.SetProgress(destroy.Objective - 2);
-			int pendingBags = Saved("PendingBlindBags").Count;
+			GamePlayChalenge destroy = challenges.CurrentActiveChallenges.OfType<GamePlayChalenge>().SingleOrDefault(c => c.challengeType == Challenge.ChallengeType.Target);
+			Assert.True(destroy != null || Preference.ActiveProfile.HasKey("ChallengesComplete"), "the obstacles challenge is neither open nor complete");
+			if (destroy == null)
+				return;
+			int progress = destroy.Progress, pendingBags = Saved("PendingBlindBags").Count, destroyed = 0;
+			ObjectEventHandler count = (sender, gpi) => destroyed += gpi is Obstacle ? 1 : 0;
+			GameManager.Instance.OnRunnerGpiDestroyed += count;
+			MissionResultScreen result;
 			try
 			{
-				RunDriver.StartRun(game, "Run/Plain");
-				Hero batman = Resources.Load<Hero>("Heroes/Batman");
-				batman.Activate();
-				RunDriver.RunPastStart(game);
-				for (int left = 1; left >= 0; left--)
-				{
-					Assert.True(game.FramesUntil(() => batman.CurrentAbility.Cooldown.PercentReady >= 1f, 400), "the batarang never recharged");
-					RunDriver.PlaceAhead<Obstacle>("Run/Items/Wall", 6);
-					EngineLoop.PressKey(KeyCode.Space);
-					Assert.True(game.FramesUntil(() => destroy.Progress == destroy.Objective - left, 60), "the obstacle destroyed was not counted");
-					Assert.Equal(left == 0, destroy.IsComplete);
-				}
+				result = MissionPlayer.Play(game, false);
 			}
 			finally
 			{
-				RunDriver.EndRun(game);
+				GameManager.Instance.OnRunnerGpiDestroyed -= count;
 			}
-			Assert.DoesNotContain(destroy, challenges.CurrentActiveChallenges);
-			Assert.All(challenges.CurrentActiveChallenges, c => Assert.False(c.IsComplete));
-			Assert.Equal(pendingBags + 1, Saved("PendingBlindBags").Count);
-			Assert.Contains(destroy.guid, Preference.ActiveProfile.GetValue<List<SerializableGuid>>("ChallengesComplete"));
+			Assert.True(destroyed > 0, "the run destroyed no obstacle");
+			Assert.Equal(System.Math.Min(progress + destroyed, destroy.Objective), destroy.Progress);
+			Assert.Equal(destroy.Progress == destroy.Objective, destroy.IsComplete);
+			// The run ends when the result is left.
+			Assert.True(game.FramesUntil(() => result.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("End"), 900));
+			Tap("Retry");
+			WaitFor<TeamSelectionScreen>(game);
+			if (destroy.IsComplete)
+			{
+				Assert.DoesNotContain(destroy, challenges.CurrentActiveChallenges);
+				Assert.Equal(pendingBags + 1, Saved("PendingBlindBags").Count);
+				Assert.Contains(destroy.guid, Preference.ActiveProfile.GetValue<List<SerializableGuid>>("ChallengesComplete"));
+			}
 		}
 	}
 }

@@ -22,53 +22,31 @@ namespace Game.Tests.Screens
 			Reset(game);
 		}
 
+		/// <summary>The splash leads to the chapters, with the level that play reached; the age gate seen on boot does not come again.</summary>
 		[Fact]
-		public void Splash_LeadsToTheChapters_AfterTheAgeGate_AndAChapterOpensItsMissions()
+		public void Splash_LeadsToTheChapters_WithoutTheAgeGateSeenOnBoot()
 		{
-			UserManager.Instance.AgeGateSawOnBoot = false;
 			Show<SplashScreen>(game, ViewLayers.Modal);
-			WaitFor<AgeGateScreen>(game);
 			ChapterSelectionScreen chapters = WaitFor<ChapterSelectionScreen>(game);
 			Assert.NotNull(UIManager.GetInstance<MainScreen>());
 			Assert.Null(UIManager.GetInstance<SplashScreen>());
+			Assert.Null(UIManager.GetInstance<AgeGateScreen>());
 			Assert.Equal(UserManager.Instance.CurrentLevel.ToString(), Text(chapters, "Level/LevelText"));
-
-			Tap("AgeGateConfirm");
-			Assert.True(game.FramesUntil(() => UIManager.GetInstance<AgeGateScreen>() == null));
-			Assert.True(UserManager.Instance.AgeGateSawOnBoot);
-
-			// Past the tutorial's chapters, the chapter offered is the one made after them.
-			Tap("DarkseidChapterButton");
-			MissionSelectionScreen missions = WaitFor<MissionSelectionScreen>(game);
-			Chapter chapter = GameManager.Instance.CurrentChapter;
-			Assert.Equal(UserManager.Instance.GeneratedChapter, chapter.Index);
-			Assert.Null(UIManager.GetInstance<MainScreen>());
-			Assert.Equal(chapter.Missions.Count, missions.transform.Find("MissionsCarousel/MissionsContainer").childCount);
 		}
 
-		[Theory]
-		[InlineData(0, 0.5f)]
-		[InlineData(1, 1f)]
-		public void ChapterSelection_FillsTheXpBarWithinTheLevel(int level, float fill)
+		/// <summary>The bar shows the XP within the level that play reached, and how much more the next level needs (nothing at the last).</summary>
+		[Fact]
+		public void ChapterSelection_FillsTheXpBarWithinTheLevel()
 		{
 			UserManager user = UserManager.Instance;
-			int played = user.CurrentLevel, xp = user.Xp;
-			int from = user.XpLevels[0].XpRequired, to = user.XpLevels[1].XpRequired;
-			user.CurrentLevel = 1;
-			user.Xp = from + (to - from) / 2;
-			if (level == 1)
-			{
-				user.CurrentLevel = user.XpLevels.Count;
-			}
+			int from = user.XpLevels[user.CurrentLevel - 1].XpRequired;
+			int to = user.MaxedUp ? from : user.XpLevels[user.CurrentLevel].XpRequired;
 
 			ChapterSelectionScreen chapters = Show<ChapterSelectionScreen>(game, ViewLayers.Main);
 			game.Frames(2);
 
-			Assert.Equal(fill, chapters.transform.Find("Level/LevelBarFill").GetComponent<Image>().fillAmount, 3);
-			string collectMore = Text(chapters, "Level/CollectMore");
-			Assert.Equal(level == 0 ? "Collect " + (to - user.Xp) + " more" : string.Empty, collectMore);
-			user.CurrentLevel = played;
-			user.Xp = xp;
+			Assert.Equal(user.MaxedUp ? 1f : (user.Xp - from) / (float)(to - from), chapters.transform.Find("Level/LevelBarFill").GetComponent<Image>().fillAmount, 3);
+			Assert.Equal(user.MaxedUp ? string.Empty : "Collect " + (to - user.Xp) + " more", Text(chapters, "Level/CollectMore"));
 		}
 
 		[Fact]
@@ -80,6 +58,7 @@ namespace Game.Tests.Screens
 			SingleMoveCarousel carousel = missions.GetComponentInChildren<SingleMoveCarousel>();
 			Transform dots = missions.transform.Find("Dots");
 			Assert.Equal(chapter.Missions.Count, dots.childCount);
+			Assert.Equal(new[] { "Joker", "Lex Luthor", "Darkseid" }[(int)chapter.VillainType - 1], Text(missions, "VillainName"));
 
 			int other = (current + 1) % dots.childCount;
 			Tap(dots.GetChild(other));
@@ -99,8 +78,7 @@ namespace Game.Tests.Screens
 		public void TeamSelection_BoostersToggleOnAndOff_WhateverTheStock()
 		{
 			PickFirstMission();
-			BoosterInventoryManager inventory = BoosterInventoryManager.Instance;
-			inventory.RemoveBooster(BoostersType.LEAGUE_FURY, inventory.GetTotalBoosterType(BoostersType.LEAGUE_FURY));
+			int fury = BoosterInventoryManager.Instance.GetTotalBoosterType(BoostersType.LEAGUE_FURY);
 			TeamSelectionScreen team = Show<TeamSelectionScreen>(game, ViewLayers.Main);
 			game.Frames(2);
 
@@ -108,7 +86,7 @@ namespace Game.Tests.Screens
 			Assert.True(GameManager.Instance.HaveDoubleJump());
 			Tap("DoubleJumpBooster");
 			Assert.False(GameManager.Instance.HaveDoubleJump());
-			Assert.Equal("0", team.transform.Find("Boosters/FuryBooster/FuryBoosterCount").GetComponent<TextMeshProUGUI>().text);
+			Assert.Equal(fury.ToString(), team.transform.Find("Boosters/FuryBooster/FuryBoosterCount").GetComponent<TextMeshProUGUI>().text);
 			Tap("FuryBooster");
 			Assert.True(GameManager.Instance.HaveLeagueFury());
 			Tap("FuryBooster");

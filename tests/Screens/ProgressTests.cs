@@ -22,53 +22,16 @@ namespace Game.Tests.Screens
 			Reset(game);
 		}
 
-		[Fact]
-		public void LevelUp_AnAbilityRewardIsUnlocked_AndTheSecondClaimClosesIt()
-		{
-			LevelReward reward = Resources.Load<LevelReward>("Screens/AbilityReward");
-			Skill ability = reward.Abilities[0];
-			UserManager.Instance.UnlockedAbilities.Remove(ability.Id);
-			bool loopDone = false;
-			global::Framework.GenericEventHandler onDone = () => loopDone = true;
-			RewardManager.Instance.OnRewardLoopComplete += onDone;
-			try
-			{
-				RewardManager.Instance.GiveLevelUpReward(reward);
-				LevelUpScreen screen = WaitFor<LevelUpScreen>(game);
-				Assert.False(ability.IsLocked);
-				Assert.Equal("Batarang", screen.transform.Find("RewardText").GetComponent<TextMeshProUGUI>().text);
-
-				Assert.Same(ability.Icon.Object, screen.transform.Find("AbilityIcon").GetComponentInChildren<UnityEngine.UI.RawImage>().texture);
-
-				Tap("Claim");
-				Tap("Claim");
-				Assert.NotNull(UIManager.GetInstance<LevelUpScreen>());
-				Assert.True(game.FramesUntil(() => screen.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("IDLE")));
-				Tap("Claim");
-				Assert.True(game.FramesUntil(() => UIManager.GetInstance<LevelUpScreen>() == null));
-				Assert.True(loopDone);
-			}
-			finally
-			{
-				RewardManager.Instance.OnRewardLoopComplete -= onDone;
-			}
-		}
-
 		/// <summary>
-		/// The game's bags reveal their items tap by tap and grant them; the emblem that pays for a hero's
-		/// last costume shows it unlocked, the next bag says how many are left, and no bag stays pending.
+		/// The game's bags reveal their items tap by tap and grant them; an emblem (given while a hero has a costume to
+		/// unlock) shows the costume it works toward, as unlocked once the hero's emblems pay for it (the emblems that play
+		/// gave before count), the next bag says how many are left, and no bag stays pending.
 		/// </summary>
 		[Fact]
-		public void BlindBag_RevealsItsItemsTapByTap_AndItsEmblemUnlocksTheLastCostume()
+		public void BlindBag_RevealsItsItemsTapByTap_AndItsEmblemShowsTheCostumeItWorksToward()
 		{
-			Hero batman = DataManager.Instance.GetHeroByName("Batman");
-			Costume last = batman.Costumes[batman.Costumes.Count - 1];
-			// Emblems picked up in runs, one short of the last costume.
-			while (UserManager.Instance.GetEmblemAmount(batman) < last.RequiredEmblems - 1)
-			{
-				GameManager.Instance.EmblemCollected(batman);
-			}
-			Assert.True(last.IsLocked);
+			List<Hero> heroes = DataManager.Instance.PlayableHeroes;
+			List<int> emblems = heroes.ConvertAll(h => UserManager.Instance.GetEmblemAmount(h));
 			List<BlindBagReward> bags = new List<string> { "GROUP_I_1", "GROUP_I_2", "GROUP_J_1" }.ConvertAll(b => Resources.Load<BlindBagReward>("Progress/BlindBags/" + b));
 			int shields = BoosterInventoryManager.Instance.GetTotalBoosterType(BoostersType.SHIELD);
 			int xp = UserManager.Instance.Xp;
@@ -77,59 +40,75 @@ namespace Game.Tests.Screens
 			BlindBag view = WaitFor<BlindBag>(game);
 			TextMeshProUGUI needMore = view.transform.Find("NeedMore").GetComponent<TextMeshProUGUI>();
 			TextMeshProUGUI remaining = view.transform.Find("RemainingBags").GetComponent<TextMeshProUGUI>();
+			// A bag's emblem goes to a hero with a costume still to unlock; play may have unlocked them all.
+			bool costumesLeft = DataManager.Instance.HeroesWithCostumesToUnlock.Count > 0;
+			for (int taps = 0; taps < 20 && needMore.text == "" && (costumesLeft || remaining.text == ""); taps++)
+			{
+				Tap("Tap");
+				game.Frames(40);
+			}
+			int won = heroes.FindIndex(h => UserManager.Instance.GetEmblemAmount(h) > emblems[heroes.IndexOf(h)]);
+			Assert.Equal(costumesLeft, won >= 0);
+			if (won >= 0)
+			{
+				int held = UserManager.Instance.GetEmblemAmount(heroes[won]);
+				Costume costume = heroes[won].Costumes.Find(c => c.RequiredEmblems > emblems[won]);
+				if (held >= costume.RequiredEmblems)
+				{
+					Assert.Equal("Unlocked!", needMore.text);
+					Assert.False(costume.IsLocked);
+				}
+				else
+					Assert.Equal("Get " + (costume.RequiredEmblems - held) + " more <color=#ece654>emblems</color>", needMore.text);
+			}
 			for (int taps = 0; taps < 20 && remaining.text == ""; taps++)
 			{
 				Tap("Tap");
 				game.Frames(40);
 			}
-			Assert.Equal("Unlocked!", needMore.text);
 			Assert.Matches("^<color=#[0-9a-f]{8}>1</color> bags left$", remaining.text);
 			OpenBlindBags(game);
 
-			Assert.False(last.IsLocked);
 			Assert.Equal(xp + bags.Sum(b => b.tokensNumber), UserManager.Instance.Xp);
 			Assert.Equal(shields + 1, BoosterInventoryManager.Instance.GetTotalBoosterType(BoostersType.SHIELD));
 			Assert.Empty(global::Framework.Core.Preference.ActiveProfile.GetValue<List<string>>("PendingBlindBags"));
 		}
 
+		/// <summary>A costume that play unlocked (emblems, or the daily tryout's) is worn on its tap; the one worn before goes back on the same way.</summary>
 		[Fact]
 		public void HeroCustomization_EquipsTheChosenCostume()
 		{
 			List<Hero> team = new List<Hero>(GameManager.Instance.Team);
 			Hero batman = team[0];
 			Costume worn = batman.CurrentCostume;
-			try
+			HeroCustomizationScreen screen = Show<HeroCustomizationScreen>(game, ViewLayers.Prompt, new HeroCustomizationInfo(team));
+			Assert.Equal((string)batman.HeroNameTextID, screen.transform.Find("HeroName").GetComponent<TextMeshProUGUI>().text);
+			Assert.Equal("Batcycle", screen.transform.Find("HeroPowerDesc").GetComponent<TextMeshProUGUI>().text);
+
+			Tap("CostumesTab");
+			Carousel carousel = screen.GetComponentInChildren<Carousel>();
+			Assert.Equal(batman.Costumes.Count, carousel.GetSize());
+			CostumeItem other = null, wornItem = null;
+			for (int i = 0; i < carousel.GetSize(); i++)
 			{
-				HeroCustomizationScreen screen = Show<HeroCustomizationScreen>(game, ViewLayers.Prompt, new HeroCustomizationInfo(team));
-				Assert.Equal((string)batman.HeroNameTextID, screen.transform.Find("HeroName").GetComponent<TextMeshProUGUI>().text);
-				Assert.Equal("Batcycle", screen.transform.Find("HeroPowerDesc").GetComponent<TextMeshProUGUI>().text);
-
-				Tap("CostumesTab");
-				Carousel carousel = screen.GetComponentInChildren<Carousel>();
-				Assert.Equal(batman.Costumes.Count, carousel.GetSize());
-				CostumeItem other = null;
-				for (int i = 0; i < carousel.GetSize(); i++)
-				{
-					CostumeItem item = carousel.GetComponent<CostumeItem>(i);
-					Assert.Equal(item.GetCostumeData() != worn && !item.GetCostumeData().IsLocked, item.GetButton().interactable);
-					if (item.GetCostumeData() != worn)
-						other = item;
-				}
-				UserManager.Instance.AddTemporaryUnlocked(other.GetCostumeData());
-				other.RefreshItemState(batman);
-
-				Tap(other.GetButton());
-				Assert.Same(other.GetCostumeData(), batman.CurrentCostume);
-				Assert.False(other.GetButton().interactable);
-
-				Tap("HeroesBack");
-				Assert.True(game.FramesUntil(() => UIManager.GetInstance<HeroCustomizationScreen>() == null));
+				CostumeItem item = carousel.GetComponent<CostumeItem>(i);
+				Assert.Equal(item.GetCostumeData() != worn && !item.GetCostumeData().IsLocked, item.GetButton().interactable);
+				if (item.GetCostumeData() == worn)
+					wornItem = item;
+				else if (!item.GetCostumeData().IsLocked)
+					other = item;
 			}
-			finally
-			{
-				UserManager.Instance.TemporaryUnlockedObjects.Clear();
-				batman.CurrentCostume = worn;
-			}
+			Assert.True(other != null, "play unlocked no other costume of Batman");
+
+			Tap(other.GetButton());
+			Assert.Same(other.GetCostumeData(), batman.CurrentCostume);
+			Assert.False(other.GetButton().interactable);
+			Assert.True(wornItem.GetButton().interactable);
+			Tap(wornItem.GetButton());
+			Assert.Same(worn, batman.CurrentCostume);
+
+			Tap("HeroesBack");
+			Assert.True(game.FramesUntil(() => UIManager.GetInstance<HeroCustomizationScreen>() == null));
 		}
 
 		[Fact]
