@@ -50,8 +50,8 @@ namespace Game.Tests.Progress
 		{
 			int level = User.CurrentLevel;
 			int events = SwrveComponent.Instance.SDK.NamedEvents.Count;
-			// Each win gives 70 XP or more: a few wins reach the next level, unless the last is reached already.
-			for (int i = 0; i < 4 && !User.MaxedUp && User.CurrentLevel == level; i++)
+			// Each win gives 70 XP or more: a few wins reach the next level (300 XP at most), unless the last is reached already.
+			for (int i = 0; i < 8 && !User.MaxedUp && User.CurrentLevel == level; i++)
 			{
 				Reset(game);
 				MissionResultScreen result = MissionPlayer.Play(game, true);

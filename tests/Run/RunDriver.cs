@@ -35,11 +35,7 @@ namespace Game.Tests.Run
 
 		public static void EndRun(BootedGame game)
 		{
-			if (Runner.Instance != null)
-			{
-				GameManager.Instance.StopGame();
-			}
-			game.CloseAll<IView>();
+			Screens.ScreenDriver.Reset(game);
 			TimeManager.SetTarget(1f, 0f);
 			SceneManager.LoadScene("EmptyScene");
 			game.Frames(2);

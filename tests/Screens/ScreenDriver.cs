@@ -37,8 +37,8 @@ namespace Game.Tests.Screens
 		}
 
 		/// <summary>
-		/// Closes every view once the views coming and going are in place. A level-up or blind bag that an earlier
-		/// test left on screen is claimed and opened first, and rewards and bags left pending are given where the
+		/// Closes every view once the views coming and going are in place. Results left counting are skipped, and a
+		/// level-up or blind bag that an earlier test left on screen is claimed and opened first, and rewards and bags left pending are given where the
 		/// game gives them, on the chapter screen, and claimed and opened there, as a player does.
 		/// </summary>
 		public static void Reset(BootedGame game)
@@ -47,6 +47,12 @@ namespace Game.Tests.Screens
 			if (Runner() != null)
 			{
 				GameManager.Instance.StopGame();
+			}
+			// Results left counting are skipped, as a player leaving them does, so the XP the save holds is given.
+			if (UIManager.GetInstance<MissionResultScreen>() != null)
+			{
+				EngineLoop.Click("Skip");
+				game.Frames(2);
 			}
 			ClaimRewards(game, false);
 			game.CloseAll<IView>();
