@@ -94,7 +94,7 @@ namespace Game.Tests.Screens
 		}
 
 		[Fact]
-		public void Hud_ThePowerButtonUsesThePowerOnlyWithAFullGauge_AndASideButtonSwapsTheHero()
+		public void Hud_ThePowerButtonDoesNothingBeforeTheGaugeIsFull_AndASideButtonSwapsTheHero()
 		{
 			IngameHudScreen hud = StartMission<IngameHudScreen>();
 			PlayIntro(hud);
@@ -105,13 +105,10 @@ namespace Game.Tests.Screens
 			Assert.Same(left, Runner.Instance.CurrentHero);
 			Assert.Same(first, hud.transform.Find("Left/LeftHeroButton").GetComponent<HeroButton>().DisplayedHero);
 
-			GameManager.Instance.CurrentPower = GameManager.Instance.MaxPower - 1;
+			// The gauge the run started with is not full: the button does nothing (a full one: HeroTests).
+			Assert.True(GameManager.Instance.CurrentPower < GameManager.Instance.MaxPower);
 			Tap("HeroPower");
 			Assert.False(left.CurrentPower.IsInUse);
-			GameManager.Instance.CurrentPower = GameManager.Instance.MaxPower;
-			Tap("HeroPower");
-			Assert.True(left.CurrentPower.IsInUse);
-			Assert.Equal(0, GameManager.Instance.CurrentPower);
 		}
 
 		[Fact]
