@@ -169,7 +169,7 @@ namespace Game.Tests.Screens
 			UserManager user = UserManager.Instance;
 			Chapter chapter = user.GetChapterAtIndex(user.GeneratedChapter);
 			Show<ChapterSelectionScreen>(game, ViewLayers.Main);
-			Tap(new[] { "Joker", "Lex", "Darkseid" }[(int)chapter.VillainType - 1] + "ChapterButton");
+			Tap(Start.TutorialPlayer.ChapterButtons[(int)chapter.VillainType - 1]);
 			WaitFor<MissionSelectionScreen>(game);
 			Tap("Play");
 			WaitFor<TeamSelectionScreen>(game);

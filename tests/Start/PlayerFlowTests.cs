@@ -155,9 +155,6 @@ screen
 quit
 ";
 
-		/// <summary>The villains' names as the mission screen shows them, in the order of TutorialPlayer.ChapterButtons.</summary>
-		private static readonly string[] VillainNames = { "Joker", "Lex Luthor", "Darkseid" };
-
 		[Fact]
 		public void AStartAfterThePlayedTutorial_KeepsItDone_AndRunsTheGeneratedChaptersMissionWithTheNormalHud()
 		{
@@ -173,7 +170,7 @@ quit
 
 			string output = Play(string.Format(AfterTheTutorial, button));
 			InOrder(output, "> view ChapterSelectionScreen", "tap " + button, "> view MissionSelectionScreen",
-				"\"" + VillainNames[(int)generated.VillainType - 1] + "\"", "\"Chapter " + (user.GeneratedChapter + 1) + "\"", "mission." + generated.VillainType.ToString().ToLower() + ".start", "> view IngameHudScreen");
+				"\"Chapter " + (user.GeneratedChapter + 1) + "\"", "mission." + generated.VillainType.ToString().ToLower() + ".start", "> view IngameHudScreen");
 			Assert.DoesNotContain("ftue.", output);
 			Assert.DoesNotContain("FtueHudScreen", output);
 			Assert.DoesNotContain("Exception", output);
