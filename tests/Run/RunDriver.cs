@@ -75,12 +75,12 @@ namespace Game.Tests.Run
 			return pattern;
 		}
 
-		/// <summary>What is in a lane's ground cell the given number of cells ahead, or null.</summary>
-		private static RunnerGPI At(int lane, int cells)
+		/// <summary>What is in a lane's cell the given number of cells ahead (on the ground unless a height is given), or null.</summary>
+		internal static RunnerGPI At(int lane, int cells, int height = 0)
 		{
 			int distance;
 			Pattern pattern = Ahead(cells, out distance);
-			return lane < 0 || lane > 2 ? null : pattern.GetGpiAtCoord(new IntVector3(lane, 0, distance));
+			return lane < 0 || lane > 2 ? null : pattern.GetGpiAtCoord(new IntVector3(lane, height, distance));
 		}
 
 		/// <summary>

@@ -203,7 +203,7 @@ namespace Game.Tests.Screens
 		{
 			for (int d = 0; d <= 2; d++)
 			{
-				Obstacle obstacle = At(lane, d, 0) as Obstacle;
+				Obstacle obstacle = Run.RunDriver.At(lane, d) as Obstacle;
 				if (obstacle == null || obstacle.canGoThrough)
 					continue;
 				if (obstacle.canJumpOver || obstacle.canSlideUnder)
@@ -223,7 +223,7 @@ namespace Game.Tests.Screens
 				{
 					for (int height = 0; height < 4; height++)
 					{
-						MissionToken target = At(other, d, height) as MissionToken;
+						MissionToken target = Run.RunDriver.At(other, d, height) as MissionToken;
 						if (target == null)
 							continue;
 						if (other == lane && d <= 5 && target.CanOnlyUseAbilityToCollect)
@@ -241,24 +241,11 @@ namespace Game.Tests.Screens
 		{
 			for (int d = System.Math.Max(0, ahead - 1); d <= ahead + 3; d++)
 			{
-				Obstacle obstacle = At(lane, d, 0) as Obstacle;
+				Obstacle obstacle = Run.RunDriver.At(lane, d) as Obstacle;
 				if (obstacle != null && !obstacle.canGoThrough)
 					return true;
 			}
 			return false;
-		}
-
-		/// <summary>What the track holds in a cell of a lane, cells ahead of the runner.</summary>
-		private static RunnerGPI At(int lane, int ahead, int height)
-		{
-			Module module = Runner.Instance.CurrentModule;
-			int z = Runner.Instance.Coord.Z + ahead;
-			if (z >= module.Pattern.Length)
-			{
-				z -= module.Pattern.Length;
-				module = module.Next;
-			}
-			return module == null ? null : module.Pattern.GetGpiAtCoord(lane, height, z);
 		}
 	}
 }
