@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Framework.Core;
+using Framework.UI;
 using GridBasedRunner;
 using IXSARIA.Procedural;
 using UnityEngine;
@@ -470,6 +471,13 @@ namespace IXSARIA
 				RewardManager.Instance.OnRewardGiven += OnRewardGiven;
 				RewardManager.Instance.GiveBlindBags( pendingBlindBagsId );
 				while ( !isRewardGiven )
+				{
+					yield return null;
+				}
+
+				// A level reached by the bags' tokens shows its reward at once; it is claimed, and
+				// pending no more, before the pending rewards are read.
+				while ( UIManager.PromptOnScreen )
 				{
 					yield return null;
 				}
