@@ -57,6 +57,12 @@ namespace Game.Tests.Screens
 			ClaimRewards(game, false);
 			game.CloseAll<IView>();
 			game.Frames(2);
+			// The game leaves a run through its empty scene, which takes the run's objects away.
+			if (Runner() != null)
+			{
+				UnityEngine.SceneManagement.SceneManager.LoadScene("EmptyScene");
+				game.Frames(2);
+			}
 			if (Pending("PendingRewards") + Pending("PendingBlindBags") > 0)
 			{
 				UIManager.ShowView<ChapterSelectionScreen>(ViewLayers.Main);
@@ -78,7 +84,7 @@ namespace Game.Tests.Screens
 		}
 
 		/// <summary>The number of rewards or blind bags the save holds as pending.</summary>
-		private static int Pending(string key)
+		internal static int Pending(string key)
 		{
 			return Framework.Core.Preference.ActiveProfile.HasKey(key) ? Framework.Core.Preference.ActiveProfile.GetValue<System.Collections.Generic.List<string>>(key).Count : 0;
 		}

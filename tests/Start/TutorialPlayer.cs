@@ -60,6 +60,9 @@ namespace Game.Tests.Start
 		public static readonly List<Prompt> Prompts = new List<Prompt>();
 		public static readonly List<Run> Runs = new List<Run>();
 
+		/// <summary>The most level-up screens on screen at once.</summary>
+		public static int MostLevelUpsAtOnce;
+
 		/// <summary>The shields in stock when the team screen showed its shield step.</summary>
 		public static int ShieldsAtTheShieldStep = -1;
 
@@ -101,7 +104,10 @@ namespace Game.Tests.Start
 			else if (Shown<BlindBag>())
 				TapOrWait(game, "Tap", 40);
 			else if (Shown<LevelUpScreen>())
+			{
+				MostLevelUpsAtOnce = Mathf.Max(MostLevelUpsAtOnce, UIManager.GetInstances<LevelUpScreen>().Length);
 				TapOrWait(game, "Claim", 60);
+			}
 			else if (Shown<AgeGateScreen>())
 				TapOrWait(game, "AgeGateConfirm", 30);
 			else if (Shown<FtueNavScreen>())

@@ -47,5 +47,17 @@ namespace Game.Tests.Start
 			Assert.True(TutorialPlayer.Runs.Single(r => r.Step == EFtueStep.STEP_1_3).HeroButtonShown);
 		}
 
+		/// <summary>
+		/// J31, J43: each level that the tutorial's play crosses shows its level-up once, the one that the last mission's
+		/// bag reaches on the chapter screen too; the two unlockable abilities are each given by one level, once.
+		/// </summary>
+		[Fact]
+		public void EachLevelUpOfTheTutorialShowsOnce_AndGivesItsAbilityOnce()
+		{
+			Assert.Equal(1, TutorialPlayer.MostLevelUpsAtOnce);
+			var unlocked = UserManager.Instance.UnlockedAbilities;
+			Assert.Equal(unlocked.Distinct().Count(), unlocked.Count);
+			Assert.All(DataManager.Instance.UnlockableAbilities, a => Assert.Contains(a.Id, unlocked));
+		}
 	}
 }
