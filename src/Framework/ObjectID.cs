@@ -55,7 +55,7 @@ namespace Framework
 		{
 			if (o == null) return Guid.Empty;
 
-			Metadata metadata = Metadata.GetComponent(o);
+			Metadata metadata = o.GetComponent<Metadata>();
 			if (metadata == null) return Guid.Empty;
 
 			ScriptableObject so;

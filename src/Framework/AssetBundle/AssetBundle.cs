@@ -27,6 +27,7 @@ namespace Framework.AssetBundle
 	        { RuntimePlatform.LinuxPlayer                           , AssetBuildTarget.StandaloneLinuxUniversal},
 	        { RuntimePlatform.OSXDashboardPlayer                    , AssetBuildTarget.StandaloneOSXUniversal},
 	        { RuntimePlatform.OSXEditor                             , AssetBuildTarget.StandaloneOSXUniversal},
+	        { RuntimePlatform.OSXPlayer                             , AssetBuildTarget.StandaloneOSXUniversal},
 	        { RuntimePlatform.OSXWebPlayer                          , AssetBuildTarget.WebPlayer},
 	        { RuntimePlatform.PS3                                   , AssetBuildTarget.PS3},
 	        { RuntimePlatform.WindowsPlayer                         , AssetBuildTarget.StandaloneWindows},

@@ -269,7 +269,8 @@ namespace Framework.Audio
         {
             if (focus)
             {
-                // On regaining focus the paused track is resumed from where it stopped.
+                // On regaining focus the paused track is resumed from where it stopped, unless
+                // music is disabled.
                 StartCoroutine(RestartMusic());
             }
             else
@@ -283,7 +284,7 @@ namespace Framework.Audio
 
         private System.Collections.IEnumerator RestartMusic()
         {
-            if (CurrentMusic == null)
+            if (CurrentMusic == null || !musicEnabled)
             {
                 yield break;
             }
@@ -349,7 +350,7 @@ namespace Framework.Audio
                     // returns null in that case.
                     if (CurrentMusic == null || CurrentMusic.AudioItem.name != audioItemRef.Object.name)
                     {
-                        // PlayMusic stops the old music with no fade before the new one starts.
+                        // PlayMusic stops the old music, over the crossfade-out time, as the new one starts.
                         return PlayMusic(audioItemRef.Object);
                     }
                 }
@@ -398,10 +399,6 @@ namespace Framework.Audio
 
         public static AudioObject PlayMusic(AudioItem music, Vector3 worldPosition, Transform parentObj, float volume, float delay, float startTime)
         {
-            // Any current music is stopped and cleared straight away, so the crossfade branch
-            // below never finds CurrentMusic set.
-            StopMusic();
-            
             isPlaylistPlaying = false;
             
             // Only items registered in a category are played.
@@ -775,7 +772,7 @@ namespace Framework.Audio
             {
                 // Music-category objects are skipped here. Music is stopped above only when
                 // stopMusic is set.
-                if (objs[i].Category.name != AudioCategory.MUSIC)
+                if (!objs[i].DoesBelongToCategory(AudioCategory.MUSIC))
                 {
                     objs[i].Stop(fadeOutLength);
                 }

@@ -156,7 +156,8 @@ namespace Framework.Audio
             else
             {
 
-                return "ITEM: " + audioItem.name;
+                if (audioItem != null) return "ITEM: " + audioItem.name;
+                else return "ITEM: No Item.";
             }
 
         }

@@ -98,6 +98,8 @@ namespace Framework.Camera
             this.transitionTime = transitionTime;
             time = 0.0f;
 
+            // A blend that is not active starts from the pose the camera holds now.
+            previousTransform = new CameraTransform(camera.fieldOfView, gameObject.transform.position, gameObject.transform.rotation);
             if (transitionTime == 0.0f)
             {
                 CameraTransform cameraTransform = new CameraTransform(camera.fieldOfView, gameObject.transform.position, gameObject.transform.rotation);

@@ -79,8 +79,8 @@ namespace Framework.Camera
 		}
 
 		/// <summary>
-		/// Reuses the position bounds on Euler angles in degrees, read in the range 0 to 360. A
-		/// pitch of -10 arrives as 350, so bounds of -30 to 30 turn it into 30.
+		/// Reuses the position bounds on Euler angles in degrees, read in the range -180 to 180. A
+		/// pitch of -10 arrives as 350 and is read as -10, so bounds of -30 to 30 keep it.
 		/// </summary>
 		public override Quaternion GetOrientation()
 		{
@@ -93,17 +93,17 @@ namespace Framework.Camera
 
 			if (HasX())
 			{
-				euler.x = Mathf.Clamp(euler.x, minX, maxX);
+				euler.x = Mathf.Clamp(Mathf.DeltaAngle(0f, euler.x), minX, maxX);
 			}
 
 			if (HasY())
 			{
-				euler.y = Mathf.Clamp(euler.y, minY, maxY);
+				euler.y = Mathf.Clamp(Mathf.DeltaAngle(0f, euler.y), minY, maxY);
 			}
 			
 			if (HasZ())
 			{
-				euler.z = Mathf.Clamp(euler.z, minZ, maxZ);
+				euler.z = Mathf.Clamp(Mathf.DeltaAngle(0f, euler.z), minZ, maxZ);
 			}
 
 			return Quaternion.Euler(euler);

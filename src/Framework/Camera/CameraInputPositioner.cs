@@ -89,6 +89,10 @@ namespace Framework.Camera
 			// about its own current axes, so Mouse Y pitches and Mouse X yaws.
 			orientation *= Quaternion.Euler(Input.GetAxis("Mouse Y") * yAxisSpeed,
 				Input.GetAxis("Mouse X") * xAxisSpeed, 0f);
+			// The pitch is held between the lowest and highest viewing angles.
+			Vector3 euler = orientation.eulerAngles;
+			euler.x = Mathf.Clamp(Mathf.DeltaAngle(0f, euler.x), minimumAngle, maximumAngle);
+			orientation = Quaternion.Euler(euler);
 
 			// The offset sits in the target's frame. With identity rotations and distance 4, the
 			// camera lands at target + (0, 0, 4).

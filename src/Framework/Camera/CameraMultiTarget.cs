@@ -36,7 +36,7 @@ namespace Framework.Camera
 
 		/// <summary>
 		/// Returns the plain mean of the sub-target positions. Targets at (0,0,0) and (2,0,4) give
-		/// (1,0,2).
+		/// (1,0,2). An empty list gives the world origin.
 		/// </summary>
 		public override Vector3 GetPosition()
 		{
@@ -49,7 +49,7 @@ namespace Framework.Camera
 				amounts++;
 			}
 
-			position /= amounts;
+			position /= Mathf.Max(amounts, 1);
 
 			return position;
 		}

@@ -40,6 +40,11 @@ namespace Framework.Camera
 		/// </summary>
 		public override Quaternion GetOrientation()
 		{
+			if (target == null)
+			{
+				return Quaternion.identity;
+			}
+
 			return Quaternion.Euler(offset) * target.GetOrientation();
 		}
 	}

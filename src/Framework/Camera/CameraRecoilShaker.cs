@@ -38,6 +38,7 @@ namespace Framework.Camera
 		[Inspect]
 		public float time = 5.0f;
 
+		#if UNITY_EDITOR
 		void OnGUI()
 		{
 			if (GUI.Button(new Rect(100, 100, 100, 100), "Fire"))
@@ -45,6 +46,7 @@ namespace Framework.Camera
 				this.Push();
 			}
 		}
+		#endif
 		
 		/// <summary>
 		/// Pushing again mid-recoil resets the timer to the full duration and replays the recoil

@@ -36,9 +36,9 @@ namespace Framework.Camera
 		/// </summary>
 		public override CameraTransform Process(CameraTransform transform)
 		{
-			if (target != null)
+			if (target == null)
 			{
-				transform.position = target.GetPosition();
+				return transform;
 			}
 
 			// The angle is in degrees and grows without bound. speed 90 makes one full turn every

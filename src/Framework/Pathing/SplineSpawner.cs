@@ -74,8 +74,8 @@ namespace Framework.Pathing
 				{
 					// Spreads count points over the normalised range 0..1 so the first and last
 					// land on the spline ends; with count 5, t is 0, 0.25, 0.5, 0.75, 1. A count
-					// of 1 divides by zero.
-					var position = spline.Evaluate(i / (float)(count - 1));
+					// of 1 places its one instance at the start.
+					var position = spline.Evaluate(i / (float)Mathf.Max(count - 1, 1));
 					instances[i] = Instantiate(template, position, Quaternion.identity) as GameObject;
                     
 					yield return null;

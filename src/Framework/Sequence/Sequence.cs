@@ -138,7 +138,7 @@ public class Sequence : MonoBehaviour {
 	}
 
 	public void CreateTrack(SequenceActor actor) {
-		actor.TrackCount++;
+		actor.TrackCount = actor.trackCount + 1;
 	}
 
 }

@@ -36,7 +36,7 @@ public class SequenceActor : ComponentMonoBehaviour {
 	List<SequenceClip> actions = new List<SequenceClip>();
 
 	[SerializeField]
-	int trackCount = 1;
+	internal int trackCount = 1;
 	
 	public int TrackCount {
 		get {

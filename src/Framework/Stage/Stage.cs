@@ -525,9 +525,9 @@ namespace Framework.Stage
             return instance;
         }
 
-        public T CreateClip<T>(StageTrack track, float position) where T : StageClip
+        public StageClip CreateClip<T>(StageTrack track, float position) where T : LogicBlock
         {
-            return (T) CreateClip(typeof (T), track, position);
+            return CreateClip(typeof (T), track, position);
         }
 
         public StageClip CreateClip(Type type, StageTrack track, float position)
@@ -695,6 +695,9 @@ namespace Framework.Stage
 
                 // Catches a span that fully contains another clip.
                 if (position < c.startCheckpoint.position && end > c.endCheckpoint.position)
+                    return false;
+                // Catches a span that lies within another clip, or covers it exactly.
+                if (position >= c.startCheckpoint.position && end <= c.endCheckpoint.position)
                     return false;
             }
 

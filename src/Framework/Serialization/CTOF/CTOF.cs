@@ -178,10 +178,11 @@ public class CTOF {
 					// Find the type itself.
 					else {
 						Type type = GetType (line);
+						// An unknown type keeps its place, so the indices after it still match.
+						typeList.Add(type);
 						if (type == null) {
 							continue;
 						}
-						typeList.Add(type);
 						types.Add(type, GetFields(type));
 					}
 				} else {
@@ -215,11 +216,11 @@ public class CTOF {
 							continue;
 						}
 						currentType = typeList[idx];
-						currentTypeFields = types[currentType];
-
 						if (currentType == null) {
 							continue;
 						}
+						currentTypeFields = types[currentType];
+
 						try {
 							bindings = new List<Binding>();
 							currentValue = Activator.CreateInstance (currentType);
@@ -335,7 +336,8 @@ public class CTOF {
 		}
 
 		if (value is string) {
-			return String + (string)value + String;
+			// Line breaks and backslashes are escaped, so the value stays on its line.
+			return String + ((string)value).Replace("\\", "\\\\").Replace("\r", "\\r").Replace("\n", "\\n") + String;
 		}
 
 		Type type = value.GetType();
@@ -407,7 +409,7 @@ public class CTOF {
 		}
 		
 		if (data[0] == String) {
-			return data.Substring(1, data.Length - 2);
+			return System.Text.RegularExpressions.Regex.Unescape(data.Substring(1, data.Length - 2));
 		}
 
 		
