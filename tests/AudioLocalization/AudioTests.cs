@@ -236,6 +236,64 @@ namespace Game.Tests.AudioLocalization
 			AudioManager.ClearPlaylist();
 		}
 
+		/// <summary>A sound whose item is in no category is stopped with the others.</summary>
+		[Fact]
+		public void StopAllSfx_StopsASoundOfNoCategory()
+		{
+			AudioItem loose = ScriptableObject.CreateInstance<AudioItem>();
+			loose.loopMode = AudioLoopMode.LoopSubItem;
+			loose.subItems = new[] { new AudioSubItem { clip = new AudioClip { name = "loose" } } };
+			loose.OnLoad();
+			AudioObject played = AudioManager.Play(loose);
+			AudioManager.StopAllSFX();
+			Assert.False(played.IsPlaying);
+			Assert.Equal("ITEM: No Item.", new AudioSubItem { subItemType = AudioSubItemType.Item }.ToString());
+		}
+
+		/// <summary>With a crossfade time set, new music fades in while the old music fades out.</summary>
+		[Fact]
+		public void NewMusic_CrossfadesWithTheOldMusic()
+		{
+			AudioManager.Instance.musicCrossFadeTime = 0.5f;
+			try
+			{
+				AudioObject menu = AudioManager.Play(AudioTag.MUSIC_MENU, true);
+				game.Frames(2);
+				AudioObject boss = AudioManager.Play(AudioTag.MUSIC_BOSS_APPROACH, true);
+				game.Frames(5);
+				Assert.True(menu.IsPlaying);
+				Assert.InRange(menu.GetComponent<AudioSource>().volume, 0.01f, 0.99f);
+				Assert.InRange(boss.GetComponent<AudioSource>().volume, 0.01f, 0.99f);
+				game.Frames(15);
+				Assert.False(menu.IsPlaying);
+				Assert.Same(boss, AudioManager.GetCurrentMusic());
+			}
+			finally
+			{
+				AudioManager.Instance.musicCrossFadeTime = 0f;
+			}
+		}
+
+		/// <summary>Music the user turned off stays paused when the application gets its focus back.</summary>
+		[Fact]
+		public void DisabledMusic_StaysPausedWhenTheFocusComesBack()
+		{
+			AudioObject music = AudioManager.Play(AudioTag.MUSIC_NEW_CHAPTER, true);
+			game.Frames(1);
+			AudioManager.EnableMusic(false);
+			try
+			{
+				EngineLoop.ApplicationFocus(false);
+				EngineLoop.ApplicationFocus(true);
+				game.Frames(2);
+				Assert.True(music.IsPaused);
+			}
+			finally
+			{
+				AudioManager.EnableMusic(true);
+			}
+		}
+
 		/// <summary>J49: the animator helpers that sound: a state's sound on enter, the menu music when the chapter cinematic ends.</summary>
 		[Fact]
 		public void StateBehaviours_PlayTheirSoundOnEnter()

@@ -36,12 +36,12 @@ namespace Game.Tests.Core
 			Assert.False(root == null);
 		}
 
-		/// <summary>J18: an object's ID kept in its Metadata finds the object again.</summary>
+		/// <summary>J18: an object's ID kept in its Metadata finds the object again; the lookup adds no Metadata to other objects.</summary>
 		[Fact]
 		public void ObjectIdsFindTheirObjects()
 		{
 			GameObject tagged = new GameObject("tagged");
-			new GameObject("plain");
+			GameObject plain = new GameObject("plain");
 			ObjectID id = ScriptableObject.CreateInstance<ObjectID>();
 			id.ID = Guid.NewGuid();
 			Metadata.GetComponent(tagged).Data[ObjectID.TAG] = id;
@@ -51,6 +51,7 @@ namespace Game.Tests.Core
 			Assert.Same(tagged, ObjectID.GetObject(id.ID));
 			Assert.Equal(id.ID, ObjectID.GetID(tagged));
 			Assert.Null(ObjectID.GetObject(Guid.NewGuid()));
+			Assert.Null(plain.GetComponent<Metadata>());
 		}
 
 		/// <summary>J18: a poolable SelfDestruct object goes back to its pool and is reused by the next spawn.</summary>

@@ -23,19 +23,29 @@ namespace Game.Tests.Core
 			Assert.True(back.missions[0].IsCompleted);
 		}
 
-		/// <summary>J9: an object's fields go to CTOF text and back.</summary>
+		/// <summary>J9: an object's fields go to CTOF text and back, a string with a line break and a backslash too.</summary>
 		[Fact]
 		public void CtofRoundTripsAnObject()
 		{
-			MissionProgressionData mission = new MissionProgressionData { ID = "m7", Attemps = 2, IsLocked = true };
+			MissionProgressionData mission = new MissionProgressionData { ID = "m7\nsecond \\n line", Attemps = 2, IsLocked = true };
 
 			string text = new CTOF(mission).ToString();
 			MissionProgressionData back = (MissionProgressionData)new CTOF(text).Root[0];
 
-			Assert.Equal("m7", back.ID);
+			Assert.Equal("m7\nsecond \\n line", back.ID);
 			Assert.Equal(2, back.Attemps);
 			Assert.True(back.IsLocked);
 			Assert.False(back.IsCompleted);
+		}
+
+		/// <summary>J9: a type that no longer resolves keeps its place in the type list, so the objects after it keep their types.</summary>
+		[Fact]
+		public void CtofTypeThatNoLongerResolvesKeepsTheOtherTypesInPlace()
+		{
+			string text = "Gone.OldData\nIXSARIA.MissionProgressionData\nIXSARIA.ChapterProgressionData\n\nR1\nID:\"m7\"\n\n";
+
+			MissionProgressionData back = Assert.IsType<MissionProgressionData>(new CTOF(text).Root[0]);
+			Assert.Equal("m7", back.ID);
 		}
 	}
 }

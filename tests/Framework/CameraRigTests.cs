@@ -170,11 +170,92 @@ namespace Game.Tests.Rig
 		public void PoseWithNaNIsDroppedAndTheCameraKeepsItsLastPose()
 		{
 			CameraContext context = Rig(new Vector3(1, 2, 3));
-			// An empty multi target averages nothing: its position is NaN.
-			context.positioner = At(rig.AddComponent<CameraMultiTarget>());
+			context.positioner = At(Value(new Vector3(float.NaN, 0, 0)));
 			Wake();
 			Frames(3);
 			Near(new Vector3(1, 2, 3), rig.transform.position);
+		}
+
+		/// <summary>A multi target with no targets yet gives the origin, so a smooth damper keeps a sound velocity and follows once a target comes.</summary>
+		[Fact]
+		public void SmoothDampedCameraFollowsAMultiTargetThatStartedEmpty()
+		{
+			CameraContext context = Rig(Vector3.zero);
+			CameraMultiTarget group = rig.AddComponent<CameraMultiTarget>();
+			context.positioner = At(group);
+			context.positionDamper = Part<CameraSmoothDamper>(d => d.reachTime = 0.2f);
+			Wake();
+			Frames(3);
+			group.Targets.Add(Value(new Vector3(0, 0, 8)));
+			Frames(60);
+			Near(new Vector3(0, 0, 8), rig.transform.position, 0.05f);
+		}
+
+		/// <summary>A return to the previous context after a blend from a frozen pose starts from where the camera is.</summary>
+		[Fact]
+		public void TransitionToPreviousAfterAFrozenBlendStartsFromTheCurrentPose()
+		{
+			CameraContext first = Rig(Vector3.zero);
+			first.positioner = At(Value(Vector3.zero));
+			Wake();
+			behaviour.Transition(new CameraContext { positioner = At(Value(new Vector3(0, 0, -20))) }, 1f, false);
+			Frames(4, 0.3f);
+			Assert.Equal(-20f, rig.transform.position.z, 3);
+
+			behaviour.TransitionToPrevious(1f);
+			EngineLoop.Frame(0.25f);
+			// easeInOutSine(0.25) = 0.1464 of the way back from -20.
+			Assert.Equal(-20f + 20f * 0.1464f, rig.transform.position.z, 2);
+		}
+
+		[Fact]
+		public void RotationPositionerWithoutATargetLeavesThePose()
+		{
+			var rotation = new GameObject("Orbit").AddComponent<CameraRotationPositioner>();
+			rotation.offset = new Vector3(0, 0, 5);
+			Near(new Vector3(1, 2, 3), rotation.Process(new CameraTransform(60f, new Vector3(1, 2, 3), Quaternion.identity)).position);
+		}
+
+		[Fact]
+		public void OffsetTargetWithoutATargetFacesNowhereInParticular()
+		{
+			Assert.True(Angle(Quaternion.identity, new GameObject("Offset").AddComponent<CameraOffsetTarget>().GetOrientation()) < 0.01f);
+		}
+
+		/// <summary>A clamp of -30 to 30 degrees keeps a pitch of -10 (read as 350) as it is.</summary>
+		[Fact]
+		public void ClampTargetKeepsANegativeAngleWithinItsBounds()
+		{
+			var clamp = new GameObject("Clamp").AddComponent<CameraClampTarget>();
+			clamp.target = clamp.gameObject.AddComponent<CameraValueTarget>();
+			((CameraValueTarget)clamp.target).value = new Vector3(-10, 0, 0);
+			clamp.axis = Axis.X;
+			clamp.minX = -30;
+			clamp.maxX = 30;
+			Assert.True(Angle(Quaternion.Euler(-10, 0, 0), clamp.GetOrientation()) < 0.01f);
+		}
+
+		/// <summary>Mouse movement pitches the orbit up to its highest angle (75) and no further.</summary>
+		[Fact]
+		public void InputPositionerStopsPitchingAtItsHighestAngle()
+		{
+			CameraContext context = Rig(Vector3.zero);
+			context.positioner = Part<CameraInputPositioner>(p => { p.target = Value(Vector3.zero); p.defaultOrientation = Vector3.zero; });
+			Wake();
+			EngineLoop.Axis("Mouse Y", 1f);
+			Frames(30);
+			float pitch = 75f * Mathf.Deg2Rad;
+			Near(new Vector3(0, -4f * Mathf.Sin(pitch), 4f * Mathf.Cos(pitch)), rig.transform.position);
+		}
+
+		[Fact]
+		public void RecoilShakerDrawsNoDebugButtonInThePlayer()
+		{
+			CameraContext context = Rig(Vector3.zero);
+			context.shaker = Part<CameraRecoilShaker>(r => r.time = 1);
+			Wake();
+			Frames(2);
+			Assert.DoesNotContain("Fire", EngineLoop.GUIButtons);
 		}
 
 		[Fact]

@@ -31,6 +31,12 @@ namespace Game.Tests.Rig
 			actor.TrackCount = -5;
 			actor.open = true;
 			Assert.Equal(1, sequence.TrackCount);
+			// A track made while the actor is closed adds to its tracks.
+			sequence.CreateTrack(actor);
+			actor.open = false;
+			sequence.CreateTrack(actor);
+			actor.open = true;
+			Assert.Equal(3, sequence.TrackCount);
 
 			var spawner = sequence.gameObject.AddComponent<SpawnActor>();
 			spawner.Template = new GameObject("Extra");

@@ -46,5 +46,15 @@ namespace Game.Tests.Rig
 			}
 			Near(new Vector3(0, 0, 1), spline.GetTangeant(0f), 0.01f);
 		}
+
+		/// <summary>A spawner asked for one instance places it at the start of its spline.</summary>
+		[Fact]
+		public void SpawnerOfOneInstancePlacesItAtTheSplineStart()
+		{
+			Object.Instantiate(Resources.Load<GameObject>("Framework/SingleSpawnSpline"), new Vector3(5, 0, 0), Quaternion.identity);
+			Frames(3);
+			GameObject crate = System.Linq.Enumerable.Single(EngineLoop.SceneObjects, o => o.name == "Crate(Clone)");
+			Near(new Vector3(5, 0, 0), crate.transform.position);
+		}
 	}
 }

@@ -119,6 +119,8 @@ namespace Game.Tests.Rig
 			ActionClip first = Clip<EmptyAction>(0);
 
 			Assert.Null(stage.CreateClip(typeof(EmptyAction), track, 40));
+			// A clip on the very span of another overlaps it too.
+			Assert.Null(stage.CreateClip(typeof(EmptyAction), track, 0));
 			Assert.Single(track.clips);
 
 			// 80 is within the snap distance (14) of the first clip's end, so the clips share it.
@@ -132,6 +134,8 @@ namespace Game.Tests.Rig
 			Assert.Equal(7f, stage.Snap);
 			Assert.NotSame(stage.Origin, stage.CreateCheckpoint(10));
 			Assert.Null(stage.CreateClip(typeof(MonoBehaviour), track, 300));
+			// The generic form takes the clip's action type.
+			Assert.IsType<ActionClip>(stage.CreateClip<EmptyAction>(track, 300));
 		}
 	}
 }
