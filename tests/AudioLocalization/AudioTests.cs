@@ -274,6 +274,16 @@ namespace Game.Tests.AudioLocalization
 			}
 		}
 
+		/// <summary>Music with an intro goes on to its main track once the intro has played.</summary>
+		[Fact]
+		public void MusicWithIntro_GoesOnToTheMainTrack()
+		{
+			AudioItem boss = AudioManager.GetAudioItem("MUSIC_BOSS_APPROACH");
+			AudioManager.PlayMusicWithIntro(AudioManager.GetAudioItem("MUSIC_MENU"), boss);
+			game.Frames(3);
+			Assert.Same(boss, AudioManager.GetCurrentMusic().AudioItem);
+		}
+
 		/// <summary>Music the user turned off stays paused when the application gets its focus back.</summary>
 		[Fact]
 		public void DisabledMusic_StaysPausedWhenTheFocusComesBack()

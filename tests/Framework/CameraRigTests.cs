@@ -209,17 +209,21 @@ namespace Game.Tests.Rig
 		}
 
 		[Fact]
-		public void RotationPositionerWithoutATargetLeavesThePose()
+		public void PositionersWithoutATargetLeaveThePose()
 		{
-			var rotation = new GameObject("Orbit").AddComponent<CameraRotationPositioner>();
-			rotation.offset = new Vector3(0, 0, 5);
-			Near(new Vector3(1, 2, 3), rotation.Process(new CameraTransform(60f, new Vector3(1, 2, 3), Quaternion.identity)).position);
+			var go = new GameObject("Orbit");
+			var pose = new CameraTransform(60f, new Vector3(1, 2, 3), Quaternion.identity);
+			Near(pose.position, go.AddComponent<CameraRotationPositioner>().Process(pose).position);
+			Near(pose.position, go.AddComponent<CameraInputPositioner>().Process(pose).position);
 		}
 
 		[Fact]
-		public void OffsetTargetWithoutATargetFacesNowhereInParticular()
+		public void TargetsWithoutTheirReferenceFaceNowhereInParticular()
 		{
-			Assert.True(Angle(Quaternion.identity, new GameObject("Offset").AddComponent<CameraOffsetTarget>().GetOrientation()) < 0.01f);
+			var go = new GameObject("Targets");
+			Assert.True(Angle(Quaternion.identity, go.AddComponent<CameraOffsetTarget>().GetOrientation()) < 0.01f);
+			Assert.True(Angle(Quaternion.identity, go.AddComponent<CameraLinearTarget>().GetOrientation()) < 0.01f);
+			Assert.True(Angle(Quaternion.identity, go.AddComponent<CameraPlanarTarget>().GetOrientation()) < 0.01f);
 		}
 
 		/// <summary>A clamp of -30 to 30 degrees keeps a pitch of -10 (read as 350) as it is.</summary>

@@ -318,7 +318,7 @@ namespace Framework.Audio
             {
                 yield return PlayMusic(music);
             }
-            else if (CurrentMusic.name == intro.subItems[0].clip.name)
+            else if (CurrentMusic.AudioItem == intro)
             {
                 yield return PlayMusic(music);
             }

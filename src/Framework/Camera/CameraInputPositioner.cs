@@ -85,6 +85,11 @@ namespace Framework.Camera
 		 */
 		public override CameraTransform Process(CameraTransform transform)
 		{
+			if (target == null)
+			{
+				return transform;
+			}
+
 			// The orientation accumulates across frames. Multiplying on the right turns the camera
 			// about its own current axes, so Mouse Y pitches and Mouse X yaws.
 			orientation *= Quaternion.Euler(Input.GetAxis("Mouse Y") * yAxisSpeed,

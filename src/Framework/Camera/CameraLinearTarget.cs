@@ -66,6 +66,11 @@ namespace Framework.Camera
 		/// </summary>
 		public override Quaternion GetOrientation()
 		{
+			if (lineReference == null)
+			{
+				return Quaternion.identity;
+			}
+
 			return Quaternion.Euler(offset) * lineReference.GetOrientation();
 		}
 	}

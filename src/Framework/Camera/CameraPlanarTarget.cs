@@ -101,6 +101,11 @@ namespace Framework.Camera
 		/// </summary>
 		public override Quaternion GetOrientation()
 		{
+			if (planeReference == null)
+			{
+				return Quaternion.identity;
+			}
+
 			return Quaternion.Euler(offset) * planeReference.GetOrientation();
 		}
 	}
