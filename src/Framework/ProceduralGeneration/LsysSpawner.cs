@@ -26,9 +26,8 @@ namespace Framework.ProceduralGeneration
 
 				LsysSpawnedList.Add(LsysSpawner);
                 
-				// Overwrites the position above with targetPos taken as a world position, dropping
-				// the offset from the spawner.
-				go.transform.position = target[i].targetPos;
+				// targetPos is taken from the spawner's position, as in the Instantiate call above.
+				go.transform.position = transform.position + target[i].targetPos;
 				go.transform.localRotation = Quaternion.Euler(target[i].targetRot);
 				go.transform.localScale = target[i].targetScale;
 

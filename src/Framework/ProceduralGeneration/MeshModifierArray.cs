@@ -99,11 +99,12 @@ namespace Framework.ProceduralGeneration
 						vertices.Add(CachedVertices[j] + Direction * i);
 					}
 
-					// Assumes the input mesh has uv, normal and color arrays as long as its vertex
-					// array.
+					// Assumes the input mesh has uv and normal arrays as long as its vertex array;
+					// a mesh without vertex colors keeps none.
 					uvs.Add(CachedUvs[j]);
 					normals.Add(CachedNormals[j]);
-					colors.Add(CachedColors[j]);
+					if (CachedColors.Length > 0)
+						colors.Add(CachedColors[j]);
 				}
 
 				for (int k = 0; k < CachedIndex.Length; k++)

@@ -92,9 +92,6 @@ namespace Framework.ProceduralGeneration
                 g.transform.localScale *= 1 + (Random.value * 2 - 1) * ScaleRandomness;
                 g.transform.parent = empty.transform;
             }
-            // The prefab list is emptied after one run, so a second Generate call has nothing to
-            // pick from.
-            objects.Clear();
             Transform combined = MeshCombiner.CombineChildren(empty.transform);
             combined.parent = transform;
             combined.name = "CombinedScatter_" + name;

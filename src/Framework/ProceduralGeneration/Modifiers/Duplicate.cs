@@ -17,17 +17,17 @@ namespace Framework.ProceduralGeneration.Modifiers
 		{
 			Vector3[] cachedVert = modifiableMesh.VertexBuffer.ToArray();
 			int[] cachedIndex = modifiableMesh.IndexBuffer.ToArray();
+			Vector2[] cachedUv = modifiableMesh.UvBuffer.ToArray();
 
-			// Copy 0 has a zero offset and lands on the original, so Count 1 makes an exact
-			// overlap.
+			// Copy i is moved by Offset * (i + 1), so even the first copy stands apart from the
+			// original.
 			for (int i = 0; i < Count; i++)
 			{
 				for (int j = 0; j < cachedVert.Length; j++)
 				{
-					// Adds positions only; the uv buffer stays shorter, so ToMesh returns null
-					// whenever Count is above 0.
-					modifiableMesh.VertexBuffer.Add(cachedVert[j] + Offset * i);
+					modifiableMesh.VertexBuffer.Add(cachedVert[j] + Offset * (i + 1));
 				}
+				modifiableMesh.UvBuffer.AddRange(cachedUv);
 
 				for (int k = 0; k < cachedIndex.Length; k++)
 				{

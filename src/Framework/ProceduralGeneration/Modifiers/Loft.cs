@@ -118,12 +118,12 @@ namespace Framework.ProceduralGeneration.Modifiers
             int triCount = 0;
             int start = modifiableMesh.VertexBuffer.Count;
             // The 100-pass limit stops the loop when no ear can be found. The triangles already
-            // added are then discarded, because the return skips the index loop below.
+            // added are kept and still get their indices and uvs below.
             while (ToRemoveFrom.Count>3)
             {
                 count++;
                 if (count > 100)
-                    return;
+                    break;
                 for (int i = 0; i < ToRemoveFrom.Count; i++)
                 {
                     int j = i == 0 ? ToRemoveFrom.Count - 1 : i - 1;

@@ -142,10 +142,10 @@ namespace Framework.ProceduralGeneration.Modifiers
             while (ToRemoveFrom.Count > 3)
             {
                 count++;
-                // After 100 passes the method returns. The vertices already appended stay in the
-                // buffer but are never indexed.
+                // After 100 passes the loop stops. The triangles already appended still get their
+                // indices and uvs below.
                 if (count > 100)
-                    return;
+                    break;
                 for (int i = 0; i < ToRemoveFrom.Count; i++)
                 {
                     int j = i == 0 ? ToRemoveFrom.Count - 1 : i - 1;

@@ -18,6 +18,7 @@ namespace Framework.ProceduralGeneration.Modifiers
         {
             Vector3[] baseMesh = modifiableMesh.VertexBuffer.ToArray();
             int[] baseIndex = modifiableMesh.IndexBuffer.ToArray();
+            Vector2[] baseUv = modifiableMesh.UvBuffer.ToArray();
             for (int i = 0; i < Count; i++)
             {
                 int numTri = DistributionMesh.triangles.Length / 3;
@@ -34,6 +35,7 @@ namespace Framework.ProceduralGeneration.Modifiers
                 {
                     modifiableMesh.VertexBuffer.Add(baseMesh[j] + pos);
                 }
+                modifiableMesh.UvBuffer.AddRange(baseUv);
                 for (int j = 0; j < baseIndex.Length; j++)
                 {
                     // Copy i starts at vertex baseMesh.Length * (i + 1), just after the original

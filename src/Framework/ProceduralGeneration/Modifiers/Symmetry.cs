@@ -19,6 +19,7 @@ namespace Framework.ProceduralGeneration.Modifiers
         {
             Vector3[] vBuffer = modifiableMesh.VertexBuffer.ToArray();
             int[] iBuffer = modifiableMesh.IndexBuffer.ToArray();
+            Vector2[] uBuffer = modifiableMesh.UvBuffer.ToArray();
             if (axis == Axis.X)
             {
                 for (int i = 0; i < vBuffer.Length; i++)
@@ -30,6 +31,7 @@ namespace Framework.ProceduralGeneration.Modifiers
 
                     modifiableMesh.VertexBuffer.Add(v + Offset);
                 }
+                modifiableMesh.UvBuffer.AddRange(uBuffer);
                 // Negating one axis turns the triangles inside out. Reversing each triangle's
                 // index order restores the winding.
                 for (int i = 0; i < iBuffer.Length; i += 3)
@@ -51,6 +53,7 @@ namespace Framework.ProceduralGeneration.Modifiers
 
                     modifiableMesh.VertexBuffer.Add(v + Offset);
                 }
+                modifiableMesh.UvBuffer.AddRange(uBuffer);
                 for (int i = 0; i < iBuffer.Length; i += 3)
                 {
                     modifiableMesh.IndexBuffer.Add(iBuffer[i + 2] + vBuffer.Length);
@@ -69,6 +72,7 @@ namespace Framework.ProceduralGeneration.Modifiers
 
                     modifiableMesh.VertexBuffer.Add(v + Offset);
                 }
+                modifiableMesh.UvBuffer.AddRange(uBuffer);
                 for (int i = 0; i < iBuffer.Length; i += 3)
                 {
                     modifiableMesh.IndexBuffer.Add(iBuffer[i + 2] + vBuffer.Length);
