@@ -17,16 +17,17 @@ namespace Framework.Logic
 			base.Enable();
 			
 			clicked = false;
-			// Resets and subscribes on each enable. The null check in Play comes too late to
-			// protect this, so a null target throws here.
-			target.MouseUpAsButton += Click;
+			// Resets and subscribes on each enable; with no target the condition stays false.
+			if (target != null)
+				target.MouseUpAsButton += Click;
 		}
 		
 		public override void Disable ()
 		{
 			base.Disable();
 			
-			target.MouseUpAsButton -= Click;
+			if (target != null)
+				target.MouseUpAsButton -= Click;
 		}
 		
 		/// <summary>

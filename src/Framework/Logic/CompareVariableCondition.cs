@@ -103,11 +103,10 @@ namespace Framework.Logic
 		/// </summary>
 		public override bool Play()
 		{
-			// False with no variable, so an unset condition never passes.
-			if (this.variable == null) return false;
+			// False with no variable, or in variable mode with no comparison variable, so an unset
+			// condition never passes.
+			if (this.variable == null || (reference == VariableReference.Variable && comparaison == null)) return false;
 
-			// In variable mode the comparison variable must be set as well, since its container is
-			// read directly.
 			if (reference == VariableReference.Variable)
 				return VariableContainer.Compare(variable.Container, comparaison.Container, condition);
 			else

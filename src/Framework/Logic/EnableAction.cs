@@ -61,9 +61,9 @@ namespace Framework.Logic
 			for (int i = 0; i < targets.Length; ++i)
 			{
 				GameObject o = targets[i];
-				// A null target stops the loop and skips all later targets, unlike ActivateAction.
+				// A null target is skipped; later targets are still set.
 				if (o == null)
-					return true;
+					continue;
 			
 				Component[] components = o.GetComponents(type.Type);
 				foreach (Component c in components)

@@ -26,6 +26,7 @@ namespace Framework.Logic
         [Inspect]
         public bool useStyle;
         [Inspect("IsUsingStyle", false)]
+        [SerializeField]
         private Color color = Color.white;
         [Inspect("IsUsingStyle")]
         [Bypass]

@@ -66,9 +66,8 @@ namespace Framework.Logic
             else
                 value = GUI.HorizontalSlider(this.position, value, this.minValue, this.maxValue);
 
-            // Writes back whenever a variable is assigned, even if its type is not Float, so a
-            // wrong-typed variable receives a float.
-            if (variableValue != null)
+            // Writes back only to a Float variable, so a wrong-typed variable keeps its value.
+            if (variableValue != null && variableValue.Type == VariableType.Float)
                 variableValue.Value = value;
 
             // Re-enabling unconditionally also overrides any GUI.enabled state that was set before

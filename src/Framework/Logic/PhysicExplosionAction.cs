@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Framework.Logic
@@ -25,17 +26,18 @@ namespace Framework.Logic
                 return true;
 
             Vector3 position =  gameObject.transform.position;
-            // OverlapSphere returns colliders only, so rigidbodies are looked up on each
-            // collider's own object.
+            // OverlapSphere returns colliders only, so each collider's body is looked up on its
+            // object or a parent, as a body owns the colliders of its children.
             Collider[] colliders  = UnityEngine.Physics.OverlapSphere(position, range);
+            List<Rigidbody> pushed = new List<Rigidbody>();
 
             foreach (Collider collider in colliders)
             {
-                Rigidbody[] rigidbodies = collider.GetComponents<Rigidbody>();
-                // A body with several colliders in range is pushed once per collider, which
-                // multiplies the force.
-                foreach (Rigidbody rigidbody in rigidbodies)
+                Rigidbody rigidbody = collider.GetComponentInParent<Rigidbody>();
+                // A body with several colliders in range is pushed once.
+                if (rigidbody != null && !pushed.Contains(rigidbody))
                 {
+                    pushed.Add(rigidbody);
                     rigidbody.AddExplosionForce(force, position, range);
                 }
             }

@@ -13,9 +13,14 @@ namespace Framework.Logic
         private Stage.Stage scene;
 
         /// <summary>
-        /// Never reset here, so after one run the scene is not started again.
+        /// Reset on each enable, so every run starts the scene again.
         /// </summary>
         private bool playing = false;
+
+        public override void Enable()
+        {
+            playing = false;
+        }
 
         public override bool Play()
         {
