@@ -31,10 +31,10 @@ namespace Framework.UI
             // scales.
             transform.localScale = new Vector3(transform.localScale.x, transform.localScale.y, canvas.scaleFactor);
 
-            // Camera rects use 0 to 1 screen fractions, e.g. x 540 on a 1080-wide screen gives
-            // 0.5.
-            float canvasX = ThisRectT.position.x / Screen.width;
-            float canvasY = ThisRectT.position.y / Screen.height;
+            // Camera rects use 0 to 1 screen fractions from their bottom-left corner, e.g. x 540 on
+            // a 1080-wide screen gives 0.5; the rect's corner lies rect.x, rect.y from its pivot.
+            float canvasX = (ThisRectT.position.x + ThisRectT.rect.x * canvas.scaleFactor) / Screen.width;
+            float canvasY = (ThisRectT.position.y + ThisRectT.rect.y * canvas.scaleFactor) / Screen.height;
             float canvasW = (ThisRectT.rect.width * canvas.scaleFactor) / Screen.width;
             float canvasH = (ThisRectT.rect.height * canvas.scaleFactor) / Screen.height;
             Rect worldSpaceRect2d = new Rect(canvasX, canvasY, canvasW, canvasH);

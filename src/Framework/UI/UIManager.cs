@@ -284,7 +284,8 @@ namespace Framework.UI
 
         public static void PreviousMainView()
         {
-            if (previousMainViewsStack.Count == 0)
+            // Refused while a Main show is under way, which would drop the popped screen.
+            if (previousMainViewsStack.Count == 0 || blocking != null)
                 return;
 
             // Cleared before popping so ShowView does not push the screen being left back onto the

@@ -32,7 +32,7 @@ namespace Framework.UI
         /// Assigning through the property updates group membership and snaps the visuals to the
         /// current state without a transition.
         /// </summary>
-        public UToggleGroup group { get { return m_Group; } set { m_Group = value; SetToggleGroup(m_Group, true); PlayEffect(true); } }
+        public UToggleGroup group { get { return m_Group; } set { SetToggleGroup(value, true); PlayEffect(true); } }
 
         [Tooltip("Is the toggle currently on or off?")]
         [SerializeField]

@@ -129,10 +129,11 @@ namespace Framework.UI
 
         public void ChangeState()
         {
-            // This returns before the switch when neither the stateOn/stateOff pair nor the
-            // positionOn/positionOff pair is fully assigned. In that case COLOR and ANIMATION
-            // types also show nothing.
-            if ((this.stateOn == null || this.stateOff == null) && (this.positionOff == null || this.positionOn == null))
+            // IMAGE and POSITION types return before the switch when neither the stateOn/stateOff
+            // pair nor the positionOn/positionOff pair is fully assigned; COLOR and ANIMATION
+            // types need neither pair.
+            if ((this.toggleType == EToggleType.IMAGE || this.toggleType == EToggleType.POSITION) &&
+                (this.stateOn == null || this.stateOff == null) && (this.positionOff == null || this.positionOn == null))
             {
                 return;
             }
