@@ -321,6 +321,13 @@ namespace Framework.Variable
 		/// </summary>
 		private void Update()
 		{
+			// A component picked after the member was bound is bound anew.
+			if ((propertyInfo != null && !propertyInfo.DeclaringType.IsInstanceOfType(componentBinding)) ||
+				(fieldInfo != null && !fieldInfo.DeclaringType.IsInstanceOfType(componentBinding)))
+			{
+				Bind();
+			}
+
 			if (propertyInfo == null && fieldInfo == null)
 			{
 				return;
