@@ -73,5 +73,43 @@ namespace Game.Tests.Core
 			Assert.Equal(4.5f, VariableContainer.Modify(single, number, VariableAction.AdditionTo).Value);
 			Assert.Equal(4, VariableContainer.Modify(number, single, VariableAction.AdditionTo).Value);
 		}
+
+		/// <summary>A Compare Variable block set to compare with a variable it has not been given stays false.</summary>
+		[Fact]
+		public void CompareWithNoComparisonVariableIsFalse()
+		{
+			CompareVariableCondition compare = variable.gameObject.AddComponent<CompareVariableCondition>();
+			compare.Variable = variable;
+			compare.Reference = VariableReference.Variable;
+
+			Assert.False(compare.Play());
+		}
+
+		/// <summary>A GUI slider given a variable that is no Float draws disabled and leaves its value alone.</summary>
+		[Fact]
+		public void GuiSliderLeavesAVariableOfAnotherTypeAlone()
+		{
+			VariableBehaviour title = new GameObject("Title").AddComponent<VariableBehaviour>();
+			title.Container = new VariableContainer(VariableType.String, "loud");
+			GUISliderAction slider = title.gameObject.AddComponent<GUISliderAction>();
+			slider.variableValue = title;
+			slider.maxValue = 1;
+
+			slider.Draw();
+
+			Assert.Equal("loud", title.Value);
+		}
+
+		/// <summary>A variable whose bound component is replaced by one without the member stops driving it.</summary>
+		[Fact]
+		public void VariableRebindsWhenItsComponentIsReplaced()
+		{
+			variable.componentBinding = variable.transform;
+			Frames(1);
+
+			variable.Value = 0.25f;
+
+			Assert.Equal(2f, options.MusicVolume);
+		}
 	}
 }

@@ -1,6 +1,7 @@
 using System;
 using Framework;
 using Framework.Logic;
+using Framework.Stage;
 using UnityEngine;
 using Xunit;
 
@@ -93,6 +94,45 @@ namespace Game.Tests.Rig
 			crate.parent = null;
 			Frames(2);
 			Assert.Null(crate.parent);
+		}
+
+		[Fact]
+		public void EnableActionSkipsAMissingTargetAndSetsTheNextOnes()
+		{
+			GameObject root = Spawn("EnableSwitch");
+
+			Frames(1);
+
+			Assert.False(root.transform.Find("Lamp").GetComponent<EventRouter>().enabled);
+		}
+
+		[Fact]
+		public void ClickedConditionWithoutARouterStaysFalse()
+		{
+			ClickedCondition condition = new GameObject("Switch").AddComponent<ClickedCondition>();
+
+			condition.Enable();
+			Assert.False(condition.Play());
+			condition.Disable();
+		}
+
+		/// <summary>Play Scene, enabled again after its scene resolved (as a stage clip re-enables its action), starts the scene again.</summary>
+		[Fact]
+		public void PlaySceneActionStartsItsSceneOnEachRun()
+		{
+			GameObject director = Spawn("PlaySceneDirector");
+			var action = director.GetComponent<PlaySceneAction>();
+			Stage scene = director.GetComponentInChildren<Stage>();
+			scene.CheckIntegrity();
+
+			action.Enable();
+			Assert.False(action.Play());
+			Frames(2);
+			Assert.Equal(SceneState.Resolved, scene.State);
+
+			action.Enable();
+			Assert.False(action.Play());
+			Assert.Equal(SceneState.Play, scene.State);
 		}
 	}
 }

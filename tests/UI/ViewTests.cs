@@ -98,6 +98,8 @@ namespace Game.Tests.UI
 			UiMainA a = UIManager.GetInstance<UiMainA>();
 
 			UIManager.ShowView<UiMainB>(ViewLayers.Main);
+			// Back asked while B is still coming in is refused, so the stack keeps A.
+			UIManager.PreviousMainView();
 			Assert.True(game.FramesUntil(() => UIManager.GetInstance<UiMainB>() != null && !UIManager.Transitioning));
 			Assert.True(a == null);
 			Assert.Null(UIManager.GetInstance<UiMainA>());
