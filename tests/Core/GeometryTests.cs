@@ -53,7 +53,7 @@ namespace Game.Tests.Core
 			Near(Quaternion.Euler(0, 30 * Mathf.Abs(bent2.y), 0) * bent2, result[2]);
 		}
 
-		/// <summary>J15: Duplicate appends Count copies at Offset x i, each copy's triangles pointing at its own vertices.</summary>
+		/// <summary>J15: Duplicate appends Count copies at Offset x (i + 1), each copy's triangles pointing at its own vertices, with the original's uvs.</summary>
 		[Fact]
 		public void DuplicateCopiesPointAtTheirOwnVertices()
 		{
@@ -66,7 +66,84 @@ namespace Game.Tests.Core
 			duplicate.Modify(ref mesh);
 
 			Assert.Equal(new[] { 0, 1, 2, 3, 4, 5, 6, 7, 8 }, mesh.IndexBuffer);
-			Near(new Vector3(5, 1, 0), mesh.VertexBuffer[8]);
+			Near(new Vector3(5, 0, 1), mesh.VertexBuffer[3]);
+			Near(new Vector3(10, 1, 0), mesh.VertexBuffer[8]);
+			Assert.NotNull(mesh.ToMesh());
+		}
+
+		/// <summary>J15: Scatter and Symmetry give their copies the original's uvs, so the mesh is built.</summary>
+		[Fact]
+		public void ScatterAndSymmetryCopiesKeepAUvPerVertex()
+		{
+			Scatter scatter = new GameObject("scatter").AddComponent<Scatter>();
+			scatter.Count = 2;
+			scatter.DistributionMesh = Triangle();
+			Symmetry symmetry = new GameObject("symmetry").AddComponent<Symmetry>();
+			symmetry.axis = Axis.X;
+			ModifiableMesh scattered = new ModifiableMesh();
+			scattered.AquireMesh(Triangle());
+			ModifiableMesh mirrored = new ModifiableMesh();
+			mirrored.AquireMesh(Triangle());
+
+			scatter.Modify(ref scattered);
+			symmetry.Modify(ref mirrored);
+
+			Assert.Equal(9, scattered.ToMesh().vertexCount);
+			Near(new Vector3(-2, 2, 0), mirrored.ToMesh().vertices[4]);
+		}
+
+		/// <summary>J15: the mesh array of a mesh without vertex colours holds Count copies, copy i moved by OffSet x i.</summary>
+		[Fact]
+		public void MeshArrayOfAMeshWithoutColoursBuildsEveryCopy()
+		{
+			GameObject go = new GameObject("array");
+			go.AddComponent<MeshFilter>();
+			MeshModifierArray array = go.AddComponent<MeshModifierArray>();
+			array.InputMesh = Triangle();
+			array.InputMesh.normals = new Vector3[3];
+			array.Count = 3;
+			array.OffSet = new Vector3(0, 0, 1);
+
+			Frames(1);
+
+			Mesh built = go.GetComponent<MeshFilter>().sharedMesh;
+			Assert.Equal(9, built.vertexCount);
+			Near(new Vector3(2, 2, 2), built.vertices[7]);
+		}
+
+		/// <summary>J15: a scatter component generates again from the same prefabs, one combined child per run.</summary>
+		[Fact]
+		public void ScatterComponentGeneratesAgainFromTheSamePrefabs()
+		{
+			GameObject ground = new GameObject("Ground");
+			Mesh surface = Triangle();
+			surface.normals = new[] { Vector3.up, Vector3.up, Vector3.up };
+			surface.tangents = new[] { new Vector4(1, 0, 0, 1), new Vector4(1, 0, 0, 1), new Vector4(1, 0, 0, 1) };
+			ground.AddComponent<MeshFilter>().sharedMesh = surface;
+			ScatterComponenet scatter = ground.AddComponent<ScatterComponenet>();
+			scatter.GenerateOnStart = false;
+			scatter.objects.Add(new GameObject("Rock"));
+
+			scatter.Generate(2, ground.GetComponent<MeshFilter>());
+			scatter.Generate(2, ground.GetComponent<MeshFilter>());
+			Frames(1);
+
+			Assert.Equal(2, ground.transform.childCount);
+			Assert.Equal("CombinedScatter_Ground", ground.transform.GetChild(1).name);
+		}
+
+		/// <summary>J15: an L-system spawner places its targets at targetPos from its own position.</summary>
+		[Fact]
+		public void LsysSpawnerPlacesItsTargetsFromItsOwnPosition()
+		{
+			LsysSpawner spawner = new GameObject("Spawner").AddComponent<LsysSpawner>();
+			spawner.transform.position = new Vector3(10, 0, 0);
+			spawner.target = new[] { new LsysTarget { prefabs = new GameObject("Branch"), targetPos = new Vector3(0, 1, 0), targetScale = Vector3.one } };
+			List<LsysSpawned> spawned = new List<LsysSpawned>();
+
+			spawner.Spawn(ref spawned);
+
+			Near(new Vector3(10, 1, 0), spawned[0].transform.position);
 		}
 
 		/// <summary>J15: children sharing a material are merged into one mesh under CombinerRoot and hidden.</summary>
