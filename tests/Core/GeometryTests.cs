@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Framework.Camera;
+using Framework.Pathing;
 using Framework.ProceduralGeneration;
 using Framework.ProceduralGeneration.Modifiers;
 using Framework.ViewPort2D;
@@ -169,6 +170,46 @@ namespace Game.Tests.Core
 			Assert.Equal(6, combined.vertexCount);
 			Near(new Vector3(5, 2, 0), combined.vertices[4]);
 			Assert.False(parts[0].enabled || parts[1].enabled);
+		}
+
+		/// <summary>J15: a loft whose cap stalls in ear clipping (a clockwise rectangle profile, each side also sampled at its middle) keeps the cap triangles it made and still builds its mesh.</summary>
+		[Fact]
+		public void LoftsWithAStalledCapStillBuildTheirMesh()
+		{
+			Spline path = new GameObject("path").AddComponent<Spline>();
+			path.Nodes.Add(new Spline.Node { Position = Vector3.zero });
+			path.Nodes.Add(new Spline.Node { Position = new Vector3(0, 0, 10) });
+			BezierCurve profile = ScriptableObject.CreateInstance<BezierCurve>();
+			profile.Resolution = 2;
+			profile.BezierList.Clear();
+			Vector3[] corners = { new Vector3(0, 0, 0), new Vector3(0, 2, 0), new Vector3(4, 2, 0), new Vector3(4, 0, 0) };
+			for (int i = 0; i < corners.Length; i++)
+			{
+				Bezier side = new Bezier();
+				side.p0.Vector = corners[i];
+				side.p1.Vector = corners[(i + 1) % corners.Length];
+				side.hp0.Vector = side.p0.Vector;
+				side.hp1.Vector = side.p1.Vector;
+				profile.BezierList.Add(side);
+			}
+			Loft loft = new GameObject("loft").AddComponent<Loft>();
+			loft.Spline = path;
+			loft.Curve = profile;
+			loft.segs = 2;
+			ModifiableMesh mesh = new ModifiableMesh();
+			LoftComponent component = new GameObject("loftComponent").AddComponent<LoftComponent>();
+			component.Spline = path;
+			component.Curve = profile;
+			component.segs = 2;
+			component.VSize = 1;
+			component.UseCap = true;
+			component.mf = component.gameObject.AddComponent<MeshFilter>();
+
+			loft.Modify(ref mesh);
+			component.Modify();
+
+			Assert.NotNull(mesh.ToMesh());
+			Assert.NotNull(component.mf.sharedMesh);
 		}
 
 		/// <summary>J16: curve segments are sampled Resolution times each from t = 0, in Bernstein form; PointsClosed repeats the first segment.</summary>
