@@ -37,9 +37,12 @@ namespace IXSARIA
 
         public new void OnDestroy()
         {
-            // Clears every listener on the group, not just this toggle's, and throws if
-            // ListenToGroup was never called.
-            group.OnStateChanged = null;
+            // Only this toggle's listener leaves the group; a toggle that never joined one has
+            // nothing to remove.
+            if (group != null)
+            {
+                group.OnStateChanged -= GroupStateChanged;
+            }
         }
 
         private void DispatchOnToggle()
@@ -70,10 +73,8 @@ namespace IXSARIA
         {
             isOn = on;
 
-            // A toggle that is on can't be clicked, so a single-select group can't be turned off
-            // by clicking it again.
-            interactable = !on;
-
+            // A toggle that is on stays clickable: its group decides whether a click may turn it
+            // off.
             stateOn.SetActive(on);
             stateOff.SetActive(!on);
         }

@@ -12,8 +12,8 @@ namespace IXSARIA
     {
         public delegate void StateChanged(int id);
         /// <summary>
-        /// A public delegate field, so any holder can replace or clear it, and IXSARIAToggle.OnDestroy
-        /// does so.
+        /// A public delegate field; each IXSARIAToggle adds its listener in ListenToGroup and
+        /// removes it in OnDestroy.
         /// </summary>
         public StateChanged OnStateChanged;
 
@@ -29,7 +29,7 @@ namespace IXSARIA
         #region Private Fields
         private List<IToggle> toggles = new List<IToggle>();
         /// <summary>
-        /// Counted only when listening starts and never updated on clicks afterwards.
+        /// Counted when listening starts, then kept up to date as clicks turn toggles on or off.
         /// </summary>
         private int togglesOn;
         #endregion
@@ -118,6 +118,7 @@ namespace IXSARIA
                 // Leaves the other toggles alone and raises no OnStateChanged when one is turned
                 // off.
                 toggle.ChangeState(false);
+                togglesOn--;
             }
             else
             {
@@ -132,15 +133,16 @@ namespace IXSARIA
                 }
                 else
                 {
-                    // In multi-select or empty offable groups this keeps the clicked toggle off
-                    // instead of turning it on.
-                    toggle.ChangeState(false);
+                    // In multi-select or empty offable groups the clicked toggle is turned on and
+                    // the others keep their state.
+                    toggle.ChangeState(true);
+                    togglesOn++;
                 }
             }
         }
 
         /// <summary>
-        /// True when turning a toggle off is not allowed, using the stale togglesOn count.
+        /// True when turning a toggle off is not allowed, using the togglesOn count.
         /// </summary>
         private bool CheckOffableStatusFail()
         {
