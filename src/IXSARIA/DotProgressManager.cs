@@ -72,9 +72,10 @@ namespace IXSARIA
 
         public void ClearList()
         {
-            // Only the list is replaced; the selected index is kept. Selecting that same index
-            // after refilling therefore neither updates dots nor notifies.
+            // The selection goes with the list, so the first ChangeSection on the refilled list
+            // selects its dot and notifies, whatever index was selected before.
             this.dotList = new List<DotProgress>();
+            index = -1;
         }
     }
 }

@@ -177,6 +177,16 @@ namespace IXSARIA
                 // it.
                 if (rectChildren.Count > cellsPerMainAxis && isLastRowOrColumn)
                 {
+                    // A right or bottom start corner mirrors the orphans within their own row or
+                    // column, whose start offset fits them alone.
+                    if (startAxis == Axis.Horizontal && cornerX == 1)
+                    {
+                        positionX = orphanCells - 1 - i % cellsPerMainAxis;
+                    }
+                    else if (startAxis == Axis.Vertical && cornerY == 1)
+                    {
+                        positionY = orphanCells - 1 - i % cellsPerMainAxis;
+                    }
                     SetChildAlongAxis(rectChildren[i], 0, startOffset.x + (cellSize[0] + spacing[0]) * positionX, cellSize[0]);
                     SetChildAlongAxis(rectChildren[i], 1, startOffset.y + (cellSize[1] + spacing[1]) * positionY, cellSize[1]);
                 }
