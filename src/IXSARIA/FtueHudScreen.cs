@@ -197,6 +197,10 @@ namespace IXSARIA
 
         private void FlyHeroChanged(ESide side)
         {
+            // Unsubscribes first so only the swap that leads into the fly prompt brings it.
+            ftueLeftHeroButton.OnHeroSwitch -= FlyHeroChanged;
+            ftueRightHeroButton.OnHeroSwitch -= FlyHeroChanged;
+
             // Calls the base directly so the swap that leads into the fly prompt is not reported
             // as a SWAP action.
             base.HeroChanged(side);

@@ -211,10 +211,11 @@ namespace IXSARIA
 			this.ActiveHero.OnSkillDone += this.PowerDone;
 			this.ActiveHero.UsePower(true);
 			GameManager.Instance.CurrentPower = 0;
-			// Stops every coroutine on this view, including a pending ChangeCharacterWait.
-			// changeCharacter is not cleared here, so later swaps will not start a new wait until
-			// something nulls it. PowerDone brings the buttons back instead.
+			// Stops every coroutine on this view, including a pending ChangeCharacterWait, whose
+			// handle is cleared so a later swap starts a new wait. PowerDone brings the buttons
+			// back instead.
 			base.StopAllCoroutines();
+			this.changeCharacter = null;
 			this.HideHeroButtons();
 		}
 
@@ -515,11 +516,11 @@ namespace IXSARIA
 			}
 			TimeManager.SetTarget(1f, 0f);
 			GameManager.Instance.IsPaused = false;
-			// reviveHero is never reset here, so every later resume in this run also calls
-			// ReviveLastCharacter.
+			// The revive taken is used by this resume only.
 			if (this.reviveHero)
 			{
 				GameManager.Instance.ReviveLastCharacter();
+				this.reviveHero = false;
 			}
 			if (Runner.Instance != null)
 			{
@@ -535,9 +536,8 @@ namespace IXSARIA
 			}
 			// A boss left at near-zero speed target is given the runner's target speed again.
 			// Below 0.01 counts as stopped.
-			if (GameManager.Instance.CurrentMission.BossIstance != null && GameManager.Instance.CurrentMission.BossIstance.speed.Target < 0.01f)
+			if (GameManager.Instance.CurrentMission.BossIstance != null && GameManager.Instance.CurrentMission.BossIstance.speed.Target < 0.01f && Runner.Instance != null)
 			{
-				// Runner.Instance is not checked here.
 				GameManager.Instance.CurrentMission.BossIstance.speed.Target = Runner.Instance.Speed.Target;
 			}
 			if (Runner.Instance != null)

@@ -160,8 +160,8 @@ namespace IXSARIA
             }
 
             // Dividing by timeScale keeps the lifetime in real seconds while the game is slowed; a
-            // timeScale of 0 makes the step infinite.
-            if (!isFinished)
+            // timeScale of 0 holds the target where it is.
+            if (!isFinished && UnityEngine.Time.timeScale > 0f)
                 Cooldown.Fill(UnityEngine.Time.deltaTime * (1f/ UnityEngine.Time.timeScale));
             UpdateVisual();
         }
