@@ -65,12 +65,17 @@ namespace IXSARIA
 		public override void OnDestroy()
 		{
 			GameManager.Instance.AndroidBackButtonPressed -= OnAndroidBackButtonPressed;
+			// The web view created in Init goes with the view.
+			if (webViewObject != null)
+			{
+				Destroy(webViewObject.gameObject);
+			}
 			base.OnDestroy();
 		}
 
 		/// <summary>
-		/// The web view is a separate GameObject created in Init, so destroying this view only
-		/// hides it and does not destroy it.
+		/// The web view is a separate GameObject created in Init; it is hidden here and destroyed
+		/// with this view in OnDestroy.
 		/// </summary>
 		public void CloseWebView()
 		{

@@ -497,14 +497,14 @@ namespace IXSARIA
             }
 
             #region Bar
-            // The objective bar is filled from 0 to 1 over one second.
+            // The objective bar is filled from 0 to the mission's progress over one second.
             float barTimer = 0;
             float barMaxTimer = 1f;
             float percent = 0;
             while (barTimer < barMaxTimer)
             {
                 barTimer += Time.deltaTime;
-                percent = Mathf.Clamp(barTimer / barMaxTimer, 0, 1);
+                percent = Mathf.Clamp(barTimer / barMaxTimer, 0, 1) * barPercentageToReach;
                 progressBarFiller.percent = percent;
                 yield return null;
             }

@@ -379,6 +379,13 @@ namespace IXSARIA
         {
             base.Init(viewInfo);
             NewsDetailsViewInfo info = viewInfo as NewsDetailsViewInfo;
+            // An item without link text shows its title and body as they are.
+            if (string.IsNullOrEmpty(info.item.linkText))
+            {
+                title.text = info.item.title;
+                body.text = info.item.body;
+                return;
+            }
             title.text = info.item.title.Replace(info.item.linkText, "<link=\"" + info.item.linkUrl + "\">" + info.item.linkText + "</link>");
             body.text = info.item.body.Replace(info.item.linkText, "<link=\"" + info.item.linkUrl + "\">" + info.item.linkText + "</link>");
         }
