@@ -79,7 +79,21 @@ namespace Game.Tests.Screens
 			WebViewObject web = Object.FindObjectOfType<WebViewObject>();
 			Assert.Equal("http://127.0.0.1:8080/comics/1", web.Url);
 			Assert.True(web.Visible);
-			Object.Destroy(web.gameObject);
+
+			// Back closes the reader, and its web view goes with it.
+			EngineLoop.PressKey(KeyCode.Escape);
+			Assert.True(game.FramesUntil(() => UIManager.GetInstance<ComicReader>() == null));
+			Assert.True(web == null, "the web view outlived the reader");
+		}
+
+		/// <summary>A news item without link text: its detail shows its title and body as they are.</summary>
+		[Fact]
+		public void NewsDetail_OfAnItemWithoutALink_ShowsItsText()
+		{
+			NewsItemData item = new NewsItemData { title = "City quiet", body = "No villain seen today." };
+			NewsDetailScreen detail = Show<NewsDetailScreen>(game, ViewLayers.Prompt, new NewsDetailsViewInfo(item));
+			Assert.Equal("City quiet", detail.transform.Find("DetailTitle").GetComponent<TextMeshProUGUI>().text);
+			Assert.Equal("No villain seen today.", detail.transform.Find("DetailBody").GetComponent<TextMeshProUGUI>().text);
 		}
 
 		/// <summary>The device reports no network (as the engine's Application.internetReachability does on a device offline).</summary>

@@ -111,6 +111,29 @@ namespace Game.Tests.Screens
 			Assert.False(left.CurrentPower.IsInUse);
 		}
 
+		/// <summary>A power used while the side buttons wait out a swap: they come back at the power's end, and the next swap hides them again.</summary>
+		[Fact]
+		public void Hud_APowerUsedRightAfterASwap_LeavesTheNextSwapHidingTheSideButtons()
+		{
+			IngameHudScreen hud = StartMission<IngameHudScreen>();
+			PlayIntro(hud);
+			GameManager gm = GameManager.Instance;
+			Animator side = hud.transform.Find("Left").GetComponent<Animator>();
+			for (int i = 0; i < 10 && gm.CurrentPower < gm.MaxPower; i++)
+			{
+				Run.RunDriver.PlaceAhead<PowerCell>("Run/Items/PowerCell", 2);
+				Run.RunDriver.PlayUntil(game, () => false, 8);
+			}
+
+			Tap("LeftHeroButton");
+			Assert.True(side.GetCurrentAnimatorStateInfo(0).IsName("Hide"));
+			Tap("HeroPower");
+			Assert.True(gm.CurrentPower < gm.MaxPower, "the power was not used");
+			Assert.True(Run.RunDriver.PlayUntil(game, () => side.GetCurrentAnimatorStateInfo(0).IsName("Show"), 400), "the side buttons never came back");
+			Tap("LeftHeroButton");
+			Assert.True(side.GetCurrentAnimatorStateInfo(0).IsName("Hide"));
+		}
+
 		[Fact]
 		public void Hud_AFinishedMissionEndsOnTheResults()
 		{

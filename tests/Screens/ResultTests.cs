@@ -86,8 +86,12 @@ namespace Game.Tests.Screens
 			Assert.False(mission.IsCompleted);
 			int tokens = mission.Tokens;
 			Assert.True(game.FramesUntil(() => Text(result, "Details/CollectedTokens") != string.Empty, 600));
+			// The objective bar has filled to the progress made, which Skip shows too.
+			ProgressBarFilling bar = result.GetComponentInChildren<ProgressBarFilling>();
+			float filled = bar.percent;
 
 			Tap("Skip");
+			Assert.Equal(bar.percent, filled);
 			Assert.Equal(xp + tokens, user.Xp);
 			Assert.Equal(tokens.ToString(), Text(result, "Details/TotalTokens"));
 			Assert.Equal((xp + tokens).ToString(), Text(result, "Level/CurrentXP"));

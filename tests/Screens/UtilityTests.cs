@@ -108,7 +108,8 @@ namespace Game.Tests.Screens
 		[Fact]
 		public void CheatKey_RunsTheMethodMarkedWithIt_OnlyWithItsModifierHeld()
 		{
-			Transform cards = ShowFirstChapter().transform.Find("MissionsCarousel/MissionsContainer");
+			MissionSelectionScreen screen = ShowFirstChapter();
+			Transform cards = screen.transform.Find("MissionsCarousel/MissionsContainer");
 			Func<int> playable = () => cards.Cast<Transform>().Count(card => card.Find("Play").gameObject.activeSelf);
 			Assert.Equal(0, playable());
 
@@ -119,6 +120,8 @@ namespace Game.Tests.Screens
 			EngineLoop.PressKey(KeyCode.M);
 			game.Frames(2);
 			Assert.Equal(cards.childCount, playable());
+			// The rebuilt dots select the card shown again.
+			Assert.Single(screen.transform.Find("Dots").Cast<Transform>(), dot => dot.Find("Selected").gameObject.activeSelf);
 
 			EngineLoop.PressKey(KeyCode.LeftControl);
 			EngineLoop.PressKey(KeyCode.M);
