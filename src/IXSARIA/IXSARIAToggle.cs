@@ -73,8 +73,6 @@ namespace IXSARIA
         {
             isOn = on;
 
-            // A toggle that is on stays clickable: its group decides whether a click may turn it
-            // off.
             stateOn.SetActive(on);
             stateOff.SetActive(!on);
         }
