@@ -694,6 +694,13 @@ namespace GridBasedRunner
 				return;
 			}
 
+			// A fast fall already under way keeps its Down queued for the landing.
+			if (isFastFalling)
+			{
+				InputBuffer.Enqueue(GameInput.Down);
+				return;
+			}
+
 			AudioManager.Play(AudioTag.SFX_SLIDE, false);
 
 			if (IsInTheAir)
@@ -901,8 +908,8 @@ namespace GridBasedRunner
 			DblJumpFrame = 999;
 			JumpFrame = 999;
 
-			// Queuing Down makes a slide start right after landing, because ProcessInputBuffer
-			// calls Slide on it once the runner is grounded.
+			// Queuing Down makes a slide start right after landing, because Slide keeps it queued
+			// until the fast fall has landed.
 			InputBuffer.Enqueue(GameInput.Down);
 		}
 
