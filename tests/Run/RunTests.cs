@@ -1,5 +1,6 @@
 using System;
 using GenericEventHandler = Framework.GenericEventHandler;
+using Framework.Audio;
 using Framework.UI;
 using GridBasedRunner;
 using IXSARIA;
@@ -91,6 +92,24 @@ namespace Game.Tests.Run
 			EngineLoop.MouseUp(0);
 			game.Frames(3);
 			Assert.Equal(1, runner.Coord.X);
+		}
+
+		/// <summary>Down in the air is one fast fall, heard once, and the runner slides on landing.</summary>
+		[Fact]
+		public void DownInTheAirFallsFastOnceAndSlidesOnLanding()
+		{
+			RunDriver.StartRun(game, Plain);
+			Runner runner = Runner.Instance;
+			game.Frames(5);
+			EngineLoop.PressKey(KeyCode.UpArrow);
+			Assert.True(game.FramesUntil(() => runner.HeightOffset > 2f, 30));
+
+			EngineLoop.PressKey(KeyCode.DownArrow);
+			AudioItem slide = AudioManager.GetAudioItem("SFX_SLIDE");
+			int heard = 0;
+			Assert.True(game.FramesUntil(() => (heard += AudioManager.GetPlayingAudioObjects(slide).Length) > 0 && runner.IsSlidding, 30));
+			// The fast fall's sound and the slide's.
+			Assert.Equal(2, heard);
 		}
 
 		[Fact]
