@@ -427,6 +427,10 @@ namespace GridBasedRunner
                     spl.pattern.RemoveGpi(spl.IntVector3);
                     Destroy(spl.gameObject);
                 }
+
+                // A missile that has removed itself acts on nothing further on the row.
+                if (deleteMissile)
+                    break;
                           
 
             }
@@ -540,7 +544,8 @@ namespace GridBasedRunner
             {
                 positionInCell = 1;
                 currentModule = currentModule.Previous;
-                coord.Z = currentModule.Pattern.Length -1;
+                if (currentModule != null)
+                    coord.Z = currentModule.Pattern.Length -1;
                 if (OnChangeModule != null)
                     OnChangeModule();
             }
