@@ -112,6 +112,43 @@ namespace Game.Tests.Run
 			Assert.Equal(2, heard);
 		}
 
+		/// <summary>The batarang removes itself at the obstacle in its lane and leaves the row's other obstacles in their cells.</summary>
+		[Fact]
+		public void TheBatarangClearsOnlyTheObstacleInItsLane()
+		{
+			RunDriver.StartRun(game, Plain);
+			Runner runner = Runner.Instance;
+			RunDriver.RunPastStart(game);
+			Hero batman = runner.CurrentHero;
+			Assert.True(game.FramesUntil(() => batman.CurrentAbility.Cooldown.PercentReady >= 1f, 400), "the ability never recharged");
+			Obstacle wall = RunDriver.PlaceAhead<Obstacle>("Run/Items/Wall", 6);
+			Obstacle beside = RunDriver.PlaceAhead<Obstacle>("Run/Items/Wall", 6, runner.Coord.X == 0 ? 1 : 0);
+			SplineCoordinate cell = beside.GetComponent<SplineCoordinate>();
+
+			EngineLoop.PressKey(KeyCode.Space);
+			Assert.True(game.FramesUntil(() => wall == null, 30), "the batarang missed the wall");
+			game.Frames(2);
+			Assert.Same(beside, cell.pattern.GetGpiAtCoord(cell.IntVector3));
+		}
+
+		/// <summary>A bullet of Lobo's flying back past the start of the track stops there without an error.</summary>
+		[Fact]
+		public void AMissileFlyingBackPastTheFirstModuleStopsThere()
+		{
+			RunDriver.StartRun(game, Plain);
+			RunDriver.RunPastStart(game);
+			Missile bullet = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Missiles/LoboBullet")).GetComponent<Missile>();
+			bullet.CurrentModule = LevGen.Modules[0];
+			bullet.Coord = new IntVector3(1, 0, 1);
+
+			using (LogCapture log = new LogCapture())
+			{
+				Assert.True(game.FramesUntil(() => bullet.CurrentModule == null, 30), "the bullet never left the module");
+				game.Frames(2);
+				Assert.DoesNotContain("Exception", log.Text);
+			}
+		}
+
 		[Fact]
 		public void AHitKillsTheHeroTheNextTakesOverAndAWipedTeamIsReported()
 		{
