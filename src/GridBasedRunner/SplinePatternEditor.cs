@@ -76,6 +76,9 @@ public class SplinePatternEditor : MonoBehaviour {
 	}
 
 	static void CreateLineMaterial() {
+    	if (lineMaterial) {
+    		return;
+    	}
     	Shader shader = Shader.Find("Unlit/OverlayLinesEditor");
     	lineMaterial = new Material( shader );
     	lineMaterial.renderQueue = 9999;
