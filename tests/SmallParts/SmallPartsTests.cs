@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Framework.Localization;
+using GridBasedRunner;
 using UnityEngine;
 using Xunit;
 
@@ -38,6 +39,20 @@ namespace Game.Tests.SmallParts
 			Assert.True(missile.transform.localScale.x > 1.2f);
 			Frames(60);
 			Assert.Equal(1f, missile.transform.localScale.x, 2);
+		}
+
+		[Fact]
+		public void SplinePatternEditor_DrawsEveryFrameWithTheOneLineMaterial()
+		{
+			GameObject module = (GameObject)Object.Instantiate(Resources.Load<GameObject>("Framework/CurvedModule"));
+			SplinePatternEditor editor = module.AddComponent<SplinePatternEditor>();
+			editor.spline = module.GetComponent<Module>().Spline;
+			editor.Pattern = Resources.Load<Pattern>("Level/Patterns/Obstacles");
+			editor.SelectedRows = new List<int>();
+			editor.OnRenderObject();
+			Material material = SplinePatternEditor.lineMaterial;
+			editor.OnRenderObject();
+			Assert.Same(material, SplinePatternEditor.lineMaterial);
 		}
 
 		[Theory]
