@@ -24,6 +24,8 @@ public class VideoGroupSearch : MonoBehaviour
 
     public void LoadVideoGroup(List<string> videoIdList)
     {
+        // Lookups and downloads still pending from an earlier call would fill this group.
+        StopAllCoroutines();
         videoList = new List<vData>();
         thumbs = new Texture2D[videoIdList.Count];
 
@@ -51,7 +53,7 @@ public class VideoGroupSearch : MonoBehaviour
         yield return ncal;
         
         var youtubeNewReturn = JSON.Parse(ncal.text);
-        JSONNode data = JSON.Parse(youtubeNewReturn["items"][0].ToString());
+        JSONNode data = (object)youtubeNewReturn != null ? JSON.Parse(youtubeNewReturn["items"][0].ToString()) : null;
         string id = videoId;
 
         if ((object)data != null)
@@ -85,8 +87,6 @@ public class VideoGroupSearch : MonoBehaviour
         WWW www = new WWW(url);
         yield return www;
 
-        // A later LoadVideoGroup call may have replaced thumbs with a shorter array while this
-        // download was in flight.
         if (thumbs == null || idx >= thumbs.Length || idx < 0)
         {
             yield break;
