@@ -90,6 +90,58 @@ namespace Game.Tests.Store
 			Assert.Equal(server.Url + "/stream.mp4", search.youtube.RequestVideo("abc", 720));
 		}
 
+		private VideoGroupSearch VideoGroupSearch()
+		{
+			VideoManager videos = new GameObject("videos").AddComponent<VideoManager>();
+			Frames(1);
+			VideoGroupSearch search = videos.GetVideoGroupSearch();
+			search.apiUrl = server.Url + "/youtube/v3/";
+			Frames(1);
+			return search;
+		}
+
+		/// <summary>J38: a lookup that gets an empty answer is left out, and the group is still reported.</summary>
+		[Fact]
+		public void VideoGroupIsReportedWhenALookupGetsNoAnswer()
+		{
+			server.Routes["/youtube/v3/videos"] = "";
+			VideoGroupSearch search = VideoGroupSearch();
+			bool parsed = false;
+			search.OnVideoGroupParsed += () => parsed = true;
+
+			search.LoadVideoGroup(new List<string> { "abc" });
+			Assert.True(WebWait.FramesUntil(() => parsed));
+			Assert.Empty(search.videoList);
+		}
+
+		/// <summary>J38: a group asked for while another is still loading holds only its own videos.</summary>
+		[Fact]
+		public void ANewVideoGroupGetsNothingOfTheOneBefore()
+		{
+			server.Routes["/old/v3/videos"] = Video("abc", "Old");
+			server.Routes["/youtube/v3/videos"] = Video("xyz", "New");
+			server.Routes["/thumbs/abc"] = "png";
+			server.Routes["/thumbs/xyz"] = "png";
+			VideoGroupSearch search = VideoGroupSearch();
+			int parsed = 0;
+			search.OnVideoGroupParsed += () => parsed++;
+
+			string apiUrl = search.apiUrl;
+			search.apiUrl = server.Url + "/old/v3/";
+			search.LoadVideoGroup(new List<string> { "abc", "abc" });
+			search.apiUrl = apiUrl;
+			search.LoadVideoGroup(new List<string> { "xyz" });
+			Assert.True(WebWait.FramesUntil(() => parsed > 0 && search.thumbs[0] != null && server.Requests.Count(r => r.StartsWith("/old/")) == 2));
+			for (int i = 0; i < 20; i++)
+			{
+				Frames(1);
+				System.Threading.Thread.Sleep(5);
+			}
+
+			Assert.Equal(new[] { "New" }, search.videoList.Select(v => v.title).ToArray());
+			Assert.Equal(1, parsed);
+		}
+
 		/// <summary>J38: the search screen lists what the search finds, with each video's statistics.</summary>
 		[Fact]
 		public void SearchListsTheVideosFound()
