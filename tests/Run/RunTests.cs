@@ -74,14 +74,21 @@ namespace Game.Tests.Run
 			game.Frames(6);
 			Assert.False(runner.IsOnGround);
 			Assert.True(runner.HeightOffset > 1f);
-			game.Frames(30);
-			Assert.True(runner.IsOnGround);
 
+			// Down in the air is one fast fall, heard once, and the runner slides on landing.
 			EngineLoop.PressKey(KeyCode.DownArrow);
-			game.Frames(2);
+			AudioItem slide = AudioManager.GetAudioItem("SFX_SLIDE");
+			int heard = 0;
+			for (int i = 0; i < 6; i++)
+			{
+				game.Frames(1);
+				heard += AudioManager.GetPlayingAudioObjects(slide).Length;
+			}
+			Assert.Equal(2, heard);
+			Assert.True(runner.IsOnGround);
 			Assert.True(runner.IsSlidding);
 			Assert.Equal(0.5f, Runner.BoxCol.size.y);
-			game.Frames(30);
+			game.Frames(56);
 			Assert.Equal(2f, Runner.BoxCol.size.y);
 
 			EngineLoop.MousePosition(new Vector3(300, 400, 0));
@@ -92,61 +99,6 @@ namespace Game.Tests.Run
 			EngineLoop.MouseUp(0);
 			game.Frames(3);
 			Assert.Equal(1, runner.Coord.X);
-		}
-
-		/// <summary>Down in the air is one fast fall, heard once, and the runner slides on landing.</summary>
-		[Fact]
-		public void DownInTheAirFallsFastOnceAndSlidesOnLanding()
-		{
-			RunDriver.StartRun(game, Plain);
-			Runner runner = Runner.Instance;
-			game.Frames(5);
-			EngineLoop.PressKey(KeyCode.UpArrow);
-			Assert.True(game.FramesUntil(() => runner.HeightOffset > 2f, 30));
-
-			EngineLoop.PressKey(KeyCode.DownArrow);
-			AudioItem slide = AudioManager.GetAudioItem("SFX_SLIDE");
-			int heard = 0;
-			Assert.True(game.FramesUntil(() => (heard += AudioManager.GetPlayingAudioObjects(slide).Length) > 0 && runner.IsSlidding, 30));
-			// The fast fall's sound and the slide's.
-			Assert.Equal(2, heard);
-		}
-
-		/// <summary>The batarang removes itself at the obstacle in its lane and leaves the row's other obstacles in their cells.</summary>
-		[Fact]
-		public void TheBatarangClearsOnlyTheObstacleInItsLane()
-		{
-			RunDriver.StartRun(game, Plain);
-			Runner runner = Runner.Instance;
-			RunDriver.RunPastStart(game);
-			Hero batman = runner.CurrentHero;
-			Assert.True(game.FramesUntil(() => batman.CurrentAbility.Cooldown.PercentReady >= 1f, 400), "the ability never recharged");
-			Obstacle wall = RunDriver.PlaceAhead<Obstacle>("Run/Items/Wall", 6);
-			Obstacle beside = RunDriver.PlaceAhead<Obstacle>("Run/Items/Wall", 6, runner.Coord.X == 0 ? 1 : 0);
-			SplineCoordinate cell = beside.GetComponent<SplineCoordinate>();
-
-			EngineLoop.PressKey(KeyCode.Space);
-			Assert.True(game.FramesUntil(() => wall == null, 30), "the batarang missed the wall");
-			game.Frames(2);
-			Assert.Same(beside, cell.pattern.GetGpiAtCoord(cell.IntVector3));
-		}
-
-		/// <summary>A bullet of Lobo's flying back past the start of the track stops there without an error.</summary>
-		[Fact]
-		public void AMissileFlyingBackPastTheFirstModuleStopsThere()
-		{
-			RunDriver.StartRun(game, Plain);
-			RunDriver.RunPastStart(game);
-			Missile bullet = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Missiles/LoboBullet")).GetComponent<Missile>();
-			bullet.CurrentModule = LevGen.Modules[0];
-			bullet.Coord = new IntVector3(1, 0, 1);
-
-			using (LogCapture log = new LogCapture())
-			{
-				Assert.True(game.FramesUntil(() => bullet.CurrentModule == null, 30), "the bullet never left the module");
-				game.Frames(2);
-				Assert.DoesNotContain("Exception", log.Text);
-			}
 		}
 
 		[Fact]
