@@ -51,19 +51,19 @@ namespace IXSARIA
             
             if(GameManager.Instance.CurrentMission.Mission_Type == Mission.MissionType.Collect)
             {
-                MissionTokenEach = TargetEach;
+                MissionTokenEach = CollectEach;
             }
             else if (GameManager.Instance.CurrentMission.Mission_Type == Mission.MissionType.Defuse)
             {
-                MissionTokenEach = CollectEach;
+                MissionTokenEach = DefuseEach;
             }
             else if (GameManager.Instance.CurrentMission.Mission_Type == Mission.MissionType.Hoop)
             {
-                MissionTokenEach = DefuseEach;
+                MissionTokenEach = HoopEach;
             }
             else if (GameManager.Instance.CurrentMission.Mission_Type == Mission.MissionType.Target)
             {
-                MissionTokenEach = HoopEach;
+                MissionTokenEach = TargetEach;
             }
 
            // Subscribes after base.Start, so ScanRows runs before addCoin on each cell change.
@@ -99,13 +99,13 @@ namespace IXSARIA
         void addCoin()
         {
             // With an Each value of 10, cells 0, 10 and 20 get tokens and the rest get coins.
-            if (MissionTokenEach != 0 && NumSpawned % MissionTokenEach == 0)
+            if (MissionTokenEach != 0 && NumSpawned++ % MissionTokenEach == 0)
             {
                 if(GameManager.Instance.CurrentMission.Mission_Type == Mission.MissionType.Collect)
                 {
-                    // The check uses >, so up to Max+1 tokens can spawn. When the cap is hit, the
-                    // early return also skips both the coin and NumSpawned++.
-                    if (NumSpecialSpawned > CollectMax)
+                    // At most Max tokens spawn. Once the cap is hit, a token cell gets neither a
+                    // token nor a coin.
+                    if (NumSpecialSpawned >= CollectMax)
                         return;
                     GameObject temp = Instantiate(Collect.SkinnedGPIs[GameManager.Instance.CurrentChapter.VillainType].gameObject, transform.position, transform.rotation) as GameObject;
                     // Parented to the pattern, so the spawned item lives and scrolls with the
@@ -115,7 +115,7 @@ namespace IXSARIA
                 }
                 if (GameManager.Instance.CurrentMission.Mission_Type == Mission.MissionType.Defuse)
                 {
-                    if (NumSpecialSpawned > DefuseMax)
+                    if (NumSpecialSpawned >= DefuseMax)
                         return;
                     GameObject temp = Instantiate(Defuse.SkinnedGPIs[GameManager.Instance.CurrentChapter.VillainType].gameObject, transform.position, transform.rotation) as GameObject;
                     temp.transform.parent = CurrentModule.Pattern.transform;
@@ -123,7 +123,7 @@ namespace IXSARIA
                 }
                 if (GameManager.Instance.CurrentMission.Mission_Type == Mission.MissionType.Hoop)
                 {
-                    if (NumSpecialSpawned > HoopMax)
+                    if (NumSpecialSpawned >= HoopMax)
                         return;
 
                     GameObject temp = Instantiate(Hoop.SkinnedGPIs[GameManager.Instance.CurrentChapter.VillainType].gameObject, transform.position, transform.rotation) as GameObject;
@@ -133,7 +133,7 @@ namespace IXSARIA
                 }
                 if (GameManager.Instance.CurrentMission.Mission_Type == Mission.MissionType.Target)
                 {
-                    if (NumSpecialSpawned > TargetMax)
+                    if (NumSpecialSpawned >= TargetMax)
                         return;
 
                     GameObject temp = Instantiate(Target.SkinnedGPIs[GameManager.Instance.CurrentChapter.VillainType].gameObject, transform.position, transform.rotation) as GameObject;
@@ -150,7 +150,6 @@ namespace IXSARIA
                 GameObject temp = Instantiate(Coin, transform.position, transform.rotation) as GameObject;
                 temp.transform.parent = CurrentModule.Pattern.transform;
             }
-            NumSpawned++;
         }
     }
 }
