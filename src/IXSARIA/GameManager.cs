@@ -418,6 +418,7 @@ namespace IXSARIA
 		public void EmblemCollected(GridBasedRunner.Hero hero)
 		{
 			Manager<UserManager>.Instance.AddEmblem(hero, 1 );
+			emblemCollectedType = hero;
 		}
 
 		[Framework.Inspect]
@@ -944,10 +945,11 @@ namespace IXSARIA
 		{
 			if(emblemCollectedType != null)
 			{
-				Manager<UserManager>.Instance.AddEmblem(emblemCollectedType, 1 );
-				// Collecting an emblem resets the counter; every other finished mission adds one,
-				// and the value is saved to the profile each time.
+				// The emblem was given when it was collected. Collecting an emblem resets the
+				// counter; every other finished mission adds one, and the value is saved to the
+				// profile each time.
 				nbMissionWithoutEmblem = 0;
+				emblemCollectedType = null;
 			}
 			else
 			{
