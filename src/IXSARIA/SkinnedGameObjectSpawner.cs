@@ -28,9 +28,9 @@ namespace IXSARIA
             // The seed is position-based, so the same spot always gets the same result; any spot
             // with x or z at 0 gives seed 0.
             int seed = (int)(transform.position.x * transform.position.z);
-            // Returns when the roll is below the chance, so the higher ChancesOfSpawn is, the
-            // fewer spawns happen.
-            if (NoiseUtil.Range(0, 100, seed) < (int)(ChancesOfSpawn * 100))
+            // Returns when the roll is at or above the chance, so the higher ChancesOfSpawn is,
+            // the more spawns happen.
+            if (NoiseUtil.Range(0, 100, seed) >= (int)(ChancesOfSpawn * 100))
                 return;
             
             // The same seed is used for the index, so the pick is tied to the roll above.
