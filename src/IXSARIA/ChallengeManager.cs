@@ -87,8 +87,11 @@ namespace IXSARIA
                 for (int i = 0; i < completedChallenges.Count; i++)
 				{
 					Chalenge chalenge = GetChallengeById(completedChallenges[i]);
-                    // A saved guid with no matching challenge gives null here and throws.
-                    chalenge.IsComplete = true;
+                    // A saved guid with no matching challenge gives null and is skipped.
+                    if (chalenge != null)
+                    {
+                        chalenge.IsComplete = true;
+                    }
                 }
 			}
 
@@ -102,6 +105,10 @@ namespace IXSARIA
                 for (int i = 0; i < activeChallenges.Count; i++)
 				{
 					GamePlayChalenge c = GetChallengeById(activeChallenges[i].guid) as GamePlayChalenge;
+					if (c == null)
+					{
+						continue;
+					}
 
 					// Defaults are reset before the saved progress is applied, so progress is
 					// restored onto clean values.
