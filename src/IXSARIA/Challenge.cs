@@ -67,14 +67,13 @@ namespace IXSARIA
         public string description;
 
         /// <summary>
-        /// The XP branch runs only when no reward asset is set; when a reward is set, this method
-        /// grants nothing.
+        /// Grants the reward asset when one is set; the XP branch runs only when none is.
         /// </summary>
         public void GetReward()
         {
             if (reward != null)
             {
-                return;
+                reward.GetReward();
             }
             else
             {
