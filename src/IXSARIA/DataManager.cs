@@ -161,9 +161,9 @@ namespace IXSARIA
 			bool availableCostumes = ListCostumes.Count > 0;
 			bool availableAbilities = ListAbilities.Count > 0;
 
-			// Costumes are picked about 40% of the time when any exist; otherwise an ability is
-			// tried. Null comes back when neither list has items.
-			bool pickCostume = availableCostumes && UnityEngine.Random.Range(0f, 1f) > 0.6f;
+			// Costumes are picked about 40% of the time when any exist, and always when no ability
+			// is left; otherwise an ability is tried. Null comes back when neither list has items.
+			bool pickCostume = availableCostumes && (UnityEngine.Random.Range(0f, 1f) > 0.6f || !availableAbilities);
 
 			if (pickCostume)
 			{
