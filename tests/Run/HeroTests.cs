@@ -240,42 +240,6 @@ namespace Game.Tests.Run
 		}
 
 		/// <summary>
-		/// A coin missile lays its mission's tokens at that mission's spacing and no more than its cap (the token of
-		/// cell 0 is picked up at once, under the runner; that of cell 10 shows); past the cap it goes on dropping coins.
-		/// </summary>
-		[Fact]
-		public void ACoinMissileLaysItsMissionsTokensUpToItsCap_ThenCoinsOnly()
-		{
-			RunDriver.StartRun(game, "Level/Missions/Collect");
-			RunDriver.RunPastStart(game);
-			CoinMissile missile = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Run/Items/CoinDropCapped")).GetComponent<CoinMissile>();
-
-			// Each item is noted at the next cell the missile enters, before the runner behind it picks it up.
-			HashSet<Collectable> seen = new HashSet<Collectable>();
-			int cells = 0, tokens = 0, tokenAt = -1, lastCoinAt = -1;
-			missile.OnChangeCell += () =>
-			{
-				cells++;
-				foreach (Collectable item in UnityEngine.Object.FindObjectsOfType<Collectable>())
-				{
-					if (!seen.Add(item))
-						continue;
-					if (item.name == "MissionToken(Clone)")
-					{
-						tokens++;
-						tokenAt = cells;
-					}
-					else if (item.name == "Token(Clone)")
-						lastCoinAt = cells;
-				}
-			};
-			Assert.True(game.FramesUntil(() => missile == null, 120), "the missile never ended");
-
-			Assert.Equal(1, tokens);
-			Assert.True(lastCoinAt > tokenAt + 10, "no coins past the cap");
-		}
-
-		/// <summary>
 		/// In a Reach mission Lobo waits in his cell of the Lobo pattern, engages when the runner
 		/// comes near, and his bullet hits the runner in his lane.
 		/// </summary>

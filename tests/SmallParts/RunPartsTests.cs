@@ -1,0 +1,83 @@
+using System.Collections.Generic;
+using Game.Tests.Run;
+using GridBasedRunner;
+using IXSARIA;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.SmallParts
+{
+	/// <summary>
+	/// Parts of the run in the booted game: a coin missile's drops and the emblems' count of missions without one.
+	/// (They run after the screens' tests, whose generated missions follow the random stream that runs before them.)
+	/// </summary>
+	[Xunit.Collection(BootedGame.Name)]
+	public class RunPartsTests : System.IDisposable
+	{
+		private readonly BootedGame game;
+
+		public RunPartsTests(BootedGame game)
+		{
+			this.game = game;
+		}
+
+		public void Dispose()
+		{
+			RunDriver.EndRun(game);
+		}
+
+		/// <summary>
+		/// A coin missile lays its mission's tokens at that mission's spacing and no more than its cap (the token of
+		/// cell 0 is picked up at once, under the runner; that of cell 10 shows); past the cap it goes on dropping coins.
+		/// </summary>
+		[Fact]
+		public void ACoinMissileLaysItsMissionsTokensUpToItsCap_ThenCoinsOnly()
+		{
+			RunDriver.StartRun(game, "Level/Missions/Collect");
+			RunDriver.RunPastStart(game);
+			CoinMissile missile = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Run/Items/CoinDropCapped")).GetComponent<CoinMissile>();
+
+			// Each item is noted at the next cell the missile enters, before the runner behind it picks it up.
+			HashSet<Collectable> seen = new HashSet<Collectable>();
+			int cells = 0, tokens = 0, tokenAt = -1, lastCoinAt = -1;
+			missile.OnChangeCell += () =>
+			{
+				cells++;
+				foreach (Collectable item in UnityEngine.Object.FindObjectsOfType<Collectable>())
+				{
+					if (!seen.Add(item))
+						continue;
+					if (item.name == "MissionToken(Clone)")
+					{
+						tokens++;
+						tokenAt = cells;
+					}
+					else if (item.name == "Token(Clone)")
+						lastCoinAt = cells;
+				}
+			};
+			Assert.True(game.FramesUntil(() => missile == null, 120), "the missile never ended");
+
+			Assert.Equal(1, tokens);
+			Assert.True(lastCoinAt > tokenAt + 10, "no coins past the cap");
+		}
+
+		/// <summary>An emblem picked up counts for its hero once, and the mission it was found in ends the run of missions without one.</summary>
+		[Fact]
+		public void AMissionEndedWithAnEmblemPickedUpStartsTheCountOfMissionsWithoutOneAgain()
+		{
+			GameManager gm = RunDriver.StartRun(game, "Run/Plain");
+			RunDriver.RunPastStart(game);
+			Hero batman = gm.Team[0];
+			int before = UserManager.Instance.GetEmblemAmount(batman);
+			RunDriver.PlaceAhead<CharacterEmblem>("Level/Items/EmblemBatman", 3);
+			RunDriver.RunCells(game, 5);
+
+			gm.MissionFailed();
+			game.Frames(2);
+
+			Assert.Equal(before + 1, UserManager.Instance.GetEmblemAmount(batman));
+			Assert.False(gm.CanSpawnEmblem(1));
+		}
+	}
+}
