@@ -304,7 +304,10 @@ namespace GridBasedRunner
 		{
 			foreach (Skill skill in Skills())
 			{
-				skill.IsInUse = false;
+				if (skill.IsInUse)
+				{
+					skill.Deactivate();
+				}
 				if (skill.Cooldown != null)
 				{
 					skill.ResetCooldown();
