@@ -8,7 +8,7 @@ using Xunit;
 namespace Game.Tests.SmallParts
 {
 	/// <summary>
-	/// Parts of the run in the booted game: a coin missile's drops and the emblems' count of missions without one.
+	/// Parts of the run in the booted game: a coin missile's drops, the emblems' count of missions without one, and a power left by the pause screen's Quit.
 	/// (They run after the screens' tests, whose generated missions follow the random stream that runs before them.)
 	/// </summary>
 	[Xunit.Collection(BootedGame.Name)]
@@ -78,6 +78,42 @@ namespace Game.Tests.SmallParts
 
 			Assert.Equal(before + 1, UserManager.Instance.GetEmblemAmount(batman));
 			Assert.False(gm.CanSpawnEmblem(1));
+		}
+
+		/// <summary>
+		/// A flight left by the pause screen's Quit ends with the run: Superman fires no missile in the next run before his power is used.
+		/// (The app going to the background opens the pause screen: a run started here has no countdown to turn the pause button on.)
+		/// </summary>
+		[Fact]
+		public void AFlightLeftByThePausesQuitFiresNoMissileInTheNextRun()
+		{
+			Hero superman = Resources.Load<Hero>("Heroes/Superman");
+			GameManager gm = RunDriver.StartRun(game, "Run/Plain");
+			TakeHero(superman);
+			RunDriver.RunPastStart(game);
+			for (int i = 0; i < 10 && gm.CurrentPower < gm.MaxPower; i++)
+			{
+				RunDriver.PlaceAhead<PowerCell>("Run/Items/PowerCell", 2);
+				RunDriver.PlayUntil(game, () => false, 8);
+			}
+			Screens.ScreenDriver.Tap("HeroPower");
+			Assert.True(game.FramesUntil(() => UnityEngine.Object.FindObjectsOfType<Missile>().Length > 0, 60), "no missile was fired");
+			EngineLoop.ApplicationPause(true);
+			Screens.ScreenDriver.WaitFor<PauseScreen>(game);
+			Screens.ScreenDriver.Tap("PauseQuit");
+			Screens.ScreenDriver.WaitFor<ChapterSelectionScreen>(game);
+
+			RunDriver.StartRun(game, "Run/Plain");
+			TakeHero(superman);
+			game.Frames(60);
+
+			Assert.Empty(UnityEngine.Object.FindObjectsOfType<Missile>());
+		}
+
+		/// <summary>Takes a hero of the team with the HUD's side button that shows it.</summary>
+		private static void TakeHero(Hero hero)
+		{
+			Screens.ScreenDriver.Tap(System.Array.Find(IngameHudScreen.Instance.GetComponentsInChildren<HeroButton>(), b => b.DisplayedHero == hero));
 		}
 	}
 }
