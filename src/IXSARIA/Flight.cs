@@ -85,10 +85,9 @@ namespace IXSARIA
 
         private void AddCoinsPattern()
         {
-            Vector3 position1 = Runner.Instance.transform.position;
             // The coin pattern is spawned unparented at the runner's position and stays where it
             // was dropped.
-            GameObject gameObject1 = Object.Instantiate((Object)this.CoinMissile.gameObject, position1, Quaternion.identity) as GameObject;
+            Object.Instantiate(this.CoinMissile.gameObject, Runner.Instance.transform.position, Quaternion.identity);
 
         }
 

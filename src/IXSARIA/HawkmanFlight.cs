@@ -81,10 +81,9 @@ namespace IXSARIA
 
         private void AddCoinsPattern()
         {
-            Vector3 position1 = Runner.Instance.transform.position;
             // The coin pattern spawns at the runner's current position with no rotation and no
             // parent, so it does not move with the runner.
-            GameObject gameObject1 = Object.Instantiate((Object)this.CoinMissile.gameObject, position1, Quaternion.identity) as GameObject;
+            Object.Instantiate(this.CoinMissile.gameObject, Runner.Instance.transform.position, Quaternion.identity);
 
         }
 
