@@ -286,8 +286,7 @@ namespace IXSARIA
 
 		IConfig GetEffectiveConfig ()
 		{
-			IConfig ret = new DefaultAppConfig();
-			return ret;
+			return new DefaultAppConfig();
 		}
 
 		void PlayJumpFx ()
