@@ -208,8 +208,8 @@ namespace IXSARIA
 
 		public bool IsCustoTutoReady()
 		{
-			int modifiedLevel = heroRequiredForCustoTuto.Abilitys[abilityIdRequiredForCustoTuto].RequiredLevel;
-			return !isCustoTutoShowed && Framework.Manager<UserManager>.Instance.CurrentLevel >= modifiedLevel;
+			int requiredLevel = heroRequiredForCustoTuto.Abilitys[abilityIdRequiredForCustoTuto].RequiredLevel;
+			return !isCustoTutoShowed && Framework.Manager<UserManager>.Instance.CurrentLevel >= requiredLevel;
 		}
 
 		public Hero HeroRequiredForCustoTuto
@@ -267,7 +267,7 @@ namespace IXSARIA
 					chapter.Missions[j].IsCompleted = false;
 				}
 			}
-			int num = (int)(currentStep + 1);
+			int missionsToUnlock = (int)(currentStep + 1);
 			for (int k = 0; k < Framework.Manager<UserManager>.Instance.NumNonProceduralChapters; k++)
 			{
 				Chapter chapter = Framework.Manager<UserManager>.Instance.GetChapterAtIndex(k);
@@ -275,8 +275,8 @@ namespace IXSARIA
 				for (int l = 0; l < chapter.Missions.Count; l++)
 				{
 					chapter.Missions[l].IsLocked = false;
-					num--;
-					if (num < 1)
+					missionsToUnlock--;
+					if (missionsToUnlock < 1)
 					{
 						return;
 					}
@@ -301,9 +301,9 @@ namespace IXSARIA
 					chapter.Missions[j].IsCompleted = true;
 				}
 			}
-			Chapter chapter2 = Framework.Manager<UserManager>.Instance.GetChapterAtIndex(Framework.Manager<UserManager>.Instance.NumNonProceduralChapters - 2);
-			chapter2.Complete = false;
-			chapter2.Missions[chapter2.Missions.Count - 1].IsCompleted = false;
+			Chapter lastMissionChapter = Framework.Manager<UserManager>.Instance.GetChapterAtIndex(Framework.Manager<UserManager>.Instance.NumNonProceduralChapters - 2);
+			lastMissionChapter.Complete = false;
+			lastMissionChapter.Missions[lastMissionChapter.Missions.Count - 1].IsCompleted = false;
 			Framework.Manager<UserManager>.Instance.SaveAllMissionsData();
 		}
 	}
