@@ -69,15 +69,15 @@ namespace IXSARIA
 
 		private void Load()
 		{
-			System.Array arrayBlind = System.Enum.GetValues(typeof(BoostersType));
-			for (int i = 0; i < arrayBlind.Length; i++)
+			System.Array boosterTypes = System.Enum.GetValues(typeof(BoostersType));
+			for (int i = 0; i < boosterTypes.Length; i++)
 			{
-				string nameToSave = BOOSTER_SAVE + arrayBlind.GetValue(i);
+				string nameToSave = BOOSTER_SAVE + boosterTypes.GetValue(i);
 				if (Preference.ActiveProfile.HasKey(nameToSave))
 				{
 					// Goes through AddBooster, so the count is added to whatever is already held
 					// and written back under the same key.
-					AddBooster((BoostersType)arrayBlind.GetValue(i), Preference.ActiveProfile.GetValue<Int32>(nameToSave));
+					AddBooster((BoostersType)boosterTypes.GetValue(i), Preference.ActiveProfile.GetValue<Int32>(nameToSave));
 				}
 			}
 		}
