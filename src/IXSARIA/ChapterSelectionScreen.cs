@@ -396,8 +396,8 @@ namespace IXSARIA
                         // appears once.
                         if (chapter.JustUnlocked) {
                             chapter.JustUnlocked = false;
-                            var villianType = VillainManager.Instance.GetVillainDataFromType(chapter.VillainType);
-                            var data = villianType.NewspaperData[NewspaperData.NewspaperItems.Escaped];
+                            var villainData = VillainManager.Instance.GetVillainDataFromType(chapter.VillainType);
+                            var data = villainData.NewspaperData[NewspaperData.NewspaperItems.Escaped];
                             var nvi = new NewspaperViewInfo(data, AudioTag.MUSIC_NEW_CHAPTER);
                             UIManager.ShowView<NewspaperScreen>(ViewLayers.Prompt, nvi);
                         }
