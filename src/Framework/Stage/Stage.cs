@@ -716,20 +716,19 @@ namespace Framework.Stage
                 checkpoints[i].position += move;
         }
 
-        public void SnapClipPosition(StageClip clip, float position, float lenght, out float snappedPosition, out float snappedLenght)
+        public void SnapClipPosition(StageClip clip, float position, float length, out float snappedPosition, out float snappedEnd)
         {
-            var end = position + lenght;
+            var end = position + length;
 
             snappedPosition = position;
-            // Despite its name, the second output is the snapped end position, not a length.
-            snappedLenght = end;
+            snappedEnd = end;
             for (var i = 0; i < checkpoints.Count; i++)
             {
                 // The last checkpoint within snap wins, not the nearest.
                 if (Mathf.Abs(position - checkpoints[i].position) < Snap)
                     snappedPosition = checkpoints[i].position;
                 if (Mathf.Abs(end - checkpoints[i].position) < Snap)
-                    snappedLenght = checkpoints[i].position;
+                    snappedEnd = checkpoints[i].position;
             }
         }
 
