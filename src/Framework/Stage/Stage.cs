@@ -561,10 +561,10 @@ namespace Framework.Stage
             }
             else if (typeof (LogicCondition).IsAssignableFrom(type))
             {
-                var action = (LogicCondition) gameObject.AddComponent(type);
+                var condition = (LogicCondition) gameObject.AddComponent(type);
                 var clip = gameObject.AddComponent<ConditionClip>();
-                clip.condition = action;
-                action.Owner = clip;
+                clip.condition = condition;
+                condition.Owner = clip;
                 result = clip;
             }
 
