@@ -21,10 +21,10 @@ namespace Framework.ProceduralGeneration
 				var go = Instantiate(target[i].prefabs, transform.position + target[i].targetPos, transform.rotation) as GameObject;
 
 				// Tags each spawned object with the spawner that created it.
-				var LsysSpawner = go.AddComponent<LsysSpawned>();
-				LsysSpawner.ParentTo = transform;
+				var spawned = go.AddComponent<LsysSpawned>();
+				spawned.ParentTo = transform;
 
-				LsysSpawnedList.Add(LsysSpawner);
+				LsysSpawnedList.Add(spawned);
                 
 				// targetPos is taken from the spawner's position, as in the Instantiate call above.
 				go.transform.position = transform.position + target[i].targetPos;
