@@ -511,7 +511,7 @@ public class CTOF {
 	private static Type GetType(string namespaced) {
 		foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies()) {
 			foreach (Type type in assembly.GetTypes()) {
-				if (type.Namespace + '.' + type.Name == namespaced) {
+				if (type.Namespace + NameBreak + type.Name == namespaced) {
 					return type;
 				}
 			}
