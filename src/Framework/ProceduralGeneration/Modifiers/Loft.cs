@@ -36,14 +36,14 @@ namespace Framework.ProceduralGeneration.Modifiers
                 // Delta runs from 0 to 1 inclusive across segs rings. With segs = 10, ring 9 gets
                 // 9 / 9 = 1, the spline end. A segs of 1 divides by zero.
                 float delta = c / (segs - 1f);
-                Matrix4x4 localmarix = Spline.GetMatrixLocal(Spline.TotalLength * delta);
+                Matrix4x4 localMatrix = Spline.GetMatrixLocal(Spline.TotalLength * delta);
                  
                 for (int i = 0; i < profile.Length; i++)
                 {
                     // The profile's z is dropped, so each ring lies in the plane of the spline
                     // frame.
                     Vector3 current = new Vector3(profile[i].x, profile[i].y, 0);
-                    modifiableMesh.VertexBuffer.Add(localmarix.MultiplyPoint3x4(current));
+                    modifiableMesh.VertexBuffer.Add(localMatrix.MultiplyPoint3x4(current));
                 }
             }
             // Each ring holds s vertices, so ring a starts at index a * s. The quads join vertex i
@@ -87,11 +87,11 @@ namespace Framework.ProceduralGeneration.Modifiers
             // Caps are added after the tube, so their indices start past all ring vertices.
             if (UseCap)
             {
-                Matrix4x4 localmarix = Spline.GetMatrixLocal(0);
-                Cap(ref modifiableMesh, localmarix);
+                Matrix4x4 localMatrix = Spline.GetMatrixLocal(0);
+                Cap(ref modifiableMesh, localMatrix);
 
-                localmarix = Spline.GetMatrixLocal(Spline.TotalLength);
-                Cap(ref modifiableMesh, localmarix);
+                localMatrix = Spline.GetMatrixLocal(Spline.TotalLength);
+                Cap(ref modifiableMesh, localMatrix);
             }
         }
 

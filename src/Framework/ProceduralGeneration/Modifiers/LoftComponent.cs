@@ -54,13 +54,13 @@ namespace Framework.ProceduralGeneration.Modifiers
             {
                 // Delta runs from 0 to 1 inclusive, so segs must be at least 2.
                 float delta = c / (segs - 1f);
-                Matrix4x4 localmarix = Spline.GetMatrixLocal(Spline.TotalLength * delta);
+                Matrix4x4 localMatrix = Spline.GetMatrixLocal(Spline.TotalLength * delta);
                
                 for (int i = 0; i < profile.Length; i++)
                 {
                     // IsMirrord flips only the x offset, not the profile itself.
                     Vector3 current = new Vector3(profile[i].x + ProfileOffset.x*(IsMirrord==true?-1:1), profile[i].y+ProfileOffset.y, 0);
-                    modifiableMesh.VertexBuffer.Add(localmarix.MultiplyPoint3x4(current));
+                    modifiableMesh.VertexBuffer.Add(localMatrix.MultiplyPoint3x4(current));
                 }
             }
             int s = profile.Length;
@@ -101,11 +101,11 @@ namespace Framework.ProceduralGeneration.Modifiers
 
             if (UseCap)
             {
-                Matrix4x4 localmarix = Spline.GetMatrixLocal(0);
-                Cap(ref modifiableMesh, localmarix);
+                Matrix4x4 localMatrix = Spline.GetMatrixLocal(0);
+                Cap(ref modifiableMesh, localMatrix);
 
-                localmarix = Spline.GetMatrixLocal(Spline.TotalLength);
-                Cap(ref modifiableMesh, localmarix);
+                localMatrix = Spline.GetMatrixLocal(Spline.TotalLength);
+                Cap(ref modifiableMesh, localMatrix);
             }
             // ToMesh may return null. In that case the filter keeps its previous mesh.
             Mesh m = modifiableMesh.ToMesh();
