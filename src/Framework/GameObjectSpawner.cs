@@ -21,13 +21,13 @@ namespace Framework
 
         private void Spawn()
         {
-            GameObject tempInstaniate = Instantiate(Target, transform.position, transform.rotation) as GameObject;
+            GameObject instance = Instantiate(Target, transform.position, transform.rotation) as GameObject;
 
             if (!Parent)
                 return;
             
             // Re-parenting after Instantiate keeps the world position.
-            tempInstaniate.transform.parent = transform.parent;
+            instance.transform.parent = transform.parent;
         }
     }
 }
