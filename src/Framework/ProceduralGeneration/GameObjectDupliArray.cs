@@ -65,9 +65,9 @@ namespace Framework.ProceduralGeneration
 							// up so instances stay level.
 							normal = Vector3.Cross(bin, Vector3.up);
 						}
-						var mat = Vector3.Cross(normal, bin);
+						var up = Vector3.Cross(normal, bin);
 			
-						var rot = Quaternion.LookRotation(normal, mat);
+						var rot = Quaternion.LookRotation(normal, up);
 			
 						// Mirroring flips both offsets onto the opposite side of the spline.
 						var scale = XMirror ? -1 : 1;
