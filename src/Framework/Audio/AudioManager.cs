@@ -1446,7 +1446,7 @@ namespace Framework.Audio
         /// </summary>
         public AudioObject PlayAudioItem(AudioItem audioItem, float volume, Vector3 worldPosition, Transform parentObj, float delay, float startTime, bool playWithoutAudioObject, AudioObject useExistingAudioObj)
         {
-            AudioObject firstlyPlayed = null;
+            AudioObject lastPlayed = null;
 
             // The time is stamped before subitems are chosen, so a failed play still counts toward
             // minTimeBetweenPlay.
@@ -1470,9 +1470,9 @@ namespace Framework.Audio
                 {
                     // When several subitems play, the last one that succeeds is returned, not the
                     // first.
-                    firstlyPlayed = playedAudioObject;
+                    lastPlayed = playedAudioObject;
 
-                    firstlyPlayed.AudioID = audioItem.name;
+                    lastPlayed.AudioID = audioItem.name;
 
                     // The source's own distances are saved before the override so they can be put
                     // back later.
@@ -1486,7 +1486,7 @@ namespace Framework.Audio
                 }
             }
             
-            return firstlyPlayed;
+            return lastPlayed;
         }
 
         static void UpdateSystemTime()
