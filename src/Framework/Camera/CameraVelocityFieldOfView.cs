@@ -59,12 +59,12 @@ namespace Framework.Camera
         {
             // Speed in units per second since the previous frame; the first frame measures from
             // the origin.
-            float time = Vector3.Magnitude(transform.position - previous) / Time.deltaTime;
+            float speed = Vector3.Magnitude(transform.position - previous) / Time.deltaTime;
             // Maps speed onto 0 to 1: with min 0 and max 5, a speed of 2.5 gives 0.5, which is 75
             // degrees with the defaults.
-            time = Mathf.Clamp(((time - MinVelocity) / (MaxVelocity - MinVelocity)), 0, 1);
+            speed = Mathf.Clamp(((speed - MinVelocity) / (MaxVelocity - MinVelocity)), 0, 1);
         
-            transform.fieldOfView = Mathf.SmoothDamp(transform.fieldOfView, Mathf.Lerp(minFieldOfView, maxFieldOfView, time), ref velocity, smooth);
+            transform.fieldOfView = Mathf.SmoothDamp(transform.fieldOfView, Mathf.Lerp(minFieldOfView, maxFieldOfView, speed), ref velocity, smooth);
 
             // Stored after use so that the next frame measures its own movement.
             previous = transform.position;
