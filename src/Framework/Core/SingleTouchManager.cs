@@ -72,10 +72,10 @@ namespace Framework.Core
 		void Update ()
 		{
 			DetectButtonUpAndDown();
-            DetectSwipesUp();
+            DetectSwipes();
         }
 
-		void DetectSwipesUp()
+		void DetectSwipes()
 		{
 			//Swipe Check
 			Vector2 SwipeVector = EndPos - StartPos;
