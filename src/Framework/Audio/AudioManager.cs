@@ -262,7 +262,7 @@ namespace Framework.Audio
         //=============================================================
 
         /*===========================================
-         *  â–ˆâ–ˆâ–ˆâ–ˆ SOUND: EVENTS
+         *  ████ SOUND: EVENTS
          *=============================================================*/
 
         void OnApplicationFocus(bool focus)
@@ -301,7 +301,7 @@ namespace Framework.Audio
         }
 
         /*===========================================
-         *  â–ˆâ–ˆâ–ˆâ–ˆ SOUND: MUSIC WITH OPTIONAL INTRO
+         *  ████ SOUND: MUSIC WITH OPTIONAL INTRO
          *=============================================================*/
         public static AudioObject PlayMusicWithIntro(AudioItem intro, AudioItem music)
         {
@@ -333,7 +333,7 @@ namespace Framework.Audio
         //=============================================================*/
 
         /*===========================================
-         *  â–ˆâ–ˆâ–ˆâ–ˆ SOUND: PLAY FROM TAG
+         *  ████ SOUND: PLAY FROM TAG
          *=============================================================*/
         public static AudioObject Play(AudioTag audioTag, bool isMusic = false)
         {
@@ -363,7 +363,7 @@ namespace Framework.Audio
         }
 
         /*===========================================
-         *  â–ˆâ–ˆâ–ˆâ–ˆ SOUND: PLAY MUSIC
+         *  ████ SOUND: PLAY MUSIC
          *=============================================================*/
         public static AudioObject PlayMusic(AudioItem music)
         {
@@ -486,7 +486,7 @@ namespace Framework.Audio
 
 
         /*===========================================
-         *  â–ˆâ–ˆâ–ˆâ–ˆ SOUND: MUSIC PLAYLIST FUNCTIONS
+         *  ████ SOUND: MUSIC PLAYLIST FUNCTIONS
          *=============================================================*/
         public static int EnqueueMusic(AudioItem music)
         {
@@ -564,7 +564,7 @@ namespace Framework.Audio
 
 
         /*===========================================
-         *  â–ˆâ–ˆâ–ˆâ–ˆ SOUND: BASE PLAY FUNCTIONS
+         *  ████ SOUND: BASE PLAY FUNCTIONS
          *=============================================================*/
         public static AudioObject Play(AudioItem audioItem)
         {
@@ -703,7 +703,7 @@ namespace Framework.Audio
 
 
         /*===========================================
-         *  â–ˆâ–ˆâ–ˆâ–ˆ SOUND: BASE STOP FUNCTION
+         *  ████ SOUND: BASE STOP FUNCTION
          *=============================================================*/
         public static bool Stop(AudioItem item)
         {
@@ -848,7 +848,7 @@ namespace Framework.Audio
         }
 
         /*===========================================
-         *  â–ˆâ–ˆâ–ˆâ–ˆ SOUND: ACCESSOR FUNCTIONS
+         *  ████ SOUND: ACCESSOR FUNCTIONS
          *=============================================================*/
         /// <summary>
         /// IsPlaying a specific item?
@@ -1057,7 +1057,7 @@ namespace Framework.Audio
         }
 
         /*===========================================
-         *  â–ˆâ–ˆâ–ˆâ–ˆ SOUND EDITING: MAIN FUNCTIONS
+         *  ████ SOUND EDITING: MAIN FUNCTIONS
          *=============================================================*/
 
         /// <summary>
@@ -1495,7 +1495,7 @@ namespace Framework.Audio
         }
 
         /*===========================================
-         *  â–ˆâ–ˆâ–ˆâ–ˆ SOUND: MAIN FUNCTIONS
+         *  ████ SOUND: MAIN FUNCTIONS
          *=============================================================*/
         void Awake()
         {
@@ -1795,7 +1795,7 @@ namespace Framework.Audio
         }
 
         /*===========================================
-         *  â–ˆâ–ˆâ–ˆâ–ˆ SOUND: INTERNAL FUNCTIONS
+         *  ████ SOUND: INTERNAL FUNCTIONS
          *=============================================================*/
         /// <summary>
         /// Internal method to play an AudioSubItem.
