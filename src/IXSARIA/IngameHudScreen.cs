@@ -757,21 +757,19 @@ namespace IXSARIA
 			{
 				// Alpha moves toward its target at hudAlphaSpeed per second and never overshoots
 				// it. For example, at speed 5 a full fade takes 0.2 seconds.
-				float num = this.hudAlpha;
+				float alpha = this.hudAlpha;
 				if (this.hudAlpha < this.hudAlphaToReach)
 				{
-					num = Mathf.Clamp(this.hudAlpha + this.hudAlphaSpeed * Time.deltaTime, 0f, 1f);
-					num = Mathf.Min(num, this.hudAlphaToReach);
+					alpha = Mathf.Clamp(this.hudAlpha + this.hudAlphaSpeed * Time.deltaTime, 0f, 1f);
+					alpha = Mathf.Min(alpha, this.hudAlphaToReach);
 				}
 				else if (this.hudAlpha > this.hudAlphaToReach)
 				{
-					num = Mathf.Clamp(this.hudAlpha - this.hudAlphaSpeed * Time.deltaTime, 0f, 1f);
-					num = Mathf.Max(num, this.hudAlphaToReach);
+					alpha = Mathf.Clamp(this.hudAlpha - this.hudAlphaSpeed * Time.deltaTime, 0f, 1f);
+					alpha = Mathf.Max(alpha, this.hudAlphaToReach);
 				}
-				CanvasGroup canvasGroup = this.hudCanvasGroup;
-				float num2 = num;
-				this.hudAlpha = num2;
-				canvasGroup.alpha = num2;
+				this.hudAlpha = alpha;
+				this.hudCanvasGroup.alpha = alpha;
 			}
 		}
 
