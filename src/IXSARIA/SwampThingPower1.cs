@@ -23,9 +23,8 @@ namespace IXSARIA
 
         private void AddCoinsPattern()
         {
-            Vector3 position1 = Runner.Instance.transform.position;
             // The coin pattern is dropped unparented at the runner's position.
-            GameObject gameObject1 = Object.Instantiate((Object)this.CoinMissile.gameObject, position1, Quaternion.identity) as GameObject;
+            Object.Instantiate(this.CoinMissile.gameObject, Runner.Instance.transform.position, Quaternion.identity);
 
         }
         
