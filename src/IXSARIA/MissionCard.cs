@@ -72,9 +72,9 @@ namespace IXSARIA
 
             this.description.text = mission.Description;
 
-            // Collect and type 0 use the single icon. Other types show the mission icon next to
+            // Collect and Travel use the single icon. Other types show the mission icon next to
             // its silhouette, and Reach missions hide the objective effect.
-            if (mission.Mission_Type == Mission.MissionType.Collect || mission.Mission_Type == 0)
+            if (mission.Mission_Type == Mission.MissionType.Collect || mission.Mission_Type == Mission.MissionType.Travel)
             {
                 this.singleContainer.SetActive(true);
                 this.doubleContainer.SetActive(false);
@@ -97,9 +97,9 @@ namespace IXSARIA
 
             if (this.objectiveCounterText != null)
             {
-                // Type 0 shows a distance derived from the module count. Every other type shows
+                // Travel shows a distance derived from the module count. Every other type shows
                 // the collect count, with size and colour substituted into the localized template.
-                if (mission.Mission_Type == 0)
+                if (mission.Mission_Type == Mission.MissionType.Travel)
                 {
                     string text = (string)this.reachDistanceID;
                     text = text.Replace("[Distance]", mission.GetDistanceToTravelFromModuleCount().ToString());
