@@ -137,8 +137,7 @@ namespace IXSARIA
 
 
 
-            // 0 stands for EVillain.NONE here, the generic skin.
-            StartCoroutine(SpawnElement(selectNoneVillain == false ? selectedVillainType : 0, true));
+            StartCoroutine(SpawnElement(selectNoneVillain == false ? selectedVillainType : EVillain.NONE, true));
         }
 
         protected void Spawning(RunnerGPI element, bool destroySpawner = true)
