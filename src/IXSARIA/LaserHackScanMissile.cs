@@ -29,9 +29,8 @@ namespace IXSARIA
                 }
 
                 bool onSameRow = spl.Distance == Coord.Z;
-                bool sameDistance = onSameRow;
 
-                if (!sameDistance)
+                if (!onSameRow)
                 {
                     continue;
                 }
