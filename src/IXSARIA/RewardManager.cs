@@ -214,11 +214,11 @@ namespace IXSARIA
 
 			for(int i = 0; i < blindBagsList.Count; i++)
 			{
-				BlindBagReward ability = blindBagsList[i];
+				BlindBagReward blindBag = blindBagsList[i];
 				
-				if(ability.group == group && !IsRewardRedeemed(i))
+				if(blindBag.group == group && !IsRewardRedeemed(i))
 				{
-					itemHaveList.Add(i,ability);
+					itemHaveList.Add(i,blindBag);
 				}
 			}
 
