@@ -387,7 +387,7 @@ namespace IXSARIA
         }
         
         /// <summary>
-        /// InitDetailsPanel the details section
+        /// Init the details section
         /// </summary>
         /// <param name="mission"></param>
         private void InitDetailsPanel(Mission mission)
