@@ -95,8 +95,6 @@ namespace IXSARIA
 		/// </summary>
 		private IEnumerator WaitForAnimationDone ( string animState, AnimDone callback )
 		{
-			var asi = anim.GetCurrentAnimatorStateInfo(0);
-
 			while ( ! anim.GetCurrentAnimatorStateInfo(0).IsName(animState) )
 			{
 				yield return null;
