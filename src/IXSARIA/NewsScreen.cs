@@ -204,8 +204,8 @@ namespace IXSARIA
                 NewsItem newsItem = newsItemGO.GetComponent<NewsItem>();
                 newsItem.Init(itemData);
 
-                var dotButton = newsItemGO.GetComponent<UButton>();
-                dotButton.onClick.AddListener(() =>
+                var itemButton = newsItemGO.GetComponent<UButton>();
+                itemButton.onClick.AddListener(() =>
                 {
                     OpenNewsDetails(itemData);
                 });
