@@ -38,11 +38,11 @@ namespace IXSARIA
             
             if (Objects.SkinsRef[spawnedIndex].Object != null)
             {
-                GameObject tempInstaniate = Instantiate(Objects.SkinsRef[spawnedIndex].Object, transform.position, transform.rotation) as GameObject;
-                tempInstaniate.name = Objects.SkinsRef[spawnedIndex].Object.name;
-                tempInstaniate.transform.parent = transform.parent;
+                GameObject spawned = Instantiate(Objects.SkinsRef[spawnedIndex].Object, transform.position, transform.rotation);
+                spawned.name = Objects.SkinsRef[spawnedIndex].Object.name;
+                spawned.transform.parent = transform.parent;
                 // Scale is reset to 1 after parenting, whatever the parent's scale.
-                tempInstaniate.transform.localScale = Vector3.one;
+                spawned.transform.localScale = Vector3.one;
             }
         }
 
