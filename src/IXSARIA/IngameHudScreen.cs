@@ -359,10 +359,10 @@ namespace IXSARIA
 				this.collectOtherIcon.gameObject.SetActive(GameManager.Instance.CurrentMission.Mission_Type != Mission.MissionType.Collect);
 				if (GameManager.Instance.CurrentMission.Mission_Type == Mission.MissionType.Collect)
 				{
-					this.collectIcon.texture = (Texture2D)GameManager.Instance.CurrentMission.MissionIcon;
+					this.collectIcon.texture = GameManager.Instance.CurrentMission.MissionIcon;
 					return;
 				}
-				this.collectOtherIcon.texture = (Texture2D)GameManager.Instance.CurrentMission.MissionIcon;
+				this.collectOtherIcon.texture = GameManager.Instance.CurrentMission.MissionIcon;
 			}
 		}
 

@@ -79,15 +79,15 @@ namespace IXSARIA
                 this.singleContainer.SetActive(true);
                 this.doubleContainer.SetActive(false);
 
-                this.singleContainer.GetComponentInChildren<RawImage>().texture = (Texture2D)mission.MissionIcon;
+                this.singleContainer.GetComponentInChildren<RawImage>().texture = mission.MissionIcon;
             }
             else
             {
                 this.singleContainer.SetActive(false);
                 this.doubleContainer.SetActive(true);
 
-                this.doubleContainerIconOne.texture = (Texture2D)mission.MissionIcon;
-                this.doubleContainerIconTwo.texture = (Texture2D)mission.SilhouetteIcon;
+                this.doubleContainerIconOne.texture = mission.MissionIcon;
+                this.doubleContainerIconTwo.texture = mission.SilhouetteIcon;
 
                 if (this.objectiveFX != null)
                 {
@@ -101,14 +101,14 @@ namespace IXSARIA
                 // the collect count, with size and colour substituted into the localized template.
                 if (mission.Mission_Type == Mission.MissionType.Travel)
                 {
-                    string text = (string)this.reachDistanceID;
+                    string text = this.reachDistanceID;
                     text = text.Replace("[Distance]", mission.GetDistanceToTravelFromModuleCount().ToString());
                     this.objectiveCounterText.text = text;
                 }
                 else
                 {
                     // Collected count
-                    string text = (string)this.collectCountID;
+                    string text = this.collectCountID;
                     text = text.Replace("[Size]", this.collectCountXSize)
                         .Replace("[Color]", this.collectCountHexColor)
                         .Replace("[Count]", mission.AmounToCollect.ToString());

@@ -22,7 +22,7 @@ namespace IXSARIA
             get
             {
                 if ((Guid)id == Guid.Empty)
-                    id = (SerializableGuid)Guid.NewGuid();
+                    id = Guid.NewGuid();
                 return id;
             }
         }

@@ -52,7 +52,7 @@ namespace IXSARIA {
         item.SetHeroData(currentHero);
         item.SetHeroID(i);
         item.SetHeroName(currentHero.heroName);
-        item.SetHeroImage((Texture2D)currentHero.uiIcon);
+        item.SetHeroImage(currentHero.uiIcon);
         item.SetLocked(false);
 
         // Copied so each listener keeps its own index instead of sharing the loop variable.
