@@ -99,9 +99,7 @@ namespace IXSARIA
 		
 		public Skill GetRandomAbility()
 		{
-			Skill skill = abilitiesToUnlock.PullObject();
-
-			return skill;
+			return abilitiesToUnlock.PullObject();
 		}
 
 		public void UnlockHeroAbilities(object sender, Hero hero)
