@@ -56,7 +56,7 @@ namespace IXSARIA
 		#endregion
 
 		#region Inners
-		public delegate void MissionUButtonEventHandler(MissionUButton chapterButton);
+		public delegate void MissionUButtonEventHandler(MissionUButton missionButton);
 		#endregion
 	}
 }
