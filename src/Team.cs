@@ -42,7 +42,6 @@ public class Team : ScriptableObject {
     /// </summary>
     public static explicit operator Team(Hero[] t)
     {
-        Team team = new Team(t);
-        return team;
+        return new Team(t);
     }
 }

@@ -28,8 +28,7 @@ namespace CharacterGeneration
 			get
 			{
 				// Reads the first job and the first hobby, so both arrays must be non-empty.
-				string Descr=this.name+" is a "+this.MindSet.ToString()+" "+this.age.ToString()+"years old "+this.BodyType.ToString()+" "+ this.Jobs[0].name+" thatlike to "+this.Hobbies[0].name+"for fun.";
-				return Descr;
+				return this.name+" is a "+this.MindSet.ToString()+" "+this.age.ToString()+"years old "+this.BodyType.ToString()+" "+ this.Jobs[0].name+" thatlike to "+this.Hobbies[0].name+"for fun.";
 			}
 		}
 

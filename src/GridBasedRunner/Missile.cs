@@ -308,10 +308,9 @@ namespace GridBasedRunner
 
                 bool onSameRow = spl.Distance == coord.Z;
 
-                bool sameDistance = onSameRow;
                 int HorizontalDistanceTocol = Mathf.Abs(Coord.X - rightSideCoord.X);
 
-                if(!sameDistance)
+                if(!onSameRow)
                 {
                     continue;
                 }

@@ -781,8 +781,7 @@ namespace GridBasedRunner
 
 			if ((LookDirection != Vector3.zero) && (LookUpVector != Vector3.zero))
 			{
-				Quaternion rot = Quaternion.LookRotation(LookDirection, LookUpVector);
-				transform.rotation = rot;
+				transform.rotation = Quaternion.LookRotation(LookDirection, LookUpVector);
 			}
 
 			Speed.ApplyDamping();

@@ -35,8 +35,7 @@ namespace GridBasedRunner
 		{
 			get
 			{
-                var dum = GameObject.Find("GameManager");
-                    return dum.GetComponent<RunnerGameManager>();
+                return GameObject.Find("GameManager").GetComponent<RunnerGameManager>();
 			}
 		}
 
