@@ -44,8 +44,8 @@ namespace GridBasedRunner {
         {
             Missile missile = other.gameObject.GetComponent<Missile>();
 
-            var missileIsEnabled = missile != null;
-            if (missileIsEnabled)
+            var missileHitCollectible = missile != null;
+            if (missileHitCollectible)
             {
                 if (missile is BossJoker)
                 {

@@ -9,12 +9,12 @@ namespace GridBasedRunner
     {
         public Animation Animation;
         public float Treshold = 50f;
-        bool isDone;
+        bool isArmed;
 
         void Awake()
         {
             // Starts armed; set false after the first play so the animation never replays.
-            isDone = true;
+            isArmed = true;
         }
 
         void Update()
@@ -32,9 +32,9 @@ namespace GridBasedRunner
                 return;
 
             float dist = (transform.position - Runner.Instance.transform.position).magnitude;
-            if (dist < Treshold && isDone)
+            if (dist < Treshold && isArmed)
             {
-                isDone = false;
+                isArmed = false;
                 Animation.Play();
             }
         }

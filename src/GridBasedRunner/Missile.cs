@@ -454,11 +454,11 @@ namespace GridBasedRunner
         /// </summary>
         void AttractCollectable(SplineCoordinate splCoord, Collectable collectable)
         {
-            Attractor attrator =  splCoord.gameObject.AddComponent<Attractor>();
-            attrator.Target = this.transform;
-            attrator.Pos.Damping = 0.025f;
-            attrator.Pos.Value = splCoord.transform.position;
-            attrator.Pos.Target = attrator.Target.position;
+            Attractor attractor =  splCoord.gameObject.AddComponent<Attractor>();
+            attractor.Target = this.transform;
+            attractor.Pos.Damping = 0.025f;
+            attractor.Pos.Value = splCoord.transform.position;
+            attractor.Pos.Target = attractor.Target.position;
             attracted.Add(collectable);
           
         }

@@ -53,8 +53,8 @@ namespace GridBasedRunner
 			// At Z of 0 there is no previous cell to inspect.
 			if (coord.Z >= 1)
 			{
-				var gpi2 = GetGpiAtCoord(coord + offset);
-				if (gpi2 is Obstacle && (gpi2 as Obstacle).IsVolume)
+				var previousGpi = GetGpiAtCoord(coord + offset);
+				if (previousGpi is Obstacle && (previousGpi as Obstacle).IsVolume)
 					return true;
 			}
 

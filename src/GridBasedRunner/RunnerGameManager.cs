@@ -362,8 +362,8 @@ namespace GridBasedRunner
 
 		protected void AddGoalPrefab()
 		{
-			bool usePattern 		 = currentMission.MissionbGoalPrefab != null;
-			FinishLineGo = Instantiate(usePattern ? currentMission.MissionbGoalPrefab : FinishLinePrefab) as GameObject;
+			bool useMissionGoal 		 = currentMission.MissionbGoalPrefab != null;
+			FinishLineGo = Instantiate(useMissionGoal ? currentMission.MissionbGoalPrefab : FinishLinePrefab) as GameObject;
 			// The finish line sits DistanceToTravel units along world forward from the origin.
 			FinishLineGo.transform.position = (CurrentMission.DistanceToTravel)*Vector3.forward;
 			AllObjects.Add(FinishLineGo);
@@ -417,11 +417,11 @@ namespace GridBasedRunner
 					go		  = new GameObject("EmptyModule") as GameObject;
 				}
 				
-				GameObject go2 = new GameObject("EmptyPattern") as GameObject;
+				GameObject patternObject = new GameObject("EmptyPattern") as GameObject;
 				
 				LevGen.Section sect = new LevGen.Section ();
 				Module module 		= go.AddComponent< Module> ();
-				Pattern pattern 	= go2.AddComponent<Pattern> ();
+				Pattern pattern 	= patternObject.AddComponent<Pattern> ();
 				sect.Module         = module;
 				sect.Module.LengthIfNoSpline = 150;
 				sect.Pattern 	    = pattern;
