@@ -471,7 +471,7 @@ namespace GridBasedRunner
         {
             AudioManager.Play(audioToPlayOnConvert);
 
-            GameObject instance = (GameObject)Instantiate(runnerGPI.gameObject);
+            GameObject instance = Instantiate(runnerGPI.gameObject);
             SplineCoordinate instSplCoord = instance.GetComponent<SplineCoordinate>();
             
             if(instSplCoord == null)

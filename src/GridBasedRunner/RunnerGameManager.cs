@@ -363,7 +363,7 @@ namespace GridBasedRunner
 		protected void AddGoalPrefab()
 		{
 			bool useMissionGoal 		 = currentMission.MissionbGoalPrefab != null;
-			FinishLineGo = Instantiate(useMissionGoal ? currentMission.MissionbGoalPrefab : FinishLinePrefab) as GameObject;
+			FinishLineGo = Instantiate(useMissionGoal ? currentMission.MissionbGoalPrefab : FinishLinePrefab);
 			// The finish line sits DistanceToTravel units along world forward from the origin.
 			FinishLineGo.transform.position = (CurrentMission.DistanceToTravel)*Vector3.forward;
 			AllObjects.Add(FinishLineGo);
@@ -410,14 +410,14 @@ namespace GridBasedRunner
 				
 				if(CurrentMission.MissionbGoalPrefab == null)
 				{
-					go		  = Instantiate (currentChapter.LevelData.ModulePool.Modules [0].gameObject) as GameObject;
+					go		  = Instantiate (currentChapter.LevelData.ModulePool.Modules [0].gameObject);
 				}
 				else
 				{
-					go		  = new GameObject("EmptyModule") as GameObject;
+					go		  = new GameObject("EmptyModule");
 				}
 				
-				GameObject patternObject = new GameObject("EmptyPattern") as GameObject;
+				GameObject patternObject = new GameObject("EmptyPattern");
 				
 				LevGen.Section sect = new LevGen.Section ();
 				Module module 		= go.AddComponent< Module> ();
@@ -476,7 +476,7 @@ namespace GridBasedRunner
 		
 		void AddSkyBox()
 		{
-			GameObject go =  GameObject.Instantiate(CurrentChapter.Environement.SkyBoxRef.Object) as GameObject;
+			GameObject go =  GameObject.Instantiate(CurrentChapter.Environement.SkyBoxRef.Object);
 			
 			go.AddComponent<ForceHeight>();
 			go.transform.parent=Runner.Instance.transform;
@@ -505,7 +505,7 @@ namespace GridBasedRunner
 		{
 			// The up vector is scaled by 999999, far from a unit length.
 			Cam									= OverridableCamera.CreateInstance(Runner.Instance.transform.position-Vector3.forward*10,Runner.Instance.transform.position,Vector3.up*999999);
-			GameObject go						= Instantiate(InGameCameraPrefab) as GameObject;
+			GameObject go						= Instantiate(InGameCameraPrefab);
 			CameraFollow						= go.GetComponent<CameraFollow>();
 			CameraFollow.Target					= Runner.Instance.transform;
 			Cam.TotalOverrideCamera				= go.transform;
@@ -545,7 +545,7 @@ namespace GridBasedRunner
 			
 			// One plain module is placed 150 units behind the start, so there is ground visible
 			// behind the runner.
-			GameObject go = Instantiate(currentChapter.LevelData.ModulePool.Modules[0].gameObject,Vector3.forward*-150,Quaternion.identity) as GameObject;
+			GameObject go = Instantiate(currentChapter.LevelData.ModulePool.Modules[0].gameObject,Vector3.forward*-150,Quaternion.identity);
 			AllObjects.Add(go);
 			
 			for(int i = 0; i < NumPatternsToSpawn; i++)

@@ -86,7 +86,7 @@ public class SplinePatternEditor : MonoBehaviour {
     	lineMaterial.SetInt( "_SrcBlend", (int)UnityEngine.Rendering.BlendMode.SrcAlpha );
     	lineMaterial.SetInt( "_DstBlend", (int)UnityEngine.Rendering.BlendMode.OneMinusSrcAlpha );
     	lineMaterial.SetInt( "_Cull", (int)UnityEngine.Rendering.CullMode.Off );
-    	lineMaterial.SetInt( "_ZWrite", (int)0 );
+    	lineMaterial.SetInt( "_ZWrite", 0 );
 	}
 
 

@@ -58,7 +58,7 @@ namespace GridBasedRunner
 
                 // The value 9 is NumTokens minus 1, so the last slot gets EndObject; change both
                 // together.
-                var go = Instantiate(index == 9 ? EndObject : Token, DesiredPosition, Quaternion.identity) as GameObject;
+                var go = Instantiate(index == 9 ? EndObject : Token, DesiredPosition, Quaternion.identity);
             }
         }
 
