@@ -219,7 +219,7 @@ namespace GridBasedRunner
 
 				// A platform cell raises the floor to 3, which matches PlatformsHeight. Any other
 				// cell gives a floor of 0.
-				return hasPlatform ? 3 : 0;
+				return hasPlatform ? PlatformsHeight : 0;
 			}
 		}
 
