@@ -217,8 +217,7 @@ namespace GridBasedRunner
 					}
 				}
 
-				// A platform cell raises the floor to 3, which matches PlatformsHeight. Any other
-				// cell gives a floor of 0.
+				// A platform cell raises the floor to PlatformsHeight. Any other cell gives a floor of 0.
 				return hasPlatform ? PlatformsHeight : 0;
 			}
 		}
